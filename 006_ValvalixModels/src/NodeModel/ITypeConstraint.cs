@@ -1,0 +1,17 @@
+using System;
+
+namespace Valvalix.Models.NodeModel
+{
+	/// <summary>
+	/// Describes some constraint a type must match.
+	/// </summary>
+	public interface ITypeConstraint
+	{
+		/// <summary>
+		/// Determines whether the given type is allowed by this constraint.
+		/// </summary>
+		/// <param name="parentType">The type to test against this constraint.</param>
+		/// <returns>True when it is allowed; otherwise False.</returns>
+		bool Allows(Type parentType);
+	}
+}

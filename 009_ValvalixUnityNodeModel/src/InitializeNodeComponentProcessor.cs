@@ -1,0 +1,38 @@
+using Valvalix.Models.NodeModel;
+using UnityEngine;
+
+namespace Valvalix.Unity.NodeModel
+{
+	public class InitializeNodeComponentProcessor : NodeGameObjectPostProcessor<Node>
+	{
+		private NodeComponentTypeProvider m_ComponentTypeProvider;
+
+		public InitializeNodeComponentProcessor(NodeComponentTypeProvider componentTypeProvider)
+		{
+			m_ComponentTypeProvider = componentTypeProvider;
+		}
+
+		private NodeComponent GetOrAddNodeComponent(Node node, GameObject gameObject)
+		{
+			if (m_ComponentTypeProvider.TryGetNodeComponentType(node, out var type))
+			{
+				// A registered component type is reused if already present, otherwise added; the
+				// result is null when that type does not derive from NodeComponent.
+				return (gameObject.GetComponent(type) ?? gameObject.AddComponent(type)) as NodeComponent;
+			}
+			// Node types with no registered component fall back to the base NodeComponent.
+			return gameObject.GetComponent<NodeComponent>() ?? gameObject.AddComponent<NodeComponent>();
+		}
+
+		protected override void PostProcessNodeGameObject(Node node, GameObject gameObject)
+		{
+			// The node and context are set before caching so the component is dirty and ready when
+			// it is first stored.
+			var c = GetOrAddNodeComponent(node, gameObject);
+			c.SetNode(node);
+			c.SetExpressonResolutionContext(context.expressionResolutionContext);
+			context.CacheComponent(c);
+			context.Setcomponent(node, c);
+		}
+	}
+}

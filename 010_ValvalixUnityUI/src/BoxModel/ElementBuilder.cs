@@ -1,0 +1,384 @@
+using Valvalix.Unity;
+using Valvalix.Unity.UI.BoxModel.Modifiers;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Valvalix.Unity.UI.BoxModel
+{
+  /// <summary>
+  /// Builds the element's mesh from the corner settings in ElementData: one quadrant per corner,
+  /// then quads that join them, either as a hollow ring or as a filled shape.
+  /// </summary>
+  public class ElementBuilder
+  {
+    /// <summary>
+    /// Per-call state passed by ref so the corner helpers share one vertex buffer, colour and UV
+    /// mapping without allocating.
+    /// </summary>
+    private struct Builder
+    {
+      public VertexHelper vh;
+      public Color32 color32;
+      public ElementData ed;
+      public float thickness;
+      public Rect borderRect;
+      public Rect lineRect;
+      public Rect uv;
+      public Vector4 lineCoords;
+      public Vector4 borderCoords;
+    }
+
+    /// <summary>
+    /// Float value of pi / 2, one quarter turn, the angular span of each corner arc.
+    /// </summary>
+    public static readonly float PI_OVER_TWO = 1.5707964f;
+
+    public void PopulateMesh(VertexHelper vh, ElementData ed)
+    {
+      var a = new Builder() { vh = vh, ed = ed };
+
+      var imagePadding = new Vector4(a.ed.imagePadding.left, a.ed.imagePadding.bottom, a.ed.imagePadding.right, a.ed.imagePadding.top);
+      var uvRect = a.ed.uvRect;
+
+      a.thickness = a.ed.thickness;
+
+      var image = a.ed.image;
+      var imageZoom = a.ed.imageZoom;
+
+      // constrain corner radius to rect
+      var verticalRadiusSum = Mathf.Max(a.ed.lowerLeftCornerRadius, a.ed.lowerRightCornerRadius) + Mathf.Max(a.ed.upperLeftCornerRadius, a.ed.upperRightCornerRadius);
+      var horizontalRadiusSum = Mathf.Max(a.ed.lowerLeftCornerRadius, a.ed.upperLeftCornerRadius) + Mathf.Max(a.ed.upperRightCornerRadius, a.ed.lowerRightCornerRadius);
+
+      // If the summed radii exceed the rect on either axis, every radius is scaled by the larger
+      // ratio so corners never overlap. Example: radii 60 and 60 on a 100 high rect give ratio
+      // 1.2, so each becomes 50.
+      var vRatio = verticalRadiusSum / a.ed.vRect.height;
+      var hRatio = horizontalRadiusSum / a.ed.vRect.width;
+
+      var dominantRatio = Mathf.Max(vRatio, hRatio);
+
+      if (dominantRatio > 1)
+      {
+        a.ed.lowerLeftCornerRadius /= dominantRatio;
+        a.ed.upperLeftCornerRadius /= dominantRatio;
+        a.ed.upperRightCornerRadius /= dominantRatio;
+        a.ed.lowerRightCornerRadius /= dominantRatio;
+      }
+
+      // Clearing must happen before any Point call, because the corner helpers return indices
+      // counted from currentVertCount.
+      a.vh.Clear();
+
+      a.lineRect = a.ed.vRect;
+      // A negative pad is passed, so the border rect differs from the line rect by the thickness
+      // on each side.
+      a.borderRect = a.lineRect.Pad(-a.thickness);
+
+      // Line rectangle lines
+      a.lineCoords = new Vector4(a.lineRect.x, a.lineRect.y, a.lineRect.x + a.lineRect.width, a.lineRect.y + a.lineRect.height);
+
+      // Border rectangle lines
+      a.borderCoords = new Vector4(a.borderRect.x, a.borderRect.y, a.borderRect.x + a.borderRect.width, a.borderRect.y + a.borderRect.height);
+
+      a.color32 = a.ed.color;
+
+      if (image != null)
+      {
+        // Width times texel size, so padding in pixels is turned into a fraction of the texture
+        // before padding the UV rect.
+        var textureWidth = image.width * image.texelSize.x;
+        var textureHeight = image.height * image.texelSize.y;
+
+        imagePadding.x /= textureWidth;
+        imagePadding.y /= textureHeight;
+        imagePadding.z /= textureWidth;
+        imagePadding.w /= textureHeight;
+
+        uvRect = uvRect.Pad(imagePadding.x, imagePadding.y, imagePadding.z, imagePadding.w, RectSpace.UV);
+
+        if (a.ed.imageScaleMode == ScaleMode.ScaleAndCrop)
+        {
+          // ScaleAndCrop shrinks the UV rect on the axis where the image aspect i is wider than
+          // the rect aspect r, so the image fills the rect without stretching. Example: i = 2, r =
+          // 1 halves the UV width around its centre.
+          var r = a.lineRect.width / a.lineRect.height;
+          var i = (uvRect.width * image.width) / (uvRect.height * image.height);
+
+          var c = uvRect.center;
+
+          // offset by center of section to adjust relative to 0
+          uvRect.position -= c;
+
+          if (i > r)
+          {
+            uvRect.xMin /= i;
+            uvRect.xMax /= i;
+
+            uvRect.xMin *= r;
+            uvRect.xMax *= r;
+          }
+
+          if (i < r)
+          {
+            uvRect.yMin *= i;
+            uvRect.yMax *= i;
+
+            uvRect.yMin /= r;
+            uvRect.yMax /= r;
+          }
+
+          // reverse offset
+          uvRect.position += c;
+        }
+
+        // offset by center of section to adjust relative to 0
+        var cuv = uvRect.center;
+        // Zoom is applied about the UV centre; factor 2 halves the UV extent on both axes. A zero
+        // zoom would divide by zero, and the Zoom setter keeps its factor at 1 or more.
+        uvRect.position -= cuv;
+
+        // zoom image to percentage
+        uvRect.xMin /= imageZoom;
+        uvRect.xMax /= imageZoom;
+        uvRect.yMin /= imageZoom;
+        uvRect.yMax /= imageZoom;
+
+        // reverse offset
+        uvRect.position += cuv;
+
+        // Scaled back by the texture size factors so the rect is expressed in the same units used
+        // for mapping vertices.
+        var uvNormalRect = new Vector4(uvRect.xMin * textureWidth, uvRect.yMin * textureHeight, uvRect.xMax * textureWidth, uvRect.yMax * textureHeight);
+
+        a.uv = new Rect(uvNormalRect.x, uvNormalRect.y, uvNormalRect.z - uvNormalRect.x, uvNormalRect.w - uvNormalRect.y);
+      }
+      else
+      {
+        // With no image the full unit UV range is mapped across the rect.
+        a.uv = new Rect(0, 0, 1, 1);
+      }
+
+      if (a.ed.hollow)
+      {
+        // Quadrant numbers: 0 upper right, 1 upper left, 2 lower left, 3 lower right; each
+        // corner's arc starts at q times a quarter turn.
+        var ll = RoundedRectCorner(a.ed.lowerLeftCornerRadius, a.ed.lowerLeftCornerVertices, 2, a.ed.lowerLeftCornerConcavity, ref a);
+        var ul = RoundedRectCorner(a.ed.upperLeftCornerRadius, a.ed.upperLeftCornerVertices, 1, a.ed.upperLeftCornerConcavity, ref a);
+        var ur = RoundedRectCorner(a.ed.upperRightCornerRadius, a.ed.upperRightCornerVertices, 0, a.ed.upperRightCornerConcavity, ref a);
+        var lr = RoundedRectCorner(a.ed.lowerRightCornerRadius, a.ed.lowerRightCornerVertices, 3, a.ed.lowerRightCornerConcavity, ref a);
+
+        // Connect the quadrants to each other
+        Quad(ll.firstOuter, ul.lastOuter, ul.lastInner, ll.firstInner, ref a);
+        Quad(ul.firstInner, ul.firstOuter, ur.lastOuter, ur.lastInner, ref a);
+        Quad(lr.lastInner, ur.firstInner, ur.firstOuter, lr.lastOuter, ref a);
+        Quad(ll.lastOuter, ll.lastInner, lr.firstInner, lr.firstOuter, ref a);
+      }
+
+      else
+      {
+        var ll = FilledRoundedRectCorner(a.ed.lowerLeftCornerRadius, a.ed.lowerLeftCornerVertices, 2, a.ed.lowerLeftCornerConcavity, ref a);
+        var ul = FilledRoundedRectCorner(a.ed.upperLeftCornerRadius, a.ed.upperLeftCornerVertices, 1, a.ed.upperLeftCornerConcavity, ref a);
+        var ur = FilledRoundedRectCorner(a.ed.upperRightCornerRadius, a.ed.upperRightCornerVertices, 0, a.ed.upperRightCornerConcavity, ref a);
+        var lr = FilledRoundedRectCorner(a.ed.lowerRightCornerRadius, a.ed.lowerRightCornerVertices, 3, a.ed.lowerRightCornerConcavity, ref a);
+
+        // Connect the quadrants to each other
+        Quad(ll.center, ul.center, ur.center, lr.center, ref a);
+        Quad(ll.first, ul.last, ul.center, ll.center, ref a);
+        Quad(ul.center, ul.first, ur.last, ur.center, ref a);
+        Quad(lr.center, ur.center, ur.first, lr.last, ref a);
+        Quad(ll.last, ll.center, lr.center, lr.first, ref a);
+      }
+    }
+
+    private static int Point(Vector2 p, ref Builder a)
+    {
+      // Hollow shapes with a positive thickness map UVs over the border rect; all other cases map
+      // over the line rect.
+      a.vh.AddVert(p, a.color32, ((Vector4)(a.ed.hollow ? a.thickness > 0 ? a.borderRect : a.lineRect : a.lineRect).TransferPoint(p, a.uv)));
+
+      // Returns the index of the vertex just added, for use in triangles.
+      return a.vh.currentVertCount - 1;
+    }
+
+    private static void Triangle(int i, int j, int k, ref Builder a)
+    {
+      a.vh.AddTriangle(i, j, k);
+    }
+
+    /// <summary>
+    /// Two triangles sharing the LL to UR diagonal; corners are expected in a consistent winding.
+    /// </summary>
+    private static void Quad(int LL, int UL, int UR, int LR, ref Builder a)
+    {
+      Triangle(LL, UL, UR, ref a);
+      Triangle(LL, UR, LR, ref a);
+    }
+
+    internal static Vector2 BorderPivot(float radius, Vector4 coords, bool upper, bool right) =>
+      new Vector2(right ? coords.z : coords.x, upper ? coords.w : coords.y);
+
+    /// <summary>
+    /// Arc centre, inset by the radius from the chosen corner of coords.
+    /// </summary>
+    internal static Vector2 PivotPoint(float radius, Vector4 coords, bool upper, bool right) =>
+      new Vector2(right ? coords.z - radius : coords.x + radius, upper ? coords.w - radius : coords.y + radius);
+
+    /// <summary>
+    /// Emits n + 2 vertices from theta over a quarter turn, including both end points, and returns
+    /// their first and last indices.
+    /// </summary>
+    private static (int first, int last) Arc(float theta, int n, Vector2 pivot, Vector2 outer, bool upper, bool right, Concavity concavity, ref Builder a)
+    {
+      var startx = right ? pivot.x : outer.x;
+      var endx = right ? outer.x : pivot.x;
+      var starty = upper ? pivot.y : outer.y;
+      var endy = upper ? outer.y : pivot.y;
+      var inc = PI_OVER_TWO / (n + 1);
+      var first = a.vh.currentVertCount;
+      int last;
+
+      for (var i = 0; i < n + 2; i++)
+      {
+        // The 1 + offset remaps cos and sin from [-1, 0] to [0, 1] on the left or lower side, so
+        // Lerp stays between pivot and outer.
+        var x = right ? Mathf.Cos(theta) : 1 + Mathf.Cos(theta);
+        var y = upper ? Mathf.Sin(theta) : 1 + Mathf.Sin(theta);
+
+        var px = Mathf.Lerp(startx, endx, x);
+        var py = Mathf.Lerp(starty, endy, y);
+
+        switch (concavity)
+        {
+          case Concavity.X:
+            // Concave corners mirror the curve on one axis by shifting it to the outer edge and
+            // reversing the interpolation.
+            var nx = outer.x - pivot.x;
+            px = Mathf.Lerp(startx + nx, endx + nx, 1 - x);
+            break;
+
+          case Concavity.Y:
+            var ny = outer.y - pivot.y;
+            py = Mathf.Lerp(starty + ny, endy + ny, 1 - y);
+            break;
+        }
+
+        Point(new Vector2(px, py), ref a);
+
+        theta += inc;
+      }
+
+      last = a.vh.currentVertCount - 1;
+
+      return (first, last);
+    }
+
+    internal static bool PointRight(int q) =>
+      q == 0 || q == 1;
+
+    internal static bool PointUp(int q) =>
+      q == 0 || q == 3;
+
+    internal static float FinalTheta(int q) =>
+      q * PI_OVER_TWO;
+
+    internal static float InitialTheta(int n) =>
+      PI_OVER_TWO / (n + 1);
+
+    private static (int firstOuter, int lastOuter, int firstInner, int lastInner) RoundedRectCorner(float radius, int vertexCount, int q, Concavity concavity, ref Builder a)
+    {
+      var right = PointRight(q);
+      var up = PointUp(q);
+      var theta = FinalTheta(q);
+      var initialTheta = InitialTheta(vertexCount);
+
+      // The arguments are passed in the order (right, up) to parameters named (upper, right).
+      var pivot = PivotPoint(radius, a.lineCoords, right, up);
+
+      var outerCoords = a.thickness > 0 ? a.borderCoords : a.lineCoords;
+      var innerCoords = a.thickness > 0 ? a.lineCoords : a.borderCoords;
+
+      var outerPivot = BorderPivot(radius, outerCoords, right, up);
+      var innerPivot = BorderPivot(radius, innerCoords, right, up);
+
+      int firstOuterIndex;
+      int lastOuterIndex;
+      int firstInnerIndex;
+      int lastInnerIndex;
+
+      // With zero radius the corner collapses to single outer and inner points, so first and last
+      // indices match.
+      if (radius > 0)
+      {
+        // Quadrant arc
+        var outer = Arc(theta, vertexCount, pivot, outerPivot, right, up, concavity, ref a);
+
+        firstOuterIndex = outer.first;
+        lastOuterIndex = outer.last;
+
+        // The inner arc is never concave, so only the outer edge takes the concave shape.
+        var inner = Arc(theta, vertexCount, pivot, innerPivot, right, up, Concavity.None, ref a);
+
+        firstInnerIndex = inner.first;
+        lastInnerIndex = inner.last;
+
+        // Fill between arcs with quadrilaterals
+        for (var n = 1; n < vertexCount + 2; n++)
+        {
+          Quad(firstInnerIndex + n, firstOuterIndex + n, firstOuterIndex + n - 1, firstInnerIndex + n - 1, ref a);
+        }
+
+        return (firstOuterIndex, lastOuterIndex, firstInnerIndex, lastInnerIndex);
+      }
+
+      firstOuterIndex = Point(outerPivot, ref a);
+      firstInnerIndex = Point(innerPivot, ref a);
+
+      return (firstOuterIndex, firstOuterIndex, firstInnerIndex, firstInnerIndex);
+    }
+
+    private static (int center, int first, int last) FilledRoundedRectCorner(float radius, int vertexCount, int q, Concavity concavity, ref Builder a)
+    {
+      var right = PointRight(q);
+      var up = PointUp(q);
+      var theta = FinalTheta(q);
+
+      // Pivot of arc
+      var pivot = PivotPoint(radius, a.lineCoords, right, up);
+      var outer = BorderPivot(radius, a.lineCoords, right, up);
+
+      int first;
+      int last;
+      int after;
+
+      if (radius > 0)
+      {
+        // Quadrant arc
+        (first, last) = Arc(theta, vertexCount, pivot, outer, right, up, concavity, ref a);
+
+        // For concave corners the triangle fan hub moves to the rect corner, because the curve
+        // bends the other way around the pivot.
+        if (concavity != Concavity.None)
+        {
+          pivot = outer;
+        }
+
+        // Fill between arcs with triangles from center of arcs
+        after = Point(pivot, ref a);
+
+        for (var n = 1; n < vertexCount + 2; n++)
+        {
+          Triangle(first + n, first + n - 1, after, ref a);
+        }
+
+        return (after, first, last);
+      }
+
+      // With zero radius the corner is two points: the pivot, used as the centre, and the rect
+      // corner, used as both first and last.
+      var before = Point(pivot, ref a);
+      after = Point(outer, ref a);
+
+      return (before, after, after);
+    }
+  }
+}

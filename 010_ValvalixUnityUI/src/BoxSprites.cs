@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Valvalix.Unity.UI
+{
+    /// <summary>
+    /// An asset that holds one set of fill, stroke and shadow sprites.
+    /// </summary>
+    [CreateAssetMenu(fileName = "new BoxSpriteSet.asset", menuName = "Valvalix/Box Sprite Set", order = 200)]
+    public class BoxSprites : ScriptableObject
+    {
+        [SerializeField]
+        private BoxData<Sprite> m_Sprites;
+    }
+}
