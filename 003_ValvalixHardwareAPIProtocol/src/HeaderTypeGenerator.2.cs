@@ -7,6 +7,10 @@ namespace Valvalix.HardwareAPI.Protocol
     /// <typeparam name="TParameters">The type of the parameters.</typeparam>
     public abstract partial class HeaderTypeGenerator<THeaderTypeProvider, TParameters> : HeaderTypeGenerator<THeaderTypeProvider> where TParameters : struct
     {
+        protected TParameters m_Parameters;
+
+        protected abstract void AssertParametersValid(in TParameters parameters);
+
         /// <summary>
         /// Gets the parameters.
         /// </summary>

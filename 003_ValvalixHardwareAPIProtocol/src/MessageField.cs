@@ -12,8 +12,8 @@ namespace Valvalix.HardwareAPI.Protocol
 		{
 			// A field flagged as a data length specifier must have the unsigned integer class. Any
 			// other class is rejected here, at construction.
-			if ((type & MessageDataType.FlagDataLengthSpecifierType) == MessageDataType.FlagDataLengthSpecifierType &&
-			    (type & MessageDataType.ClassMask) != MessageDataType.ClassUnsignedInteger)
+			if (((uint)type & MessageDataTypeFlags.DATA_LENGTH_SPECIFIER) == MessageDataTypeFlags.DATA_LENGTH_SPECIFIER &&
+			    ((uint)type & (MessageDataTypeMask.FORMAT_CLASS | MessageDataTypeMask.FORMAT_SIGN)) != (MessageDataTypeGroup.INTEGER | MessageDataTypeGroup.UNSIGNED))
 			{
 				throw new ArgumentException(
 					$"{nameof(type)} must be an integer-class {nameof(MessageDataType)} when the DATA_LENGTH_SPECIFIER type flag is set.");

@@ -60,7 +60,7 @@ namespace Valvalix.HardwareAPI.Protocol
 					}
 					else if(node.qualifier is MessageType)
 					{
-						throw new Exception("Header type " + string.Join("/", Enumerable.Range(0, Math.Max(0, i-1)).Select(x => parentGroupList[x].headerType.name).Append("[" + group.headerType.name + "]")) + " not available.");
+						throw new Exception("Header type " + string.Join("/", Enumerable.Range(0, i).Select(x => parentGroupList[x].headerType.name).Append("[" + group.headerType.name + "]")) + " not available.");
 					}
 
 					traversalPointer = node;

@@ -18,7 +18,7 @@ namespace Valvalix.HardwareAPI.Protocol
                 "TOOL_INFO",
                 m_HeaderTypeProvider.toolInfo,
                 s_Tags,
-                messageFields: new []
+                fields: new []
                 {
                     ( "HANDLE_DATA_REMAINING", MessageDataType.UINT_8 ),
                     ( "DEVICE_ID", MessageDataType.UINT_16 ),

@@ -15,8 +15,8 @@ namespace Valvalix.Models
         protected readonly SortedList<DateTime, string> m_Errors;
         protected readonly SortedList<DateTime, string> m_Warnings;
 
-        public IEnumerable<(DateTime key, string message)> errors => Enumerate(m_Errors);
-        public IEnumerable<(DateTime key, string message)> warnings => Enumerate(m_Warnings);
+        public IEnumerable<(DateTime timestamp, string message)> errors => Enumerate(m_Errors);
+        public IEnumerable<(DateTime timestamp, string message)> warnings => Enumerate(m_Warnings);
 
         public Faultable()
         {

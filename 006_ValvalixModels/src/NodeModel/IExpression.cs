@@ -18,4 +18,11 @@ namespace Valvalix.Models.NodeModel
 		/// </summary>
 		Type type { get; }
 	}
+
+	/// <summary>
+	/// Represents an expression that produces a value of type <typeparamref name="T"/>.
+	/// </summary>
+	public interface IExpression<T> : IExpression
+	{
+	}
 }

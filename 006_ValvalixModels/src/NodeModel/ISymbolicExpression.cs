@@ -11,4 +11,11 @@ namespace Valvalix.Models.NodeModel
 		/// </summary>
 		string symbol { get; }
 	}
+
+	/// <summary>
+	/// Describes a symbolic expression that produces a value of type <typeparamref name="T"/>.
+	/// </summary>
+	public interface ISymbolicExpression<T> : ISymbolicExpression, IExpression<T>
+	{
+	}
 }

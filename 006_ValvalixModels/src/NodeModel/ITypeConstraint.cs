@@ -14,4 +14,14 @@ namespace Valvalix.Models.NodeModel
 		/// <returns>True when it is allowed; otherwise False.</returns>
 		bool Allows(Type parentType);
 	}
+
+	/// <summary>
+	/// A constraint on the types of node a node may be placed under.
+	/// </summary>
+	public interface IParentTypeConstraint : ITypeConstraint { }
+
+	/// <summary>
+	/// A constraint on the types of node a node may hold as children.
+	/// </summary>
+	public interface IChildTypeConstraint : ITypeConstraint { }
 }

@@ -23,6 +23,7 @@ namespace Valvalix.Models.NodeModel
             ChildNotAllowed = 4,
             ParentNotAllowed = 8,
             IsChildNode = 16,
+            FirstNodeParentIsNotNull = 32,
         }
 
         private readonly Type[] m_GenericListConstructorParamTypes;
@@ -80,18 +81,16 @@ namespace Valvalix.Models.NodeModel
                 throw new ArgumentNullException(nameof(node));
             }
 
-            // List<T> is created for the compile-time type, so GetAllNodes<T> can cast it straight
+            // The list is a List<> of the runtime type, so GetAllNodes<T> can cast it straight
             // to IList<T>.
-            Type nodeType = typeof(T);
+            Type nodeType = node.GetType();
             if (!m_NodesByType.TryGetValue(nodeType, out var nodes))
             {
-                nodes = new List<T>(1);
+                nodes = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(nodeType), 1);
                 m_NodesByType.Add(nodeType, nodes);
             }
 
             nodes.Add(node);
-            // Interfaces come from the static type too, so interfaces of a more derived runtime
-            // type are not indexed.
             AddNodeToInterfaceLookups(node, nodeType.GetInterfaces());
             // m_Nodes is a set, but the per-type lists are not; adding the same node twice
             // duplicates it there.

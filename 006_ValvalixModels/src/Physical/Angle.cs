@@ -41,10 +41,9 @@ namespace Valvalix.Models.Physical
 
         public double As(AngleUnit unit)
         {
-            // When the unit matches, the raw count is returned without dividing by the
-            // denominator, unlike the conversion path.
+            // When the unit matches, no conversion is needed.
             if (unit == this.unit)
-                return units;
+                return units / denominator;
 
             // Converts through degrees: 90 degrees as radians is 90 / 57.2958, about 1.5708.
             return this.unit.GetArclengthInDegrees(units / denominator) / unit.GetArclengthInDegrees(1);

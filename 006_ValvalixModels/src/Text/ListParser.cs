@@ -19,14 +19,16 @@ namespace Valvalix.Models.Text
         /// contents.
         /// </summary>
         private readonly bool m_ReuseList;
+        private readonly bool m_Trim;
 
-        public ListParser(IParser<string, T> listElementParser, int min, int max, char separator, bool reuseList = false)
+        public ListParser(IParser<string, T> listElementParser, int min, int max, char separator, bool reuseList = false, bool trim = false)
         {
             m_ListElementParser = listElementParser;
             m_Separator = separator;
             m_Min = min;
             m_Max = max;
             m_ReuseList = reuseList;
+            m_Trim = trim;
         }
 
         public override bool TryParse(string value)
@@ -44,7 +46,7 @@ namespace Valvalix.Models.Text
 
             for (int i = 0; i < tokens.Length; i++)
             {
-                if(m_ListElementParser.TryParse(tokens[i]))
+                if(m_ListElementParser.TryParse(m_Trim ? tokens[i].Trim() : tokens[i]))
                 {
                     // Faults from the element parser are copied in on success and on failure
                     // alike.

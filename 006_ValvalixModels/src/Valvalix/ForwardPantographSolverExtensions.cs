@@ -2,7 +2,7 @@ using Valvalix.Models.Pantograph;
 
 namespace Valvalix
 {
-    public static class ForwardPantographSolverExtensions
+    public static partial class ForwardPantographSolverExtensions
     {
         /// <summary>
         /// Copies every link length and both joint angles onto the solver, overwriting whatever

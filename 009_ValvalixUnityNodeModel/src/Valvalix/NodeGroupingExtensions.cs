@@ -30,7 +30,7 @@ namespace Valvalix
         }
     }
 
-    public static class ForwardPantographSolverExtensions
+    public static partial class ForwardPantographSolverExtensions
     {
         /// <summary>
         /// Flattens the solver's inputs into floats in the given units, matching the order of the

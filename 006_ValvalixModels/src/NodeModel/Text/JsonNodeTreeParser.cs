@@ -94,9 +94,12 @@ namespace Valvalix.Models.NodeModel.Text
                     }
                     break;
                 case JsonToken.StartArray:
-                    // Arrays and constructors are skipped whole, so an array other than "children"
-                    // contributes nothing.
-                    reader.Skip();
+                    // The entries of "children" are read as nodes; any other array, and
+                    // constructors, are skipped whole and contribute nothing.
+                    if(m_PropertyName != CHILD_ARRAY_KEY)
+                    {
+                        reader.Skip();
+                    }
                     break;
                 case JsonToken.StartConstructor:
                     reader.Skip();
@@ -108,19 +111,19 @@ namespace Valvalix.Models.NodeModel.Text
                     reader.Skip();
                     break;
                 case JsonToken.EndObject:
-                    if(m_NodeStack.Count > 0)
+                    // After a wrapper ends, the next object is the next entry of "children".
+                    if(m_NodeStack.Count > 0 && m_NodeStack.Pop() == -1)
                     {
-                        m_NodeStack.Pop();
+                        m_PropertyName = CHILD_ARRAY_KEY;
                     }
                     break;
                 case JsonToken.EndArray:
                 case JsonToken.EndConstructor:
                     break;
                 default:
-                    // A scalar value belongs to the most recently opened node, keyed by the last
-                    // property name. A scalar read before any node has been opened throws, because
-                    // the list is empty.
-                    m_NodeInputs[m_NodeInputs.Count - 1].properties.Add((m_PropertyName, reader.Value?.ToString()));
+                    // A scalar value belongs to the innermost open node, keyed by the last
+                    // property name. A scalar read outside any node throws.
+                    m_NodeInputs[PeekParent()].properties.Add((m_PropertyName, reader.Value?.ToString()));
                     break;
             }
         }

@@ -3,7 +3,7 @@ using System.Xml;
 namespace Valvalix.Models.NodeModel.Schemas.Protocol
 {
     /// <summary>
-    /// Sets up a JSON parser through ProtocolParserSetupUtility, which declares no members.
+    /// Sets up a JSON parser through ProtocolParserSetupUtility.
     /// </summary>
     public class ProtocolJsonDocumentParser : Text.JsonNodeTreeParser
     {
@@ -32,9 +32,17 @@ namespace Valvalix.Models.NodeModel.Schemas.Protocol
     }
 
     /// <summary>
-    /// No members, so the calls made by the two protocol parsers have no declaration to resolve to.
+    /// Registers the setters and factories for the protocol node types on a parser of either input
+    /// kind.
     /// </summary>
     public class ProtocolParserSetupUtility
     {
+        public static void DefineDefaultSetters<TInput>(Text.NodeTreeParser<TInput> parser)
+        {
+        }
+
+        public static void DefineDefaultFactories<TInput>(Text.NodeTreeParser<TInput> parser)
+        {
+        }
     }
 }

@@ -1,0 +1,71 @@
+using System.IO;
+using System.Linq;
+using Valvalix.HardwareAPI.Protocol;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Valvalix.Tests.Protocol
+{
+    public class ProtocolDefinitionTests
+    {
+        internal static ProtocolDefinition Generate()
+        {
+            var wakeup = new WakeupHeaderTypeProvider();
+            var discovery = new DiscoveryHeaderTypeProvider(wakeup);
+            var controller = new ControllerHeaderTypeProvider(discovery);
+            var tool = new ToolHeaderTypeProvider(discovery);
+            var parameters = new ControllerParameters
+            {
+                errorByte = false,
+                temperatureSensorLayout = TemperatureSensorLayout.PER_MOTOR,
+                motorCount = 3,
+                encoderCount = 3,
+                encoderElements = new[] { "ANGLE", "VELOCITY" },
+            };
+            var builder = new ProtocolDefinitionBuilder();
+            IProtocolDefinitionGenerator[] generators =
+            {
+                new FullHeaderTypeGenerator(new FullHeaderTypeProvider(controller, tool)),
+                new DiscoveryMessageTypeGenerator(wakeup),
+                new ControllerInfoMessageTypeGenerator(discovery),
+                new ToolInfoMessageTypeGenerator(discovery),
+                new ControllerMessageTypeGenerator(controller, parameters),
+                new ToolMessageTypeGenerator(tool),
+                new DiscoveryUsagePatternGenerator(discovery),
+                new ControllerUsagePatternGenerator(controller),
+                new ToolUsagePatternGenerator(tool),
+            };
+            foreach (var generator in generators)
+            {
+                generator.Generate(builder);
+            }
+            return builder.GetProtocolDefinition();
+        }
+
+        internal static string Describe(ProtocolDefinition definition) => string.Join("\n",
+            definition.headerTypes.Select(h => $"H {h.name} {h.code}")
+            .Concat(definition.hostMessageTypes.Concat(definition.deviceMessageTypes)
+                .Select(m => $"M {m.name} {m.headerType.name} {string.Join(",", m.fields.Select(f => f.name + ":" + f.type))}"))
+            .Concat(definition.usagePatterns.Select(u => $"U {u.hostMessageType?.name} {string.Join(",", u.deviceMessageTypes.Select(m => m.name))} {string.Join(",", u.tags)}"))
+            .OrderBy(line => line));
+
+        internal static ProtocolDefinition RoundTrip(ProtocolDefinition definition, IProtocolDefinitionWriter writer, IProtocolDefinitionReader reader)
+        {
+            var stream = new MemoryStream();
+            writer.Write(definition, stream);
+            return reader.Read(new MemoryStream(stream.ToArray()));
+        }
+
+        [Fact]
+        public void GeneratedDefinitionSurvivesXmlRoundTrip()
+        {
+            var definition = Generate();
+            Assert.Contains(definition.headerTypes, h => h.name == "DEVICE_ID" && h.code == 11);
+            Assert.Contains(definition.deviceMessageTypes, m => m.name == "TOOL_INFO");
+
+            var read = RoundTrip(definition, new XmlProtocolDefinitionWriter(), new XmlProtocolDefinitionReader());
+
+            Assert.Equal(Describe(definition), Describe(read));
+        }
+    }
+}
