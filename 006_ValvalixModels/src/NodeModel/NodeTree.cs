@@ -191,8 +191,8 @@ namespace Valvalix.Models.NodeModel
                         .GetConstructor(m_GenericListConstructorParamTypes)
                         .Invoke(m_GenericListConstructorArgs) as IList;
 
-                    // Binding List<>.Add to the interface type yields the Add of that closed list.
-                    genericTypes = (m_GenericListAddMethodInfo.MakeGenericMethod(interfaceType), list);
+                    // The Add of the closed list type, found by the name of List<>.Add.
+                    genericTypes = (list.GetType().GetMethod(m_GenericListAddMethodInfo.Name), list);
 
                     m_NodesByInterfaceType.Add(interfaceType, genericTypes);
                 }

@@ -67,5 +67,21 @@ namespace Valvalix.Tests.Protocol
 
             Assert.Equal(Describe(definition), Describe(read));
         }
+    
+        [Fact]
+        public void MessageTypeTreeNamesTheWholePathOfAClash()
+        {
+            var tags = new string[0];
+            var outer = new HeaderType("OUTER", 1, tags);
+            var inner = new HeaderType("INNER", 2, tags);
+            var leaf = new HeaderType("LEAF", 3, tags);
+            var outerGroup = new MessageTypeGroup(outer);
+            var message = new MessageType(outerGroup, "MESSAGE", inner, tags);
+            var clash = new MessageType(new MessageTypeGroup(new MessageTypeGroup(outerGroup.headerType), inner), "CLASH", leaf, tags);
+
+            var exception = Assert.ThrowsAny<System.Exception>(() => new MessageTypeTree(new[] { message, clash }));
+
+            Assert.Contains("OUTER/[INNER]", exception.Message);
+        }
     }
 }

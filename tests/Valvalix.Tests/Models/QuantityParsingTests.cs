@@ -1,0 +1,44 @@
+using System;
+using Valvalix.Models.Physical;
+using Valvalix.Models.Text;
+using Xunit;
+
+namespace Valvalix.Tests.Models
+{
+    public class QuantityParsingTests
+    {
+        static readonly LengthParser s_Length = new LengthParser(new LengthUnitParser(), LengthUnit.Meters);
+        static readonly AngleParser s_Angle = new AngleParser(new AngleUnitParser(), AngleUnit.Degrees);
+
+        static Length ParseLength(string text)
+        {
+            Assert.True(s_Length.TryParse(text), text);
+            return s_Length.output;
+        }
+
+        [Fact]
+        public void QuantitiesAreParsedAndConverted()
+        {
+            Assert.Equal(0.01905, ParseLength("3/4 in").meters, 6);
+            Assert.Equal(200, ParseLength("20 cm").As(LengthUnit.Millimeters), 6);
+            Assert.Equal(2, ParseLength("2").meters, 6);
+
+            Assert.True(s_Angle.TryParse("pi/2 rad"));
+            Assert.Equal(Math.PI / 2, s_Angle.output.radians, 6);
+            Assert.Equal(90, s_Angle.output.degrees, 6);
+
+            var length3 = new Length3Parser(s_Length, ',');
+            Assert.True(length3.TryParse("1 cm, 2 mm, 3/4 in"));
+            Assert.Equal(0.01, length3.output.x.meters, 6);
+            Assert.Equal(0.002, length3.output.y.meters, 6);
+            Assert.Equal(0.01905, length3.output.z.meters, 6);
+        }
+
+        [Fact]
+        public void ListsOutsideTheirCountAreRejected()
+        {
+            Assert.False(new Length3Parser(s_Length, ',').TryParse("1 cm, 2 mm, 3 m, 4 m"));
+            Assert.False(new Length3Parser(s_Length, ',').TryParse("1 cm"));
+        }
+    }
+}
