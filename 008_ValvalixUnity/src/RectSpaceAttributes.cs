@@ -48,6 +48,10 @@ namespace Valvalix.Unity
         /// </summary>
         IMGUI = 0,
         Canvas,
+        /// <summary>
+        /// Texture coordinates: y grows upward, as in Canvas space.
+        /// </summary>
+        UV,
     }
 
     public enum RenderLayerOverride

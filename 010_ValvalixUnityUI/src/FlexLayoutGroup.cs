@@ -403,7 +403,12 @@ namespace Valvalix.Unity.UI
 				// first.
 				if (groupSize[primaryAxis] + preferredForPrimary > totalSize[primaryAxis] - combinedPrimaryPadding)
 				{
-					// Create a new group
+					// Create a new group; its size drops the trailing spacing, as the last group's
+					// does below
+					if (currentRow.Count > 0)
+					{
+						groupSize[primaryAxis] -= m_Spacing;
+					}
 					m_Groups.Add(new Group(offset, groupSize, currentRow));
 					currentRow = new List<RectTransform>();
 

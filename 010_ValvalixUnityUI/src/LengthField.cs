@@ -11,12 +11,12 @@ namespace Valvalix.Unity.UI {
 	/// </summary>
 	public class LengthField : MonoBehaviour {
 		[SerializeField] private double m_Units = 1;
-		[SerializeField] private LengthUnit m_Unit = LengthUnit.CentiMeter;
+		[SerializeField] private LengthUnit m_Unit = LengthUnit.Centimeters;
 		[Space, SerializeField] private UnityEvent<double> m_OnSetLength = new UnityEvent<double>();
 		[Space, SerializeField] private UnityEvent<LengthUnit> m_OnSetUnit = new UnityEvent<LengthUnit>();
 		[Space, SerializeField] private UnityEvent<double, LengthUnit> m_OnSetProperties = new UnityEvent<double, LengthUnit>();
 
-		private static LengthParser s_Parser = new LengthParser(new LengthUnitParser(), LengthUnit.CentiMeter);
+		private static LengthParser s_Parser = new LengthParser(new LengthUnitParser(), LengthUnit.Centimeters);
 		/// <summary>
 		/// One flag is shared by every InvokeProtected call in this component.
 		/// </summary>
@@ -68,17 +68,17 @@ namespace Valvalix.Unity.UI {
 		public void Parse(string text) {
 			var success = s_Parser.TryParse(text, out var n, out var d, out var u, out var o);
 			// Text that yields no length changes nothing and raises no event.
-			if (success.lengthParsed) {
+			if (success.any) {
 				// A missing numerator or denominator counts as 1, so a parse with only a
 				// denominator of 4 gives 0.25.
-				d = success.denominatorParsed ? d : 1;
-				n = success.numeratorParsed ? (float)n : 1;
+				d = success.fraction ? d : 1;
+				n = success.units ? (float)n : 1;
 				m_Units = (float)(n / d);
 				m_OnSetLength.InvokeProtected(m_Units, ref m_IsInvoking);
 
 				// A unit is optional; without one the current unit stays, yet onSetProperties
 				// still fires.
-				if (success.unitParsed) {
+				if (success.unit) {
 					m_Unit = u;
 					m_OnSetUnit.InvokeProtected(m_Unit, ref m_IsInvoking);
 				}

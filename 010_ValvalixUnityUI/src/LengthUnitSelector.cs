@@ -12,11 +12,11 @@ namespace Valvalix.Unity.UI {
 	public class LengthUnitSelector : MonoBehaviour {
 		[SerializeField] private Dropdown m_Dropdown = default;
 		[SerializeField] private List<LengthUnit> m_Options = new List<LengthUnit>() {
-			LengthUnit.MicroMeter,
-			LengthUnit.MilliMeter,
-			LengthUnit.CentiMeter,
-			LengthUnit.Inch,
-			LengthUnit.Foot
+			LengthUnit.Micrometers,
+			LengthUnit.Millimeters,
+			LengthUnit.Centimeters,
+			LengthUnit.Inches,
+			LengthUnit.Feet
 		};
 
 		private List<string> m_OptionLabels = new List<string>();

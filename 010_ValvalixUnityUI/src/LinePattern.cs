@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Valvalix.Models.Geometry;
 using UnityEngine;
 
 namespace Valvalix.Unity.UI

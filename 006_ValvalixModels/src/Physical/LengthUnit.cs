@@ -41,6 +41,7 @@ namespace Valvalix.Models.Physical
 		Leagues,
 		Fathoms,
 		Cables,
-		NauticalMiles
+		NauticalMiles,
+		Micrometers
 	}
 }

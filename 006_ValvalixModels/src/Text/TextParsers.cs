@@ -293,6 +293,10 @@ namespace Valvalix.Models.Text
 		public LengthUnitParser()
 		{
 			// Metric
+			m_Lookup.Add("µm", LengthUnit.Micrometers);
+			m_Lookup.Add("um", LengthUnit.Micrometers);
+			m_Lookup.Add("micrometer", LengthUnit.Micrometers);
+			m_Lookup.Add("micrometers", LengthUnit.Micrometers);
 			m_Lookup.Add("mm", LengthUnit.Millimeters);
 			m_Lookup.Add("mms", LengthUnit.Millimeters);
 			m_Lookup.Add("milli", LengthUnit.Millimeters);

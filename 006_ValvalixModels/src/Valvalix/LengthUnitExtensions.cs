@@ -17,6 +17,8 @@ namespace Valvalix
         {
             switch (unit)
             {
+                case LengthUnit.Micrometers:
+                    return 0.000001 / denominator;
                 case LengthUnit.Millimeters:
                     return 0.001 / denominator;
                 case LengthUnit.Centimeters:
@@ -107,6 +109,8 @@ namespace Valvalix
                 // unknown values.
                 case LengthUnit.None:
                     return "-";
+                case LengthUnit.Micrometers:
+                    return "Micrometer";
                 case LengthUnit.Millimeters:
                     return "Millimeter";
                 case LengthUnit.Centimeters:
@@ -174,6 +178,8 @@ namespace Valvalix
             {
                 case LengthUnit.None:
                     return "-";
+                case LengthUnit.Micrometers:
+                    return "Micrometers";
                 case LengthUnit.Millimeters:
                     return "Millimeters";
                 case LengthUnit.Centimeters:
@@ -256,6 +262,8 @@ namespace Valvalix
             {
                 case LengthUnit.None:
                     return "-";
+                case LengthUnit.Micrometers:
+                    return "µm";
                 case LengthUnit.Millimeters:
                     return "mm";
                 case LengthUnit.Centimeters:
@@ -319,6 +327,8 @@ namespace Valvalix
             {
                 case LengthUnit.None:
                     return "-";
+                case LengthUnit.Micrometers:
+                    return "µm";
                 case LengthUnit.Millimeters:
                     return "mm";
                 case LengthUnit.Centimeters:

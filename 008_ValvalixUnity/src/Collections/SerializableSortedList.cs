@@ -15,11 +15,18 @@ namespace Valvalix.Unity.Collections
     {
         void ISerializationCallbackReceiver.OnAfterDeserialize()
         {
-            // do nothing
+            m_List.Clear();
+            for (int i = 0; i < Math.Min(m_SerializedKeys.Length, m_SerializedValues.Length); i++)
+            {
+                m_List[m_SerializedKeys[i]] = m_SerializedValues[i];
+            }
         }
         void ISerializationCallbackReceiver.OnBeforeSerialize()
         {
-            // do nothing
+            m_SerializedKeys = new TKey[m_List.Count];
+            m_SerializedValues = new TValue[m_List.Count];
+            m_List.Keys.CopyTo(m_SerializedKeys, 0);
+            m_List.Values.CopyTo(m_SerializedValues, 0);
         }
 
         protected SortedList<TKey, TValue> m_List = new SortedList<TKey, TValue>();

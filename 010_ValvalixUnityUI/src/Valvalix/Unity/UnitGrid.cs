@@ -36,7 +36,7 @@ namespace Valvalix.Unity
         public float size { get => m_Size; set { if (value != m_Size) { m_Size = value; SetDirty(); } } }
 
         [SerializeField]
-        private LengthUnit m_Unit = LengthUnit.Meter;
+        private LengthUnit m_Unit = LengthUnit.Meters;
         public LengthUnit unit { get => m_Unit; set { if (value != m_Unit) { m_Unit = value; SetDirty(); } } }
 
         [SerializeField]
@@ -133,7 +133,7 @@ namespace Valvalix.Unity
 
             if (m_Renderer.sharedMaterial == null) return;
 
-            var length = (float)m_Unit.GetLengthInMeters(size: m_Size);
+            var length = (float)m_Unit.GetLengthInMeters(denominator: 1, units: m_Size);
 
             // The material is shared, so every renderer using it sees this value.
             m_Renderer.sharedMaterial.SetFloat(m_PropertyName, length);
