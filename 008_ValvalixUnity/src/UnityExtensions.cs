@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Valvalix.Unity
 {
@@ -106,6 +107,28 @@ namespace Valvalix.Unity
         {
             unityEvent.RemoveListener(call);
             unityEvent.AddListener(call);
+        }
+    }
+
+    public static class GraphicExtensions
+    {
+        /// <summary>
+        /// Sets the text of a Text or a TMP_Text; any other graphic throws, as TextComponent does.
+        /// </summary>
+        public static void SetText(this Graphic graphic, string text)
+        {
+            if (graphic is Text uiText)
+            {
+                uiText.text = text;
+            }
+            else if (graphic is TMPro.TMP_Text tmpText)
+            {
+                tmpText.text = text;
+            }
+            else
+            {
+                throw new System.NullReferenceException();
+            }
         }
     }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Valvalix.Models.NodeModel;
 using Valvalix.Models.Physical;
 using UnityEngine;
+using Quaternion = UnityEngine.Quaternion;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 

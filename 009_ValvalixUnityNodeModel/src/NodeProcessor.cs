@@ -17,5 +17,18 @@ namespace Valvalix.Unity.NodeModel
 	{
 		protected abstract void ProcessNode(INode node);
 		public void ProcessNode<TNode>(TNode node) where TNode : Node, INode => ProcessNode((INode)node);
+
+		/// <summary>
+		/// Processes the node when it is an INode; any other node is left alone.
+		/// </summary>
+		public override bool TryProcessNode(Node node)
+		{
+			if (node is INode typedNode)
+			{
+				ProcessNode(typedNode);
+				return true;
+			}
+			return false;
+		}
 	}
 }

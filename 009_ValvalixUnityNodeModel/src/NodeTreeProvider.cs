@@ -1,5 +1,4 @@
 using Valvalix.Models;
-using Valvalix.Models.Extensions.IEnumerableExtensions;
 using Valvalix.Models.NodeModel;
 using Valvalix.Models.NodeModel.Text;
 using System;

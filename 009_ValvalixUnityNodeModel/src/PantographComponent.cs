@@ -254,7 +254,7 @@ namespace Valvalix.Unity.NodeModel
 
         private void OnDrawGizmosSelected()
         {
-            m_GizmoDrawer.DrawGizmos(transform, m_Solver, m_Solution);
+            m_GizmoDrawer.DrawGizmos(transform, m_Solver, m_Solution, LengthUnit.Meters, AngleUnit.Degrees);
         }
     }
 }

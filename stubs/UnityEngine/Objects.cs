@@ -68,6 +68,7 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject
         {
             var instance = (T)Activator.CreateInstance(typeof(T), true);
+            Cloner.InitializeSerializedFields(instance);
             Scene.s_Assets.Add(instance);
             instance.Load();
             return instance;
@@ -162,6 +163,7 @@ namespace UnityEngine
                 return transform.ReplaceWithRectTransform();
             }
             var component = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitializeSerializedFields(component);
             component.m_GameObject = this;
             m_Components.Add(component);
             if (activeInHierarchy)

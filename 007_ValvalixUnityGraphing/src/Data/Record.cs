@@ -260,7 +260,7 @@ namespace Valvalix.Unity.Graphing.Data {
         /// </summary>
         public void TrimTo(DateTime time)
         {
-            while (m_Samples.count > 0 && m_Samples.Peek().time < time) { m_Samples.Pop(); }
+            while (m_Samples.count > 0 && m_Samples[0].time < time) { m_Samples.Pop(); }
         }
 
         public Sample<T> Last()

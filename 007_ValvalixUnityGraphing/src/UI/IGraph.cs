@@ -23,6 +23,7 @@ namespace Valvalix.Unity.Graphing.UI
         Grow,
         Auto,
         Fixed,
+        Default = Auto,
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 #nullable disable
 
 using System.Collections.Generic;
-using Valvalix.Unity.Internal;
 using Valvalix.Unity.UI;
 using UnityEngine;
 

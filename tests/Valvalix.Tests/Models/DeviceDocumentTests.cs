@@ -8,7 +8,7 @@ namespace Valvalix.Tests.Models
 {
     public class DeviceDocumentTests
     {
-        const string k_Xml = @"<Device>
+        internal const string k_Xml = @"<Device>
   <Name>Arm</Name>
   <Frames>
     <Frame symbol=""base"" d=""10 cm"" r=""0"" theta=""$a0"" alpha=""90"">
@@ -18,7 +18,7 @@ namespace Valvalix.Tests.Models
   </Frames>
 </Device>";
 
-        const string k_Json = @"{ ""Device"": {
+        internal const string k_Json = @"{ ""Device"": {
   ""children"": [
     { ""Name"": { ""value"": ""Arm"" } },
     { ""Frames"": { ""children"": [

@@ -1,0 +1,12 @@
+namespace Valvalix.Models
+{
+    /// <summary>
+    /// How severe a logged message is.
+    /// </summary>
+    public enum LogLevel
+    {
+        Log,
+        Warning,
+        Error,
+    }
+}
