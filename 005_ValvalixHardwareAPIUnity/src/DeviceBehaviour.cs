@@ -73,6 +73,27 @@ namespace Valvalix.HardwareAPI.Unity
 			{
 				m_PersistentRate = defaultRate;
 			}
+
+			if (m_CancellationTokenSource == null)
+			{
+				m_CancellationTokenSource = new CancellationTokenSource();
+				m_CancellationToken = m_CancellationTokenSource.Token;
+			}
+
+			// The device at the serialized address is opened at the serialized rate, and released
+			// when the behaviour's token is cancelled, as it is on destroy.
+			if (device == null && !string.IsNullOrEmpty(m_AddressFingerprint))
+			{
+				OpenDevice(m_AddressFingerprint, m_PersistentRate);
+				m_CancellationToken.Register(() => device?.Dispose());
+			}
+		}
+
+		protected abstract void OpenDevice(string address, float rate);
+
+		protected virtual void OnDestroy()
+		{
+			m_CancellationTokenSource?.Cancel();
 		}
 
         public Device.Status status => m_Device?.status ?? Device.Status.Offline;
@@ -255,6 +276,11 @@ namespace Valvalix.HardwareAPI.Unity
 		}
 
 		public override Type deviceType => typeof(TDevice);
+
+		protected override void OpenDevice(string address, float rate)
+		{
+			device = (TDevice)Activator.CreateInstance(typeof(TDevice), address, (double)rate);
+		}
 
         public DeviceInfo? deviceInfo => m_Device?.deviceInfo;
 

@@ -71,7 +71,7 @@ namespace Valvalix.HardwareAPI.Unity
 		{
 			this.ThrowIfNotReady();
 			
-			this.Wait(device.CalibrateOrientationAsync(), callback);
+			StartCoroutine(this.Wait(device.CalibrateOrientationAsync(), callback));
 		}
 	}
 }

@@ -365,7 +365,7 @@ namespace Valvalix.HardwareAPI.Unity
 		{
 			ThrowIfNotReady();
 
-			Wait(device.CalibrateOrientationAsync(), callback);
+			StartCoroutine(Wait(device.CalibrateOrientationAsync(), callback));
 		}
 	}
 }

@@ -69,8 +69,12 @@ class Inverse3
 
     readonly ushort m_Id;
     readonly byte m_Model, m_Hardware;
-    readonly double[] m_Angles = { 0, 0.6, -1.2 }, m_Velocities = new double[3], m_Torques = new double[3];
-    double[] m_JointTarget, m_CursorTarget;
+    // Each command lasts a little while unless sent again, as a device's safety watchdog does.
+    const double k_CommandLifetime = 0.05;
+
+    readonly double[] m_Angles = { 0, 0.6, -1.2 }, m_Velocities = new double[3];
+    double[] m_Torques = new double[3], m_Force = new double[3], m_Applied = new double[3], m_JointTarget, m_CursorTarget;
+    double m_TorquesTime, m_ForceTime, m_JointTargetTime, m_CursorTargetTime;
     double m_Time = Program.Seconds, m_Heat;
     bool m_GravityCompensation = true, m_TorqueScaling = true;
     float m_GravityScale = 1f;
@@ -117,17 +121,22 @@ class Inverse3
         for (; m_Time < now; m_Time += 0.001)
         {
             var hand = new[] { 0.4 * Math.Sin(m_Time * 0.7), 0.6 + 0.3 * Math.Sin(m_Time * 0.9), -1.2 + 0.3 * Math.Cos(m_Time * 1.1) };
-            var push = m_CursorTarget != null
-                ? TorquesOfForce(new[] { 0, 1, 2 }.Select(i => k_Target * (m_CursorTarget[i] - Forward(m_Angles)[i])).ToArray())
-                : new double[3];
+            bool Live(double time) => m_Time - time < k_CommandLifetime;
+            var cursor = Forward(m_Angles);
+            var force = new[] { 0, 1, 2 }.Select(i =>
+                (Live(m_ForceTime) ? m_Force[i] : 0) +
+                (m_CursorTarget != null && Live(m_CursorTargetTime) ? k_Target * (m_CursorTarget[i] - cursor[i]) : 0)).ToArray();
+            var push = TorquesOfForce(force);
             for (int i = 0; i < 3; ++i)
             {
-                double target = m_JointTarget != null ? k_Target * (m_JointTarget[i] - m_Angles[i]) : 0;
-                double acceleration = (k_Hand * (hand[i] - m_Angles[i]) - k_Damping * m_Velocities[i] + m_Torques[i] + push[i] + target) / k_Inertia;
+                double target = m_JointTarget != null && Live(m_JointTargetTime) ? k_Target * (m_JointTarget[i] - m_Angles[i]) : 0;
+                double torque = Live(m_TorquesTime) ? m_Torques[i] : 0;
+                m_Applied[i] = torque + push[i] + target;
+                double acceleration = (k_Hand * (hand[i] - m_Angles[i]) - k_Damping * m_Velocities[i] + m_Applied[i]) / k_Inertia;
                 m_Velocities[i] += acceleration * 0.001;
                 m_Angles[i] += m_Velocities[i] * 0.001;
             }
-            m_Heat += (Math.Abs(m_Torques[0]) + Math.Abs(m_Torques[1]) + Math.Abs(m_Torques[2]) - m_Heat) * 0.0001;
+            m_Heat += (Math.Abs(m_Applied[0]) + Math.Abs(m_Applied[1]) + Math.Abs(m_Applied[2]) - m_Heat) * 0.0001;
         }
     }
 
@@ -187,31 +196,29 @@ class Inverse3
                 Program.Send(w => { w.Write((byte)0xAA); w.Write((float)(31 + 2 * Math.Sin(m_Time * 0.05) + m_Heat)); });
                 break;
             case 0xAB:
-                Program.Send(w => { w.Write((byte)0xAB); Floats(w, 0.1 + 0.4 * m_Torques[0], 0.1 + 0.4 * m_Torques[1], 0.1 + 0.4 * m_Torques[2]); });
+                Program.Send(w => { w.Write((byte)0xAB); Floats(w, 0.1 + 0.4 * Math.Abs(m_Applied[0]), 0.1 + 0.4 * Math.Abs(m_Applied[1]), 0.1 + 0.4 * Math.Abs(m_Applied[2])); });
                 break;
             case 0xAC:
                 Program.Send(w => { w.Write((byte)0xAC); w.Write((byte)1); });
                 break;
             case 0x1A:
-                ReadFloats().CopyTo(m_Torques, 0);
-                m_JointTarget = m_CursorTarget = null;
+                m_Torques = ReadFloats();
+                m_TorquesTime = m_Time;
                 JointStates();
                 break;
             case 0x1C:
                 m_JointTarget = ReadFloats();
-                m_CursorTarget = null;
-                Array.Clear(m_Torques);
+                m_JointTargetTime = m_Time;
                 JointStates();
                 break;
             case 0x2A:
-                TorquesOfForce(ReadFloats()).CopyTo(m_Torques, 0);
-                m_JointTarget = m_CursorTarget = null;
+                m_Force = ReadFloats();
+                m_ForceTime = m_Time;
                 CursorState();
                 break;
             case 0x2C:
                 m_CursorTarget = ReadFloats();
-                m_JointTarget = null;
-                Array.Clear(m_Torques);
+                m_CursorTargetTime = m_Time;
                 CursorState();
                 break;
         }
@@ -249,13 +256,16 @@ class Inverse3
 
 /// <summary>
 /// The wireless-handle dongle: sends the handle's status about 60 times a second and answers its
-/// requests. The handle is docked now and then (its hall sensor reads high while attached).
+/// requests. The handle is attached for 20 seconds of every 30 from the start (its hall sensor
+/// reads 1 while attached, else 0).
 /// </summary>
 class Handle
 {
     readonly ushort m_Id;
     byte[] m_UserData = { 0 };
     readonly object m_Mutex = new object();
+
+    readonly double m_Start = Program.Seconds;
 
     public Handle(ushort id) => m_Id = id;
 
@@ -293,12 +303,12 @@ class Handle
         {
             double t = Program.Seconds;
             var o = Program.Orientation(t, 1.3);
-            bool attached = Math.Sin(t * 0.2) > -0.5;
+            bool attached = (t - m_Start) % 30 < 20;
             byte[] userData;
             lock (m_Mutex) userData = m_UserData;
             Program.Send(w =>
             {
-                w.Write((byte)0xDA); w.Write(m_Id); w.Write((byte)0); w.Write((byte)(attached ? 200 : 20));
+                w.Write((byte)0xDA); w.Write(m_Id); w.Write((byte)0); w.Write((byte)(attached ? 1 : 0));
                 w.Write(o.x); w.Write(o.y); w.Write(o.z); w.Write(o.w);
                 w.Write((byte)userData.Length); w.Write(userData);
             });

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using Valvalix.HardwareAPI.Protocol;
 using Xunit;
-using Assert = Xunit.Assert;
 
 namespace Valvalix.Tests.Protocol
 {

@@ -6,7 +6,6 @@ using Valvalix.HardwareAPI.Protocol;
 using Valvalix.HardwareAPI.Runtime;
 using Valvalix.HardwareAPI.Runtime.Generated;
 using Xunit;
-using Assert = Xunit.Assert;
 
 namespace Valvalix.Tests.Runtime
 {

@@ -1,0 +1,49 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace Valvalix.Tests.Devices
+{
+    /// <summary>
+    /// A serial port with the device simulator on it: socat makes a pseudo-terminal, links it at
+    /// <see cref="address"/> and runs the simulator as the device on its other side.
+    /// </summary>
+    sealed class SimulatedPort : IDisposable
+    {
+        readonly Process m_Socat;
+
+        public string address { get; }
+
+        public SimulatedPort(string mode, int id = 1000)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "valvalix-tests");
+            Directory.CreateDirectory(folder);
+            address = Path.Combine(folder, $"tty{mode}{Guid.NewGuid():N}");
+            var simulator = Path.Combine(AppContext.BaseDirectory, "DeviceSimulator.dll");
+            m_Socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={address},raw,echo=0 \"EXEC:dotnet {simulator} {mode} {id}\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true,
+            });
+            var clock = Stopwatch.StartNew();
+            while (!File.Exists(address))
+            {
+                if (clock.Elapsed > TimeSpan.FromSeconds(10)) throw new TimeoutException("socat made no port: " + m_Socat.StandardError.ReadToEnd());
+                Thread.Sleep(20);
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                m_Socat.Kill(true);
+                m_Socat.WaitForExit(2000);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+    }
+}
