@@ -80,7 +80,7 @@ namespace Valvalix.DeviceDashboard
                 // finish.
                 Task task = new Task(() => action(cancellation.token), cancellation.token);
                 m_Tasks[task] = cancellation;
-                task.ContinueWith(_ =>
+                task.ContinueWith(completed =>
                 {
                     Application.quitting -= handleQuitting;
                     m_Tasks.TryRemove(task, out _);

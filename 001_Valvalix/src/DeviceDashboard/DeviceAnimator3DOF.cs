@@ -29,9 +29,10 @@ namespace Valvalix.DeviceDashboard
         /// </summary>
         void LateUpdate()
         {
-            if(dataProvider.TryGetValue(Angle.JOINT_1, out float joint1Angle) &&
-               dataProvider.TryGetValue(Angle.JOINT_2, out float joint2Angle) &&
-               dataProvider.TryGetValue(Angle.END_EFFECTOR, out float endEffectorAngle))
+            // The provider's angle channels: 0 is joint 1, 1 is joint 2, 2 is the end effector.
+            if(dataProvider.TryGetValue<Angle, float>(0, out float joint1Angle) &&
+               dataProvider.TryGetValue<Angle, float>(1, out float joint2Angle) &&
+               dataProvider.TryGetValue<Angle, float>(2, out float endEffectorAngle))
             {
                 mapper.mappings[0].value = joint1Angle;
                 mapper.mappings[1].value = joint2Angle;

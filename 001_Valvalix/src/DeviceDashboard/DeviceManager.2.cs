@@ -34,7 +34,7 @@ namespace Valvalix.DeviceDashboard
                 else
                 {
                     var portInfo = serialPortProvider.Query(address);
-                    if (portInfo.info.HasValue && portInfo.info.Value.type == deviceType)
+                    if (portInfo.info.HasValue && portInfo.info.Value.deviceType == deviceType)
                     {
                         device = CreateDevice(address);
                         // If CreateDevice returns null, null is still stored, so later accepts

@@ -3,6 +3,7 @@ using Valvalix.Models.Physical;
 using Valvalix.Unity;
 using Valvalix.Unity.NodeModel;
 using UnityEngine;
+using Quaternion = UnityEngine.Quaternion;
 
 namespace Valvalix.DeviceDashboard
 {

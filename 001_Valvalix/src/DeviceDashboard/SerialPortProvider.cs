@@ -85,7 +85,7 @@ namespace Valvalix.DeviceDashboard
         /// Awaiting wins over any stored result, because a probe in progress will overwrite it. A
         /// listed port with no task and no exception is Rejected unless it was accepted.
         /// </summary>
-        public (SerialPortStatus, (DeviceType, DeviceInfoResponse?, HandleInfoResponse?, string)?) Query(string portName)
+        public (SerialPortStatus status, (DeviceType deviceType, DeviceInfoResponse? info, HandleInfoResponse? handle, string name)? info) Query(string portName)
         {
             lock (m_Mutex)
             {
@@ -257,7 +257,7 @@ namespace Valvalix.DeviceDashboard
                     {
                         switch (responseInfo.responseHeaderCode)
                         {
-                            case HeaderCode.INFO_RESP:
+                            case HeaderCode.DEVICE_ID:
 
                                 // The name slot starts null and is filled below from the cache or
                                 // the remote lookup; if both fail it stays null.
@@ -318,7 +318,7 @@ namespace Valvalix.DeviceDashboard
 
                                 break;
 
-                            case HeaderCode.TOOL_CODE:
+                            case HeaderCode.HANDLE_ID:
 
                                 m_Info[portName] = (
                                     DeviceType.Tool,

@@ -159,7 +159,7 @@ namespace Valvalix.DeviceDashboard
         /// </summary>
         public void SetUserData(byte[] userData)
         {
-            m_SendQueue.Enqueue((HeaderCode.HandleState, new HandleStateMessage()
+            m_SendQueue.Enqueue((HeaderCode.HANDLE_STATE, new HandleStateMessage()
             {
                 deviceId = m_DeviceID,
                 userData = userData,
@@ -237,7 +237,7 @@ namespace Valvalix.DeviceDashboard
                                     }
                                     while (m_SendQueue.TryDequeue(out var message))
                                     {
-                                        if(message.Item1 == HeaderCode.HandleState)
+                                        if(message.Item1 == HeaderCode.HANDLE_STATE)
                                         {
                                             mb.SendHandleStateMessage((HandleStateMessage)message.Item2);
                                         }

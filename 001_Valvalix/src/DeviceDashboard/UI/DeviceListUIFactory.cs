@@ -1,4 +1,3 @@
-using Valvalix.DeviceDashboard.Models;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

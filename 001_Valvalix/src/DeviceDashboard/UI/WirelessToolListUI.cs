@@ -1,4 +1,3 @@
-using Valvalix.DeviceDashboard.Models;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
