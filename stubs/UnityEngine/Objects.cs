@@ -250,6 +250,13 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.FindInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.FindInChildren<T>(includeInactive).ToArray();
         public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
+
+        internal List<T> GetComponentsInParents<T>()
+        {
+            var found = new List<T>();
+            for (var t = transform; t != null; t = t.m_Parent) found.AddRange(t.gameObject.GetComponents<T>());
+            return found;
+        }
     }
 
     public class Behaviour : Component

@@ -128,22 +128,40 @@ namespace UnityEngine.StandIn
             }
         }
 
-        /// <summary>The text of every active Text and TMP_Text, in hierarchy order.</summary>
+        static readonly System.Text.RegularExpressions.Regex s_Tags = new System.Text.RegularExpressions.Regex("<[^>]+>");
+
+        /// <summary>
+        /// The window's mode, then the text of every active Text and TMP_Text in hierarchy order, as
+        /// drawn: rich-text tags are dropped, text under a fully faded canvas group is not seen, and
+        /// text under a canvas group that is not interactable is greyed.
+        /// </summary>
         public static string ScreenText()
         {
-            var lines = Scene.AllGameObjects()
-                .Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.m_Components)
-                .Select(c => c is Text text && text.enabled ? text.text : c is TMPro.TMP_Text tmp && tmp.enabled ? tmp.text : null)
-                .Where(t => !string.IsNullOrWhiteSpace(t));
+            var lines = new List<string> { $"[{Application.productName}: {(Screen.fullScreen ? "full screen" : "window")} {Screen.width}x{Screen.height}]" };
+            foreach (var component in Scene.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components))
+            {
+                var text = component is Text uiText && uiText.enabled ? uiText.text : component is TMPro.TMP_Text tmp && tmp.enabled ? tmp.text : null;
+                if (string.IsNullOrWhiteSpace(text)) continue;
+                var groups = component.GetComponentsInParents<CanvasGroup>();
+                if (groups.Any(g => g.alpha <= 0)) continue;
+                var greyed = groups.Any(g => !g.interactable);
+                lines.Add((greyed ? "(greyed) " : "") + s_Tags.Replace(text, ""));
+            }
             return string.Join(Environment.NewLine, lines);
         }
 
+        static double s_LastPrint;
+
+        /// <summary>How often the screen may be printed again, in seconds.</summary>
+        public static double printInterval { get; set; } = 0.5;
+
         static void PrintScreenIfChanged()
         {
+            if (now - s_LastPrint < printInterval) return;
             var screen = ScreenText();
             if (screen == s_LastScreen) return;
             s_LastScreen = screen;
+            s_LastPrint = now;
             Console.WriteLine("----------------------------------------");
             Console.WriteLine(screen);
         }

@@ -25,7 +25,7 @@ namespace Valvalix.DeviceDashboard
                     // Cloned under the prefab's parent. The prefab itself stays inactive, so the
                     // clone is activated below.
                     GameObject deviceGameObject = Instantiate(devicePrefab, devicePrefab.transform.parent, false);
-                    HapticThread hapticThread = deviceGameObject.GetComponentInChildren<HapticThread>();
+                    HapticThread hapticThread = deviceGameObject.GetComponentInChildren<HapticThread>(true);
                     if (hapticThread is null)
                     {
                         hapticThread = deviceGameObject.AddComponent<HapticThread>();

@@ -286,7 +286,13 @@ namespace Valvalix.DeviceDashboard
                                     // Blocks this background task, with m_Mutex held, until the
                                     // lookup ends, so Query and Update wait that long. A failed
                                     // lookup leaves the name null and caches nothing.
-                                    getDeviceNameTask.Wait();
+                                    try
+                                    {
+                                        getDeviceNameTask.Wait();
+                                    }
+                                    catch (AggregateException)
+                                    {
+                                    }
                                     if (getDeviceNameTask.IsCompletedSuccessfully)
                                     {
                                         deviceName = getDeviceNameTask.Result;
@@ -438,13 +444,6 @@ namespace Valvalix.DeviceDashboard
                     }
                 }
 
-                foreach (var removal in m_Removals)
-                {
-                    m_Listed.Remove(removal);
-                }
-
-                m_Removals.Clear();
-
                 foreach (var portName in portNames)
                 {
                     m_Known.Add(portName);
@@ -457,11 +456,19 @@ namespace Valvalix.DeviceDashboard
                     }
                 }
 
+                // Delist listeners still find the port listed, with its info.
                 while (m_DelistedQueue.Count > 0)
                 {
                     var portName = m_DelistedQueue.Dequeue();
                     m_OnDelist.Invoke(portName);
                 }
+
+                foreach (var removal in m_Removals)
+                {
+                    m_Listed.Remove(removal);
+                }
+
+                m_Removals.Clear();
 
                 while (m_AcceptedQueue.Count > 0)
                 {

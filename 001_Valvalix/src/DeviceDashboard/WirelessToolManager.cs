@@ -22,7 +22,7 @@ namespace Valvalix.DeviceDashboard
                     // Clones the prefab under the prefab's own parent; activating it only after
                     // Bind has set the port and ID.
                     var go = Instantiate(devicePrefab, devicePrefab.transform.parent, false);
-                    var device = go.GetComponentInChildren<WirelessTool>() ??
+                    var device = go.GetComponentInChildren<WirelessTool>(true) ??
                               go.AddComponent<WirelessTool>();
                     device.Bind(address, info.handle.Value.deviceId);
                     go.SetActive(true);

@@ -19,7 +19,20 @@ namespace Valvalix.IO.Ports
             m_Port = new System.IO.Ports.SerialPort(portName);
         }
 
-        public void Open() => m_Port.Open();
+        /// <summary>
+        /// Opens the port; a port that cannot be opened throws an IOException.
+        /// </summary>
+        public void Open()
+        {
+            try
+            {
+                m_Port.Open();
+            }
+            catch (UnauthorizedAccessException e)
+            {
+                throw new IOException(e.Message, e);
+            }
+        }
 
         public void DiscardInBuffer() => m_Port.DiscardInBuffer();
 

@@ -47,10 +47,11 @@ namespace Valvalix.DeviceDashboard.UI
             data.Clear();
 
             foreach (var instance in m_ControlButtonInstances) {
-                instance.gameObject.SetActive(false);
+                // Components are only found in children while the instance is active.
                 instance.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                 var textComponent = instance.GetTextComponentInChildren();
                 textComponent.text = string.Empty;
+                instance.gameObject.SetActive(false);
             }
 
             layoutGroup.padding.top = 10;

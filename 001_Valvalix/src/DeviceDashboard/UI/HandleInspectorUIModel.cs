@@ -24,8 +24,8 @@ namespace Valvalix.DeviceDashboard.UI
             GetInfoProperties()
         {
             var result = serialPortProvider.Query(address);
-            var (_, info, _, _) = result.info.Value;
-            var device = info.Value;
+            var (_, _, handle, _) = result.info.Value;
+            var device = handle.Value;
 
             yield return ("Device ID", "The device's abbreviated 16-bit "
                 + "identifier.", $"{device.deviceId}");

@@ -57,6 +57,8 @@ namespace Valvalix.DeviceDashboard.UI
                 m_Instances.Add (instance);
             }
 
+            // Components are only found in children while the row is active.
+            instance.SetActive (true);
             var ui = instance.GetComponentInChildren<LabeledValueUI> ();
             ui.labelText.text = label;
             ui.valueText.text = value;
@@ -70,7 +72,6 @@ namespace Valvalix.DeviceDashboard.UI
                 component.text = tooltip;
             }
 
-            instance.SetActive (true);
             ++m_Index;
             placeholder.SetActive (false);
         }
@@ -207,11 +208,12 @@ namespace Valvalix.DeviceDashboard.UI
         {
             foreach (var go in m_Instances)
             {
-                go.SetActive (false);
-
+                // Components are only found in children while the row is active.
                 var ui = go.GetComponentInChildren<LabeledValueUI> ();
                 ui.labelText.text = "Label";
                 ui.valueText.text = "Value";
+
+                go.SetActive (false);
             }
 
             m_Index = 0;

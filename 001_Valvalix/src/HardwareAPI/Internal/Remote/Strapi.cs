@@ -9,7 +9,8 @@ namespace Valvalix.HardwareAPI.Internal.Remote
   public static class Strapi
   {
     private static readonly HttpClient s_HttpClient;
-    private const string HOST = "https://cms.example";
+    // The content server; the environment variable VALVALIX_DEVICE_NAME_HOST points it elsewhere.
+    private static readonly string HOST = Environment.GetEnvironmentVariable("VALVALIX_DEVICE_NAME_HOST") ?? "https://cms.example";
 
       static Strapi()
       {
