@@ -98,5 +98,10 @@ namespace Valvalix.Unity.NodeModel
 			m_TypedNode = node;
 			base.SetNode(node);
 		}
+
+		/// <summary>
+		/// A node set through the base type is stored as the typed node too.
+		/// </summary>
+		public override void SetNode(Node node) => SetNode((TNode)node);
 	}
 }

@@ -159,6 +159,7 @@ namespace Valvalix.Unity.NodeModel
             pass2.Add(new SymbolNodePostProcessor());
             pass2.Add(new NameNodeParentGameObjectPostProcessor());
             pass2.Add(new VersionNodeParentGameObjectPostProcessor());
+            pass2.Add(new FrameNodePostProcessor());
 
             m_NodeProcessorPasses.Add(pass2);
         }

@@ -154,7 +154,7 @@ namespace Valvalix.Unity.NodeModel
                 if (armNode.lengths.Count > i)
                 {
                     // A length that fails to resolve becomes a zero length.
-                    m_Lengths[armIndex, i] = expressionResolutionContext.Resolve(armNode.lengths[i], fallback: default(Length));
+                    m_Lengths[armIndex, i] = expressionResolutionContext.Resolve(armNode.lengths[i], fallback: Length.Zero());
                 }
                 else
                 {
@@ -206,7 +206,7 @@ namespace Valvalix.Unity.NodeModel
 
         protected override void ResolveAll()
         {
-            m_Distance = expressionResolutionContext.Resolve(node.distance, fallback: default(Length));
+            m_Distance = expressionResolutionContext.Resolve(node.distance, fallback: Length.Zero());
             s_Roles.Clear();
             s_Roles.Add(1);
             s_Roles.Add(2);

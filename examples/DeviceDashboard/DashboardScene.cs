@@ -79,6 +79,51 @@ namespace Valvalix.Examples.DeviceDashboard
             scene.dataProvider = Object("HapticThreadDataProvider", root).AddComponent<HapticThreadDataProvider>();
             Set(scene.dataProvider, "m_Visualizer", scene.visualizer);
             scene.dataProvider.deviceRig = deviceRig;
+
+            // Templates are active objects under an inactive holder, as prefab assets are.
+            var templates = Object("Templates", root, false);
+            scene.visualizer.framePrefab = BuildFrameTemplate(templates.transform);
+
+            var document = Object("DeviceDocument", root).AddComponent<DeviceXmlNodeTreeProvider>();
+            Set(document, "m_XmlAsset", new TextAsset(System.IO.File.ReadAllText(deviceDocumentPath)));
+            document.onNodeTreeAvailable.AddListener(scene.visualizer.Visualize);
+        }
+
+        /// <summary>The Inverse3's device document, shipped beside the program.</summary>
+        public static string deviceDocumentPath => System.IO.Path.Combine(System.AppContext.BaseDirectory, "Inverse3.xml");
+
+        /// <summary>
+        /// A frame: its graphics (joint, axes, plane) under a graphics root, the intermediary joint,
+        /// and the link lines to its parent. Meshes are blank.
+        /// </summary>
+        static GameObject BuildFrameTemplate(Transform parent)
+        {
+            var frame = Object("Frame", parent);
+            var graphics = Object("Graphics", frame.transform);
+            GameObject Part(string name, Transform under)
+            {
+                var part = Object(name, under);
+                part.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+                part.AddComponent<MeshRenderer>();
+                return part;
+            }
+            LinkLine Link(string name)
+            {
+                var link = Object(name, frame.transform).AddComponent<LinkLine>();
+                var cylinder = Part("Cylinder", link.transform);
+                Set(link, "m_Cylinder", cylinder.transform);
+                Set(link, "m_CylinderRenderer", cylinder.GetComponent<MeshRenderer>());
+                return link;
+            }
+            var component = frame.AddComponent<FrameComponent>();
+            Set(component, "m_GraphicsRoot", graphics.transform);
+            Set(component, "m_PrimaryJointGameObject", Part("Joint", graphics.transform));
+            Set(component, "m_Axes", new List<GameObject> { Part("X", graphics.transform), Part("Y", graphics.transform), Part("Z", graphics.transform) });
+            Set(component, "m_Planes", new List<GameObject> { Part("Plane", graphics.transform) });
+            Set(component, "m_IntermediaryJointGameObject", Part("IntermediaryJoint", frame.transform));
+            Set(component, "m_DLinkLine", Link("DLink"));
+            Set(component, "m_RLinkLine", Link("RLink"));
+            return frame;
         }
 
         static void BuildCanvas(DashboardScene scene, Transform root)
@@ -186,7 +231,7 @@ namespace Valvalix.Examples.DeviceDashboard
             var inspector = panel.gameObject.AddComponent<DeviceInspectorUI>();
             inspector.serialPortProvider = scene.serialPortProvider;
             inspector.canvasGroup = panel.gameObject.AddComponent<CanvasGroup>();
-            inspector.layoutGroup = panel.gameObject.AddComponent<StripLayoutGroup>();
+            inspector.layoutGroup = panel.gameObject.AddComponent<VerticalSplitLayoutGroup>();
             inspector.placeholder = Text("Placeholder", panel, "Select a device to inspect it.").gameObject;
 
             var toolbar = Rect("Rate", panel);

@@ -25,6 +25,11 @@ socat PTY,link=/dev/ttyACM1,raw,echo=0 EXEC:"$simulator handle 77" 2>/dev/null &
 socat PTY,link=/dev/ttyACM2,raw,echo=0 EXEC:"$simulator unsupported 500" 2>/dev/null & pids+=($!)
 # A port that is listed but cannot be opened.
 ln -sf /nonexistent/valvalix-port /dev/ttyUSB0
+# The simulators are up once their ports are linked and a moment has passed for them to start.
+for link in /dev/ttyACM0 /dev/ttyACM1 /dev/ttyACM2; do
+    for _ in $(seq 100); do [ -e "$link" ] && break; sleep 0.1; done
+done
+sleep 2
 
 dotnet stubs/DeviceNameServer/bin/Debug/net10.0/DeviceNameServer.dll http://localhost:1337/ 2>/dev/null & pids+=($!)
 export VALVALIX_DEVICE_NAME_HOST=http://localhost:1337/api

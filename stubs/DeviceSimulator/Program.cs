@@ -18,6 +18,8 @@ static class Program
     {
         var mode = args.Length > 0 ? args[0] : "inverse3";
         var id = (ushort)(args.Length > 1 ? int.Parse(args[1]) : 1024 + Environment.ProcessId % 1000);
+        // Tells whoever started it that the device is up and listening.
+        Console.Error.WriteLine("ready");
         try
         {
             switch (mode)

@@ -64,6 +64,10 @@ namespace UnityEngine.StandIn
         /// <summary>Runs frames at the frame rate until Application.Quit, then quits.</summary>
         public static void Run(int framesPerSecond = 60)
         {
+            // Scripts keep tasks waiting on the thread pool; a pool as small as the machine's
+            // cores would leave new tasks queued behind them.
+            ThreadPool.GetMinThreads(out int workers, out int completionPorts);
+            ThreadPool.SetMinThreads(Math.Max(workers, 16), completionPorts);
             var thread = new Thread(() =>
             {
                 string line;
@@ -138,6 +142,7 @@ namespace UnityEngine.StandIn
         public static string ScreenText()
         {
             var lines = new List<string> { $"[{Application.productName}: {(Screen.fullScreen ? "full screen" : "window")} {Screen.width}x{Screen.height}]" };
+            Transform lastParent = null;
             foreach (var component in Scene.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components))
             {
                 var text = component is Text uiText && uiText.enabled ? uiText.text : component is TMPro.TMP_Text tmp && tmp.enabled ? tmp.text : null;
@@ -145,7 +150,17 @@ namespace UnityEngine.StandIn
                 var groups = component.GetComponentsInParents<CanvasGroup>();
                 if (groups.Any(g => g.alpha <= 0)) continue;
                 var greyed = groups.Any(g => !g.interactable);
-                lines.Add((greyed ? "(greyed) " : "") + s_Tags.Replace(text, ""));
+                text = s_Tags.Replace(text, "");
+                // A pair of texts under one parent, such as a label and its value, share a line.
+                if (lastParent != null && component.transform.parent == lastParent && lastParent.GetComponentsInChildren<Text>().Length == 2)
+                {
+                    lines[lines.Count - 1] += "  " + text;
+                }
+                else
+                {
+                    lines.Add((greyed ? "(greyed) " : "") + text);
+                }
+                lastParent = component.transform.parent;
             }
             return string.Join(Environment.NewLine, lines);
         }

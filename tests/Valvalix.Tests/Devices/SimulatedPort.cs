@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
 
 namespace Valvalix.Tests.Devices
 {
@@ -26,11 +25,11 @@ namespace Valvalix.Tests.Devices
                 UseShellExecute = false,
                 RedirectStandardError = true,
             });
-            var clock = Stopwatch.StartNew();
-            while (!File.Exists(address))
+            // The simulator says "ready" once it listens; socat passes its error stream on.
+            var ready = m_Socat.StandardError.ReadLineAsync();
+            if (!ready.Wait(TimeSpan.FromSeconds(20)) || ready.Result != "ready" || !File.Exists(address))
             {
-                if (clock.Elapsed > TimeSpan.FromSeconds(10)) throw new TimeoutException("socat made no port: " + m_Socat.StandardError.ReadToEnd());
-                Thread.Sleep(20);
+                throw new TimeoutException($"The simulated {mode} did not start: {ready.Result}");
             }
         }
 
