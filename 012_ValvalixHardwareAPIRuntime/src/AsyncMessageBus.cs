@@ -25,7 +25,7 @@ namespace Valvalix.HardwareAPI.Runtime
         /// <summary>
         /// How long a request waits for its reply before it throws a <see cref="TimeoutException"/>.
         /// </summary>
-        public int millisecondsTimeoutPerReceive { get; set; } = 1000;
+        public int millisecondsTimeoutPerReceive { get; set; } = 5000;
 
         protected AsyncMessageBus(Stream stream, int bufferSize, int millisecondsTimeoutPerWrite)
         {

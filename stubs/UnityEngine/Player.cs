@@ -20,6 +20,9 @@ namespace UnityEngine.StandIn
         static string s_LastScreen;
         internal static bool s_QuitRequested;
 
+        /// <summary>Whether Application.Quit was called; the player loop then ends.</summary>
+        public static bool quitRequested => s_QuitRequested;
+
         internal static double now => s_Clock.Elapsed.TotalSeconds;
 
         /// <summary>Prints the visible text whenever it changes (for a person at the console).</summary>

@@ -470,7 +470,8 @@ namespace Valvalix.DeviceDashboard
 
                 m_Removals.Clear();
 
-                while (m_AcceptedQueue.Count > 0)
+                // A port is announced once its probe has ended, so accept listeners find its info.
+                while (m_AcceptedQueue.Count > 0 && !m_Tasks.ContainsKey(m_AcceptedQueue.Peek()))
                 {
                     var portName = m_AcceptedQueue.Dequeue();
                     m_OnAccept.Invoke(portName);

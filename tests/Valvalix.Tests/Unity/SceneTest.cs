@@ -13,6 +13,7 @@ namespace Valvalix.Tests.Unity
         {
             Player.Reset();
             Debug.writeToConsole = false;
+            lock (Debug.messages) Debug.messages.Clear();
         }
 
         public void Dispose() => Player.Reset();

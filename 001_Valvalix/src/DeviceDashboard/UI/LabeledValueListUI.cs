@@ -208,12 +208,12 @@ namespace Valvalix.DeviceDashboard.UI
         {
             foreach (var go in m_Instances)
             {
-                // Components are only found in children while the row is active.
-                var ui = go.GetComponentInChildren<LabeledValueUI> ();
+                go.SetActive (false);
+
+                // Rows left inactive by an earlier Clear are searched too.
+                var ui = go.GetComponentInChildren<LabeledValueUI> (true);
                 ui.labelText.text = "Label";
                 ui.valueText.text = "Value";
-
-                go.SetActive (false);
             }
 
             m_Index = 0;
