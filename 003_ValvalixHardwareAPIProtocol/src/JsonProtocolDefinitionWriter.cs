@@ -38,7 +38,8 @@ namespace Valvalix.HardwareAPI.Protocol
             jsonWriter.WriteValue( tag.name );
 
             jsonWriter.WritePropertyName( "type" );
-            jsonWriter.WriteValue( tag.communicationType );
+            // Written by enum name, the form the reader parses.
+            jsonWriter.WriteValue( tag.communicationType.ToString() );
 
             jsonWriter.WritePropertyName( "buffer" );
             jsonWriter.WriteValue( tag.bufferLength );
@@ -65,34 +66,36 @@ namespace Valvalix.HardwareAPI.Protocol
         {
             jsonWriter.WriteStartObject();
 
-            // Patterns with no host message get no send property.
-            if ( usagePattern.hostMessageType != null )
+            // A message is named by the header names of its groups and its own, outermost first,
+            // as the reader looks it up. Patterns with no host message get no "sends".
+            void WriteHeaderPath( MessageType messageType )
             {
-                jsonWriter.WritePropertyName( "sendHeader" );
-                jsonWriter.WriteValue( usagePattern.hostMessageType.headerType.name );
+                jsonWriter.WriteStartArray();
+                foreach ( var headerType in messageType.GetFullHeaderTypeArray() )
+                {
+                    jsonWriter.WriteValue( headerType.name );
+                }
+                jsonWriter.WriteEndArray();
             }
 
-            // One device message is written as a single "receiveHeader" value, several as a
-            // "receiveHeaders" array, none as no property.
+            if ( usagePattern.hostMessageType != null )
+            {
+                jsonWriter.WritePropertyName( "sends" );
+                WriteHeaderPath( usagePattern.hostMessageType );
+            }
+
+            // "receives" holds one header path per device message; none gives no property.
             if ( usagePattern.deviceMessageTypes.Count > 0 )
             {
-                if ( usagePattern.deviceMessageTypes.Count > 1 )
-                {
-                    jsonWriter.WritePropertyName( "receiveHeaders" );
-                    jsonWriter.WriteStartArray();
+                jsonWriter.WritePropertyName( "receives" );
+                jsonWriter.WriteStartArray();
 
-                    foreach ( var receiveType in usagePattern.deviceMessageTypes )
-                    {
-                        jsonWriter.WriteValue( receiveType.headerType.name );
-                    }
-
-                    jsonWriter.WriteEndArray();
-                }
-                else
+                foreach ( var receiveType in usagePattern.deviceMessageTypes )
                 {
-                    jsonWriter.WritePropertyName( "receiveHeader" );
-                    jsonWriter.WriteValue( usagePattern.deviceMessageTypes[ 0 ].headerType.name );
+                    WriteHeaderPath( receiveType );
                 }
+
+                jsonWriter.WriteEndArray();
             }
 
             WriteTags( jsonWriter, usagePattern.tags );
@@ -239,6 +242,19 @@ namespace Valvalix.HardwareAPI.Protocol
                     foreach ( var hedaerType in protocol.headerTypes )
                     {
                         WriteHeaderType( writer, hedaerType );
+                    }
+
+                    writer.WriteEndArray();
+                }
+
+                if ( protocol.payloadTypes.Count > 0 )
+                {
+                    writer.WritePropertyName( "payloadTypes" );
+                    writer.WriteStartArray();
+
+                    foreach ( var payloadType in protocol.payloadTypes )
+                    {
+                        WritePayloadType( writer, payloadType );
                     }
 
                     writer.WriteEndArray();

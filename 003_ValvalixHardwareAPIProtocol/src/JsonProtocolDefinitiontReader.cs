@@ -293,22 +293,26 @@ namespace Valvalix.HardwareAPI.Protocol
         /// <inheritdoc />
         public ProtocolDefinition Read( in Stream stream )
         {
-            // Clears the builder so each call builds a new definition.
-            m_Builder.Clear();
+            // A new builder and empty name lookups, so each call builds a new definition.
+            m_Builder = new ProtocolDefinitionBuilder();
+            m_Tags.Clear();
+            m_HeaderTypes.Clear();
+            m_RequestTypes.Clear();
+            m_ResponseTypes.Clear();
 
             // Disposing the JSON reader also closes the stream passed in.
             using ( var reader = new JsonTextReader( new StreamReader( stream ) ) )
             {
                 JObject rootObject = (JObject) JToken.ReadFrom( reader );
 
-                var tagsArray = (JArray) rootObject["tags"];
-                var headerTypesArray = (JArray) rootObject["headerTypes"];
+                var tagsArray = (JArray) rootObject["tags"] ?? new JArray();
+                var headerTypesArray = (JArray) rootObject["headerTypes"] ?? new JArray();
+                var payloadTypesArray = (JArray) rootObject["payloadTypes"] ?? new JArray();
                 var requestTypesArray = (JArray) rootObject["requestTypes"];
-                var responseTypesArray = (JArray) rootObject["responseTypes"];
+                var responseTypesArray = (JArray) rootObject["responseTypes"] ?? new JArray();
                 var usagePatternsArray = (JArray) rootObject["usagePatterns"];
 
-                // "tags" and "headerTypes" must be present: a missing section is null and the loop
-                // throws.
+                // The writer leaves out empty sections; a missing one reads as empty.
                 foreach ( JObject tagType in tagsArray )
                 {
                     ReadTag( tagType, m_Builder.AddTag );
@@ -319,8 +323,11 @@ namespace Valvalix.HardwareAPI.Protocol
                     ReadHeaderType( headerType, m_Builder.AddHeaderType );
                 }
 
-                // "requestTypes" and "usagePatterns" are optional; "responseTypes" must be
-                // present.
+                foreach ( JObject payloadType in payloadTypesArray )
+                {
+                    m_Builder.AddPayloadType( new PayloadType( (string) payloadType["name"], ReadMessageFields( payloadType ) ) );
+                }
+
                 if ( requestTypesArray != null )
                 {
                     ReadMessageTypes( requestTypesArray, m => {

@@ -173,6 +173,7 @@ namespace Valvalix.HardwareAPI.Protocol {
                 AddUnique(m_TagNames, tag.name, tag, "Tag name already in use."),
                 AddUnique(m_Tags, tag, "Tag already defined.")
             );
+            SetDirty();
         }
 
         public void AddHeaderType(HeaderType headerType) {
@@ -180,6 +181,7 @@ namespace Valvalix.HardwareAPI.Protocol {
                 AddUnique(m_HeaderTypeNames, headerType.name, headerType, "Header name already in use."),
                 AddUnique(m_HeaderTypes, headerType, "Header type already defined.")
                 );
+            SetDirty();
         }
 
         public void AddPayloadType(PayloadType payloadType) {
@@ -187,6 +189,7 @@ namespace Valvalix.HardwareAPI.Protocol {
                 AddUnique(m_PayloadTypeNames, payloadType.name, payloadType, "Payload name already in use."),
                 AddUnique(m_PayloadTypes, payloadType, "Payload type already defined.")
                 );
+            SetDirty();
         }
         /// <summary>
         /// Adds a request type to the protocol.
@@ -209,6 +212,7 @@ namespace Valvalix.HardwareAPI.Protocol {
                 AddUnique(m_HostMessageNames, messageType.name, messageType, "Host message name already in use."),
                 AddUnique(m_HostMessageTypes, messageType, "Host message type already defined.")
                 );
+            SetDirty();
         }
 
         /// <summary>
@@ -228,6 +232,7 @@ namespace Valvalix.HardwareAPI.Protocol {
                 AddUnique(m_DeviceMessageNames, messageType.name, messageType, "Device message name already in use."),
                 AddUnique(m_DeviceMessageTypes, messageType, "Device message type already defined.")
                 );
+            SetDirty();
         }
 
         /// <summary>
@@ -272,11 +277,9 @@ namespace Valvalix.HardwareAPI.Protocol {
                     AddUnique(m_UsagePatterns, usagePattern, "Usage pattern already defined.")
                     );
             }
+            SetDirty();
         }
 
-        /// <summary>
-        /// Dropping the cached definition makes the next GetProtocolDefinition build a new one.
-        /// </summary>
         private void SetDirty() {
             m_Protocol = null;
         }
@@ -311,16 +314,17 @@ namespace Valvalix.HardwareAPI.Protocol {
         /// </summary>
         /// <remarks>This is intended for creating updated, backwards-compatible protocol definitions.</remarks>
         public void Clear() {
-            // Only the two message-type sets are emptied. The name and header-sequence indexes and
-            // the usage patterns keep their entries. The cache is dropped only when something was
-            // actually removed.
-            if(m_HostMessageTypes.Count > 0 || m_DeviceMessageTypes.Count > 0) {
-
-                m_HostMessageTypes.Clear();
-                m_DeviceMessageTypes.Clear();
-
-                SetDirty();
-            }
+            // The message types go with their name and header-sequence indexes, and the usage
+            // patterns that refer to them; tags, header types and payload types stay.
+            m_HostMessageNames.Clear();
+            m_HostMessageHeaderTypes.Clear();
+            m_HostMessageTypes.Clear();
+            m_DeviceMessageNames.Clear();
+            m_DeviceMessageHeaderTypes.Clear();
+            m_DeviceMessageTypes.Clear();
+            m_UsagePatternMessageTypes.Clear();
+            m_UsagePatterns.Clear();
+            SetDirty();
         }
     }
 }

@@ -382,7 +382,13 @@ namespace Valvalix.HardwareAPI.Protocol
 
 		public ProtocolDefinition Read(in Stream stream)
 		{
-			m_Builder.Clear();
+			// A new builder and empty name lookups, so each call builds a new definition.
+			m_Builder = new ProtocolDefinitionBuilder();
+			m_Tags.Clear();
+			m_HeaderTypes.Clear();
+			m_PayloadTypes.Clear();
+			m_RequestTypes.Clear();
+			m_ResponseTypes.Clear();
             
 			XmlDocument document = new XmlDocument();
 			// With no resolver, external DTDs and entities referenced by the document are not

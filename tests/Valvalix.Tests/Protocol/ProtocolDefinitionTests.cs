@@ -82,5 +82,50 @@ namespace Valvalix.Tests.Protocol
 
             Assert.Contains("OUTER/[INNER]", exception.Message);
         }
+    
+        [Fact]
+        public void JsonRoundTripEqualsXmlRoundTrip()
+        {
+            var definition = Generate();
+
+            var json = RoundTrip(definition, new JsonProtocolDefinitionWriter(), new JsonProtocolDefinitiontReader());
+
+            Assert.Equal(Describe(RoundTrip(definition, new XmlProtocolDefinitionWriter(), new XmlProtocolDefinitionReader())), Describe(json));
+            Assert.NotEmpty(json.usagePatterns);
+        }
+
+        [Fact]
+        public void ReadersReadTwoDocumentsInARow()
+        {
+            var definition = Generate();
+            var xml = new MemoryStream();
+            new XmlProtocolDefinitionWriter().Write(definition, xml);
+            var json = new MemoryStream();
+            new JsonProtocolDefinitionWriter().Write(definition, json);
+            IProtocolDefinitionReader xmlReader = new XmlProtocolDefinitionReader(), jsonReader = new JsonProtocolDefinitiontReader();
+
+            foreach (var (reader, bytes) in new[] { (xmlReader, xml.ToArray()), (jsonReader, json.ToArray()) })
+            {
+                reader.Read(new MemoryStream(bytes));
+                Assert.Equal(Describe(definition), Describe(reader.Read(new MemoryStream(bytes))));
+            }
+        }
+
+        [Fact]
+        public void BuilderDefinitionFollowsLaterAdditions()
+        {
+            var builder = new ProtocolDefinitionBuilder();
+            var header = new HeaderType("A", 1, new string[0]);
+            builder.AddHeaderType(header);
+            Assert.Single(builder.GetProtocolDefinition().headerTypes);
+
+            builder.AddHeaderType(new HeaderType("B", 2, new string[0]));
+            builder.AddDeviceMessageType(new MessageType("M", header, new string[0]));
+
+            Assert.Equal(2, builder.GetProtocolDefinition().headerTypes.Count);
+            builder.Clear();
+            builder.AddDeviceMessageType(new MessageType("M", header, new string[0]));
+            Assert.Single(builder.GetProtocolDefinition().deviceMessageTypes);
+        }
     }
 }
