@@ -202,11 +202,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
         public static int frameCount { get; internal set; }
         public static float time => (float)StandIn.Player.now;
-        public static float unscaledTime => time;
-        public static float realtimeSinceStartup => (float)StandIn.Player.now;
         public static double realtimeSinceStartupAsDouble => StandIn.Player.now;
     }
 
@@ -214,11 +211,9 @@ namespace UnityEngine
     {
         public static event Action quitting;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static string companyName { get; set; } = "Valvalix";
         public static string productName { get; set; } = "Device Dashboard";
         public static string version { get; set; } = "1.0.0";
-        public static int targetFrameRate { get; set; } = 60;
         public static string persistentDataPath => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), companyName, productName);
 
         public static void Quit() => StandIn.Player.s_QuitRequested = true;
@@ -267,8 +262,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Pressed = new HashSet<KeyCode>();
 
         public static bool GetKeyDown(KeyCode key) => s_Pressed.Contains(key);
-
-        public static bool GetKey(KeyCode key) => s_Pressed.Contains(key);
 
         internal static void BeginFrame() => s_Pressed.Clear();
 

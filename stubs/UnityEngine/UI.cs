@@ -579,7 +579,7 @@ namespace UnityEngine.UI
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+        public virtual float value { get => m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; set => Set(value, true); }
         public float normalizedValue { get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
@@ -587,7 +587,7 @@ namespace UnityEngine.UI
         protected virtual void Set(float input, bool sendCallback)
         {
             float clamped = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) clamped = Mathf.Round(clamped);
+            if (m_WholeNumbers) clamped = (float)Math.Round(clamped);
             if (m_Value == clamped) return;
             m_Value = clamped;
             if (sendCallback) m_OnValueChanged.Invoke(clamped);
