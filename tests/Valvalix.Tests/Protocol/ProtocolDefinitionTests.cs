@@ -127,5 +127,31 @@ namespace Valvalix.Tests.Protocol
             builder.AddDeviceMessageType(new MessageType("M", header, new string[0]));
             Assert.Single(builder.GetProtocolDefinition().deviceMessageTypes);
         }
+    
+        [Fact]
+        public void ProtocolDocumentsParseIntoNodeTrees()
+        {
+            var xml = new MemoryStream();
+            new XmlProtocolDefinitionWriter().Write(Generate(), xml);
+            var document = new System.Xml.XmlDocument();
+            document.LoadXml(System.Text.Encoding.UTF8.GetString(xml.ToArray()).Replace("<UsagePatterns>", "<UsagePatterns><Tag name=\"X\" />"));
+            var xmlParser = new Valvalix.Models.NodeModel.Schemas.Protocol.ProtocolXmlDocumentParser();
+
+            xmlParser.TryParse(document);
+
+            var tree = xmlParser.output;
+            Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.HeaderTypeNode>(), h => h.name == "DEVICE_ID" && h.code == "0x000B");
+            Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.MessageFieldNode>(), f => f.name == "DEVICE_ID" && f.type == "UINT_16");
+            Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.UsagePatternNode>(), u => u.sends == "DEVICE_WAKEUP");
+            Assert.Contains(xmlParser.errors, e => e.message.Contains("\"UsagePatterns\" cannot have children of type \"Tag\""));
+
+            var jsonParser = new Valvalix.Models.NodeModel.Schemas.Protocol.ProtocolJsonDocumentParser();
+            jsonParser.TryParse(@"{ ""Protocol"": { ""children"": [
+                { ""HeaderTypes"": { ""children"": [ { ""HeaderType"": { ""name"": ""WAKEUP"", ""code"": ""10"" } } ] } },
+                { ""UsagePattern"": { ""sends"": ""WAKEUP"" } } ] } }");
+
+            Assert.Equal("10", jsonParser.output.GetNode<Valvalix.Models.NodeModel.Schemas.Protocol.HeaderTypeNode>().code);
+            Assert.Contains(jsonParser.errors, e => e.message.Contains("\"Protocol\" cannot have children of type \"UsagePattern\""));
+        }
     }
 }

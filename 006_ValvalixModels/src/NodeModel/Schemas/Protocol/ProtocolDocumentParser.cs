@@ -39,10 +39,33 @@ namespace Valvalix.Models.NodeModel.Schemas.Protocol
     {
         public static void DefineDefaultSetters<TInput>(Text.NodeTreeParser<TInput> parser)
         {
+            parser.DefineSetter<INameProperty>();
+            parser.DefineSetter<ITypeNameProperty>();
+            parser.DefineSetter<IBufferProperty>();
+            parser.DefineSetter<ICodeProperty>();
+            parser.DefineSetter<ITagsProperty>();
+            parser.DefineSetter<IHeaderProperty>();
+            parser.DefineSetter<IMessageLayoutProperties>();
+            parser.DefineSetter<IDiscardProperty>();
+            parser.DefineSetter<IExchangeProperties>();
         }
 
         public static void DefineDefaultFactories<TInput>(Text.NodeTreeParser<TInput> parser)
         {
+            parser.DefineFactory<ProtocolNode>();
+            parser.DefineFactory<TagsNode>();
+            parser.DefineFactory<TagNode>();
+            parser.DefineFactory<HeaderTypesNode>();
+            parser.DefineFactory<HeaderTypeNode>();
+            parser.DefineFactory<PayloadTypesNode>();
+            parser.DefineFactory<PayloadTypeNode>();
+            parser.DefineFactory<MessageFieldNode>();
+            parser.DefineFactory<RequestTypesNode>();
+            parser.DefineFactory<ResponseTypesNode>();
+            parser.DefineFactory<MessageTypeGroupNode>();
+            parser.DefineFactory<MessageTypeNode>();
+            parser.DefineFactory<UsagePatternsNode>();
+            parser.DefineFactory<UsagePatternNode>();
         }
     }
 }
