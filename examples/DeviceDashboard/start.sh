@@ -33,5 +33,7 @@ sleep 2
 
 dotnet stubs/DeviceNameServer/bin/Debug/net10.0/DeviceNameServer.dll http://localhost:1337/ 2>/dev/null & pids+=($!)
 export VALVALIX_DEVICE_NAME_HOST=http://localhost:1337/api
+# The system information cache asks PowerShell for the boot time; its stand-in answers here.
+export PATH="$PWD/stubs/PowerShell:$PATH"
 
 dotnet examples/DeviceDashboard/bin/Debug/net10.0/DeviceDashboard.dll "$@"

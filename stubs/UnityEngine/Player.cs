@@ -18,6 +18,7 @@ namespace UnityEngine.StandIn
         static readonly ConcurrentQueue<string> s_Lines = new ConcurrentQueue<string>();
         static double s_LastFrameTime;
         static string s_LastScreen;
+        static GameObject s_Hovered;
         internal static bool s_QuitRequested;
 
         /// <summary>Whether Application.Quit was called; the player loop then ends.</summary>
@@ -100,8 +101,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// A key name presses that key for one frame; "click NAME" clicks the button or toggle of
-        /// the active object NAME; "choose NAME OPTION" picks a dropdown's option; "screen" prints
-        /// the visible text.
+        /// the active object NAME; "hover NAME" moves the pointer onto it; "choose NAME OPTION"
+        /// picks a dropdown's option; "screen" prints the visible text.
         /// </summary>
         static void Interpret(string line)
         {
@@ -122,6 +123,14 @@ namespace UnityEngine.StandIn
                 else if (selectable is Toggle toggle) toggle.isOn = !toggle.isOn;
                 else Console.WriteLine($"Nothing to click named \"{argument}\".");
             }
+            else if (command == "hover" && argument != null)
+            {
+                var target = Scene.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == argument);
+                var eventData = new EventSystems.PointerEventData();
+                foreach (var handler in s_Hovered?.GetComponents<EventSystems.IPointerExitHandler>() ?? new EventSystems.IPointerExitHandler[0]) handler.OnPointerExit(eventData);
+                s_Hovered = target;
+                foreach (var handler in target?.GetComponents<EventSystems.IPointerEnterHandler>() ?? new EventSystems.IPointerEnterHandler[0]) handler.OnPointerEnter(eventData);
+            }
             else if (command == "choose" && argument != null)
             {
                 var dropdown = Scene.AllGameObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Dropdown>()).FirstOrDefault(d => d != null && argument.StartsWith(d.name + " "));
@@ -131,7 +140,7 @@ namespace UnityEngine.StandIn
             }
             else if (!Input.Press(line))
             {
-                Console.WriteLine($"Unknown key or command \"{line}\". Type a key name (H, F11, Escape), click NAME, choose NAME OPTION or screen.");
+                Console.WriteLine($"Unknown key or command \"{line}\". Type a key name (H, F11, Escape), click NAME, hover NAME, choose NAME OPTION or screen.");
             }
         }
 

@@ -49,6 +49,21 @@ namespace Valvalix.Tests.Dashboard
         }
 
         [Fact]
+        public void ControlButtonShowsItsTooltipAfterTheDelay()
+        {
+            using var arm = new SimulatedPort("inverse3", 1042, "/dev/ttyACM88");
+            var scene = Start();
+            RunUntil(() => Shows("Device ID  1042"));
+            const string tooltip = "Set the device's orientation offset.";
+            Assert.False(Shows(tooltip));
+
+            Player.Type("hover Control(Clone)");
+            RunFor(0.1);
+            Assert.False(Shows(tooltip));
+            RunUntil(() => Shows(tooltip), 2);
+        }
+
+        [Fact]
         public void HandleInspectorShowsInfoStatusAndCalibrates()
         {
             using var dongle = new SimulatedPort("handle", 80, "/dev/ttyACM89");

@@ -58,8 +58,8 @@ namespace Valvalix.HardwareAPI.Interop
         // Sleeps via the token's wait handle so cancellation wakes the loop immediately.
         cancellationToken.WaitHandle.WaitOne(10);
       }
-      // Gives the asynchronous output handler a moment to deliver the last lines after exit.
-      cancellationToken.WaitHandle.WaitOne(10);
+      // Waits for the asynchronous output handler to deliver the last lines after exit.
+      process.WaitForExit();
       lock (mutex)
       {
         // Throws if no line parsed, including when PowerShell printed nothing.

@@ -47,9 +47,8 @@ namespace Valvalix.HardwareAPI.Interop
           {
             try
             {
-              // Only files directly in the root are checked; the endpoint and device-names
-              // subfolders are not descended.
-              foreach (string path in Directory.GetFiles(root))
+              // Every cache file is checked, the endpoint and device-names subfolders included.
+              foreach (string path in Directory.GetFiles(root, "*", SearchOption.AllDirectories))
               {
                 try
                 {

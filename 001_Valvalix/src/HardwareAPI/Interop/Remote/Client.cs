@@ -20,7 +20,8 @@ namespace Valvalix.HardwareAPI.Interop.Remote
       m_Hostname = new Uri(hostname);
       m_Mutex = new object();
       m_HttpClient = new HttpClient();
-      m_Encoding = System.Text.Encoding.UTF8;
+      // Without a byte-order mark, so the body starts with the JSON itself.
+      m_Encoding = new System.Text.UTF8Encoding(false);
       // Requests are serialised into this fixed 4096-byte buffer; the MemoryStream cannot grow, so
       // larger bodies throw.
       m_Buffer = new byte[4096];
