@@ -30,6 +30,7 @@ namespace Valvalix.Examples.DeviceDashboard
         public SerialPortSelector portSelector;
         public NodeTreeVisualizer visualizer;
         public HapticThreadDataProvider dataProvider;
+        public AngleMapper mapper;
         public TooltipView tooltipView;
 
         public static DashboardScene Build()
@@ -79,6 +80,17 @@ namespace Valvalix.Examples.DeviceDashboard
             scene.dataProvider = Object("HapticThreadDataProvider", root).AddComponent<HapticThreadDataProvider>();
             Set(scene.dataProvider, "m_Visualizer", scene.visualizer);
             scene.dataProvider.deviceRig = deviceRig;
+
+            // The arm model: base, upper arm, forearm and the two passive links, turned by the
+            // device's joint angles and the pantograph's passive angles.
+            scene.mapper = Object("ArmModel", deviceRig).AddComponent<AngleMapper>();
+            var mappings = new List<AngleMapper.AngleMapping>();
+            foreach (var (name, axis) in new[] { ("Base", AngleMapper.Axis.Y), ("UpperArm", AngleMapper.Axis.Z), ("Forearm", AngleMapper.Axis.Z), ("PassiveLink1", AngleMapper.Axis.Z), ("PassiveLink2", AngleMapper.Axis.Z) })
+                mappings.Add(new AngleMapper.AngleMapping { transform = Object(name, scene.mapper.transform).transform, axis = axis });
+            scene.mapper.mappings = mappings.ToArray();
+            var animator = scene.mapper.gameObject.AddComponent<DeviceAnimator3DOF>();
+            (animator.dataProvider, animator.visualizer, animator.mapper) = (scene.dataProvider, scene.visualizer, scene.mapper);
+            (animator.passiveJoint1Index, animator.passiveJoint2Index) = (3, 4);
 
             // Templates are active objects under an inactive holder, as prefab assets are.
             var templates = Object("Templates", root, false);
