@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Valvalix.DeviceDashboard;
 using Valvalix.DeviceDashboard.UI;
 using Valvalix.HardwareAPI.Unity;
+using Valvalix.Unity;
 using Valvalix.Unity.NodeModel;
 using Valvalix.Unity.UI;
 using static Valvalix.Examples.DeviceDashboard.SceneBuilder;
@@ -31,6 +32,11 @@ namespace Valvalix.Examples.DeviceDashboard
         public NodeTreeVisualizer visualizer;
         public HapticThreadDataProvider dataProvider;
         public AngleMapper mapper;
+        public DeviceVisualizerUI visualizerUI;
+        public MaterialMapper materialMapper;
+        public VisualizerFade fade;
+        public UnitGrid grid;
+        public PantographDebugger pantographDebugger;
         public TooltipView tooltipView;
 
         public static DashboardScene Build()
@@ -69,8 +75,23 @@ namespace Valvalix.Examples.DeviceDashboard
             return scene;
         }
 
+        // The visualizer's render layers and the key its parts' materials are looked up by.
+        static readonly string[] s_LayerNames = { "Joints", "Links", "Axes", "Planes", "Arm" };
+        static readonly Dictionary<string, RenderLayer> s_Layers = new Dictionary<string, RenderLayer>();
+        static MaterialSetKey s_MaterialKey;
+
         static void BuildVisualizer(DashboardScene scene, Transform root)
         {
+            s_Layers.Clear();
+            foreach (var name in s_LayerNames)
+            {
+                var layer = ScriptableObject.CreateInstance<RenderLayer>();
+                layer.name = name;
+                layer.visible = true;
+                s_Layers[name] = layer;
+            }
+            s_MaterialKey = ScriptableObject.CreateInstance<MaterialSetKey>();
+
             var camera = Object("Main Camera", root).AddComponent<Camera>();
             camera.transform.position = new Vector3(0, 0.2f, -0.6f);
             var deviceRig = Object("DeviceRig", root).transform;
@@ -86,7 +107,7 @@ namespace Valvalix.Examples.DeviceDashboard
             scene.mapper = Object("ArmModel", deviceRig).AddComponent<AngleMapper>();
             var mappings = new List<AngleMapper.AngleMapping>();
             foreach (var (name, axis) in new[] { ("Base", AngleMapper.Axis.Y), ("UpperArm", AngleMapper.Axis.Z), ("Forearm", AngleMapper.Axis.Z), ("PassiveLink1", AngleMapper.Axis.Z), ("PassiveLink2", AngleMapper.Axis.Z) })
-                mappings.Add(new AngleMapper.AngleMapping { transform = Object(name, scene.mapper.transform).transform, axis = axis });
+                mappings.Add(new AngleMapper.AngleMapping { transform = Part(name, scene.mapper.transform, "Arm").transform, axis = axis });
             scene.mapper.mappings = mappings.ToArray();
             var animator = scene.mapper.gameObject.AddComponent<DeviceAnimator3DOF>();
             (animator.dataProvider, animator.visualizer, animator.mapper) = (scene.dataProvider, scene.visualizer, scene.mapper);
@@ -99,6 +120,49 @@ namespace Valvalix.Examples.DeviceDashboard
             var document = Object("DeviceDocument", root).AddComponent<DeviceXmlNodeTreeProvider>();
             Set(document, "m_XmlAsset", new TextAsset(System.IO.File.ReadAllText(deviceDocumentPath)));
             document.onNodeTreeAvailable.AddListener(scene.visualizer.Visualize);
+            scene.materialMapper = deviceRig.gameObject.AddComponent<MaterialMapper>();
+
+            // The pantograph's joint markers, kept on the shoulder frame.
+            var markers = Object("PantographDebugger", root);
+            Set(markers.AddComponent<NodeTreePositionConstraint>(), "m_Visualizer", scene.visualizer);
+            Set(markers.GetComponent<NodeTreePositionConstraint>(), "m_Symbol", "shoulder");
+            scene.pantographDebugger = markers.AddComponent<PantographDebugger>();
+            Set(scene.pantographDebugger, "m_Visualizer", scene.visualizer);
+            foreach (var (field, expression) in new[] { ("m_ActiveJointDistance", "#activeJointDistance"), ("m_ActiveLink1Length", "#upperArm"), ("m_ActiveLink2Length", "#forearm"), ("m_PassiveLink1Length", "#passiveLink"), ("m_PassiveLink2Length", "#passiveLink"), ("m_ActiveJoint1Angle", "$joint1"), ("m_ActiveJoint2Angle", "$joint2"), ("m_PassiveJoint1Angle", "$passive1"), ("m_PassiveJoint2Angle", "$passive2"), ("m_EndEffectorPosition", "$endEffector") })
+                Set(scene.pantographDebugger, field, expression);
+            Transform Marker(string field, Transform parent)
+            {
+                var marker = Object(field.Substring(2), parent).transform;
+                Set(scene.pantographDebugger, field, marker);
+                return marker;
+            }
+            var active1 = Marker("m_ActiveJoint1", markers.transform);
+            var active2 = Marker("m_ActiveJoint2", markers.transform);
+            Marker("m_EndEffector1", Marker("m_PassiveJoint1", active1));
+            Marker("m_EndEffector2", Marker("m_PassiveJoint2", active2));
+            Marker("m_EndEffector", markers.transform);
+
+            // The unit grid under the device, which the fade grows with the visualizer while a
+            // controller drives it, and shrinks when a device goes (another one that runs shows
+            // them again).
+            var grid = Object("UnitGrid", root);
+            grid.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+            scene.grid = grid.AddComponent<UnitGrid>();
+            scene.fade = Object("VisualizerFade", root).AddComponent<VisualizerFade>();
+            (scene.fade.visualizer, scene.fade.grid) = (scene.visualizer, scene.grid);
+            scene.dataProvider.onModified.AddListener(scene.fade.Show);
+            scene.serialPortProvider.onDelist.AddListener(_ => scene.fade.Hide());
+        }
+
+        /// <summary>A part with a blank mesh, in a render layer and styled by the material mapper.</summary>
+        static GameObject Part(string name, Transform under, string layer)
+        {
+            var part = Object(name, under);
+            part.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+            part.AddComponent<MeshRenderer>();
+            part.AddComponent<MaterialTag>().key = s_MaterialKey;
+            part.AddComponent<RenderLayerToggle>().layer = s_Layers[layer];
+            return part;
         }
 
         /// <summary>The Inverse3's device document, shipped beside the program.</summary>
@@ -112,27 +176,20 @@ namespace Valvalix.Examples.DeviceDashboard
         {
             var frame = Object("Frame", parent);
             var graphics = Object("Graphics", frame.transform);
-            GameObject Part(string name, Transform under)
-            {
-                var part = Object(name, under);
-                part.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-                part.AddComponent<MeshRenderer>();
-                return part;
-            }
             LinkLine Link(string name)
             {
                 var link = Object(name, frame.transform).AddComponent<LinkLine>();
-                var cylinder = Part("Cylinder", link.transform);
+                var cylinder = Part("Cylinder", link.transform, "Links");
                 Set(link, "m_Cylinder", cylinder.transform);
                 Set(link, "m_CylinderRenderer", cylinder.GetComponent<MeshRenderer>());
                 return link;
             }
             var component = frame.AddComponent<FrameComponent>();
             Set(component, "m_GraphicsRoot", graphics.transform);
-            Set(component, "m_PrimaryJointGameObject", Part("Joint", graphics.transform));
-            Set(component, "m_Axes", new List<GameObject> { Part("X", graphics.transform), Part("Y", graphics.transform), Part("Z", graphics.transform) });
-            Set(component, "m_Planes", new List<GameObject> { Part("Plane", graphics.transform) });
-            Set(component, "m_IntermediaryJointGameObject", Part("IntermediaryJoint", frame.transform));
+            Set(component, "m_PrimaryJointGameObject", Part("Joint", graphics.transform, "Joints"));
+            Set(component, "m_Axes", new List<GameObject> { Part("X", graphics.transform, "Axes"), Part("Y", graphics.transform, "Axes"), Part("Z", graphics.transform, "Axes") });
+            Set(component, "m_Planes", new List<GameObject> { Part("Plane", graphics.transform, "Planes") });
+            Set(component, "m_IntermediaryJointGameObject", Part("IntermediaryJoint", frame.transform, "Joints"));
             Set(component, "m_DLinkLine", Link("DLink"));
             Set(component, "m_RLinkLine", Link("RLink"));
             return frame;
@@ -152,6 +209,7 @@ namespace Valvalix.Examples.DeviceDashboard
             Set(scene.visualizer, "m_DeviceInfoText", Text("DeviceInfo", canvas, ""));
 
             BuildToolbar(scene, canvas);
+            BuildVisualizerOptions(scene, canvas);
 
             // The haptic overlay fades the device panels in and out.
             var overlay = Rect("Overlay", canvas);
@@ -188,6 +246,72 @@ namespace Valvalix.Examples.DeviceDashboard
             scene.tooltipView.textView = Text("Text", tooltip, "");
             scene.tooltipView.textViewLayoutElement = scene.tooltipView.textView.gameObject.AddComponent<LayoutElement>();
             scene.tooltipView.iconView = Rect("Icon", tooltip).gameObject.AddComponent<Image>();
+        }
+
+        /// <summary>
+        /// The visualizer's options: a toggle per render layer, and one choice among the shading
+        /// styles and among the frame matrices.
+        /// </summary>
+        static void BuildVisualizerOptions(DashboardScene scene, Transform canvas)
+        {
+            var panel = Rect("VisualizerOptions", canvas);
+            var ui = scene.visualizerUI = panel.gameObject.AddComponent<DeviceVisualizerUI>();
+            (ui.visualizer, ui.dataProvider, ui.mapper) = (scene.visualizer, scene.dataProvider, scene.materialMapper);
+            Toggle Option(string label)
+            {
+                var rect = Rect(label, panel);
+                Text("Label", rect, label);
+                return rect.gameObject.AddComponent<Toggle>();
+            }
+            // Toggles of one choice act as a toggle group: turning one on turns the others off.
+            void Choice(List<Toggle> toggles, Toggle toggle, System.Action activate)
+            {
+                toggles.Add(toggle);
+                toggle.onValueChanged.AddListener(on =>
+                {
+                    if (!on) { toggle.SetIsOnWithoutNotify(true); return; }
+                    foreach (var other in toggles) if (other != toggle) other.SetIsOnWithoutNotify(false);
+                    activate();
+                });
+            }
+
+            var layers = new List<DeviceVisualizerUI.RenderLayerUI>();
+            foreach (var name in s_LayerNames)
+            {
+                var layer = s_Layers[name];
+                var toggle = Option("Show " + name);
+                toggle.onValueChanged.AddListener(on => layer.visible = on);
+                layers.Add(new DeviceVisualizerUI.RenderLayerUI { layer = layer, toggle = toggle });
+            }
+            Set(ui, "m_RenderLayers", layers.ToArray());
+
+            var styles = new List<DeviceVisualizerUI.RenderStyleUI>();
+            var styleToggles = new List<Toggle>();
+            foreach (var name in new[] { "Shaded", "Flat", "Wireframe" })
+            {
+                var set = ScriptableObject.CreateInstance<MaterialSet>();
+                set.name = name;
+                set.pairs.Add(new MaterialMapping { key = s_MaterialKey, material = new Material { name = name } });
+                var toggle = Option(name + " Shading");
+                Choice(styleToggles, toggle, () => ui.ActivateRenderStyle(set));
+                styles.Add(new DeviceVisualizerUI.RenderStyleUI { name = name, materialSet = set, toggle = toggle });
+            }
+            Set(ui, "m_RenderStyles", styles.ToArray());
+
+            // Each convention's axes as rotations of the engineering frame (Z up, right-handed).
+            var matrices = new List<DeviceVisualizerUI.MatrixTypeUI>();
+            var matrixToggles = new List<Toggle>();
+            foreach (var (type, rotation) in new[] {
+                (DeviceVisualizerUI.MatrixType.Engineering, Quaternion.identity),
+                (DeviceVisualizerUI.MatrixType.Unity, Quaternion.Euler(-90, 0, 0)),
+                (DeviceVisualizerUI.MatrixType.Unreal, Quaternion.Euler(-90, 0, 90)),
+                (DeviceVisualizerUI.MatrixType.Omniverse, Quaternion.Euler(0, 0, 90)) })
+            {
+                var toggle = Option(type + " Matrix");
+                Choice(matrixToggles, toggle, () => ui.ActivateMatrix(type));
+                matrices.Add(new DeviceVisualizerUI.MatrixTypeUI { type = type, toggle = toggle, matrix = Matrix4x4.Rotate(rotation) });
+            }
+            Set(ui, "m_MatrixTypes", matrices.ToArray());
         }
 
         static void BuildToolbar(DashboardScene scene, Transform canvas)

@@ -9,14 +9,14 @@ namespace Valvalix.Tests.Dashboard
 {
     public class VisualizerTests : DashboardTest
     {
-        static GameObject Find(string name) => Scene.AllGameObjects().First(g => g.name == name);
+        static GameObject Find(string name) => Scene.AllGameObjects().First(g => g.activeInHierarchy && g.name == name);
 
         [Fact]
         public void DocumentBecomesFramesThatFollowTheSelectedController()
         {
             using var arm = new SimulatedPort("inverse3", 1043, "/dev/ttyACM87");
             var scene = Start();
-            RunUntil(() => Screen().Contains("Device ID  1043"));
+            RunUntil(() => Screen().Contains("Device ID  1043") && scene.visualizer.transform.localScale == Vector3.one);
 
             // The document's frames, placed by their DH parameters: the base its height above the
             // visualizer, the shoulder and elbow one arm's length further each.
@@ -31,6 +31,62 @@ namespace Valvalix.Tests.Dashboard
             var pantograph = Find("Pantograph: pantograph").GetComponent<PantographComponent>();
             RunUntil(() => elbow.position != elbowBefore && upperArm.localRotation != upperArmBefore && pantograph.solution.exists);
             Assert.Equal((float)pantograph.solution.passiveJoint1Angle, scene.mapper.mappings[3].value, 3);
+        }
+
+        [Fact]
+        public void OptionsApplyAndAreRestoredAtTheNextStart()
+        {
+            var scene = Start();
+            Frames(2);
+            var armPart = Find("Base").GetComponent<MeshRenderer>();
+            Assert.Equal("Shaded", armPart.sharedMaterial.name);
+
+            foreach (var option in new[] { "Show Axes", "Flat Shading", "Unity Matrix" }) Player.Type("click " + option);
+            Frames(2);
+            void AssertChosen()
+            {
+                Assert.False(Find("X").GetComponent<MeshRenderer>().enabled);
+                Assert.True(Find("Plane").GetComponent<MeshRenderer>().enabled);
+                Assert.Equal("Flat", armPart.sharedMaterial.name);
+                Assert.Equal(Matrix4x4.Rotate(Quaternion.Euler(-90, 0, 0)), Find("Frame: base").GetComponent<FrameComponent>().graphicsMatrix);
+                Assert.Equal((false, true, false), (Find("Shaded Shading").GetComponent<UnityEngine.UI.Toggle>().isOn, Find("Flat Shading").GetComponent<UnityEngine.UI.Toggle>().isOn, Find("Show Axes").GetComponent<UnityEngine.UI.Toggle>().isOn));
+            }
+            AssertChosen();
+            Assert.Equal("Flat", Find("Joint").GetComponent<MeshRenderer>().sharedMaterial.name);
+
+            Player.Reset();
+            PlayerPrefs.Reload();
+            scene = Start();
+            Frames(2);
+            armPart = Find("Base").GetComponent<MeshRenderer>();
+            AssertChosen();
+        }
+
+        [Fact]
+        public void MarkersFollowThePantographAndTheFadeShowsTheVisualizer()
+        {
+            using var arm = new SimulatedPort("inverse3", 1044, "/dev/ttyACM86");
+            var scene = Start();
+            Frames(2);
+            Assert.Equal((Vector3.zero, 0f), (scene.visualizer.transform.localScale, scene.grid.size));
+
+            RunUntil(() => Screen().Contains("Device ID  1044") && scene.visualizer.transform.localScale == Vector3.one);
+            Assert.Equal(1f, scene.grid.size);
+            var pantograph = Find("Pantograph: pantograph").GetComponent<PantographComponent>();
+            RunUntil(() => pantograph.solution.exists);
+            Frames(2);
+
+            var solution = pantograph.solution;
+            Assert.Equal(0.2f, Find("PassiveJoint1").transform.localPosition.x, 3);
+            Assert.Equal(0.04f, Find("ActiveJoint2").transform.localPosition.x, 3);
+            var (endEffector, solved) = (((Transform)Inspector.Get(scene.pantographDebugger, "m_EndEffector")).localPosition, solution.endEffectorPosition.AsVector2(Valvalix.Models.Physical.LengthUnit.Meters));
+            Assert.True(solved != Vector2.zero);
+            Assert.Equal(solved.x, endEffector.x, 2);
+            Assert.Equal(solved.y, endEffector.z, 2);
+            Assert.Equal(Find("Frame: shoulder").transform.position, scene.pantographDebugger.transform.position);
+
+            arm.Unplug();
+            RunUntil(() => scene.visualizer.transform.localScale == Vector3.zero && scene.grid.size == 0);
         }
     }
 }
