@@ -38,7 +38,21 @@ namespace Valvalix.IO.Ports
 
         public void DiscardOutBuffer() => m_Port.DiscardOutBuffer();
 
-        public void Dispose() => m_Port.Dispose();
+        /// <summary>
+        /// Closes the port without flushing it: System.IO.Ports waits for every queued write
+        /// before closing an open port, which never ends once the other side has gone.
+        /// </summary>
+        public void Dispose()
+        {
+            try
+            {
+                if (m_Port.IsOpen) m_Port.BaseStream.Dispose();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            m_Port.Dispose();
+        }
 
         /// <summary>
         /// The names of the serial ports; on Linux also the USB serial devices /dev/ttyACM* and

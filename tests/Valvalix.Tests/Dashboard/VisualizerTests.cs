@@ -73,10 +73,9 @@ namespace Valvalix.Tests.Dashboard
             RunUntil(() => Screen().Contains("Device ID  1044") && scene.visualizer.transform.localScale == Vector3.one);
             Assert.Equal(1f, scene.grid.size);
             var pantograph = Find("Pantograph: pantograph").GetComponent<PantographComponent>();
-            RunUntil(() => pantograph.solution.exists);
-            Frames(2);
-
+            // The simulated arm also passes through poses the pantograph cannot reach.
             var solution = pantograph.solution;
+            RunUntil(() => (solution = pantograph.solution).exists);
             Assert.Equal(0.2f, Find("PassiveJoint1").transform.localPosition.x, 3);
             Assert.Equal(0.04f, Find("ActiveJoint2").transform.localPosition.x, 3);
             var (endEffector, solved) = (((Transform)Inspector.Get(scene.pantographDebugger, "m_EndEffector")).localPosition, solution.endEffectorPosition.AsVector2(Valvalix.Models.Physical.LengthUnit.Meters));
