@@ -47,6 +47,8 @@ namespace Valvalix.Unity.UI {
 
 			m_Dropdown.ClearOptions();
 			m_Dropdown.AddOptions(m_OptionLabels);
+			// Setup runs again on every validation; the listener is kept to one.
+			m_Dropdown.onValueChanged.RemoveListener(OnSelect);
 			m_Dropdown.onValueChanged.AddListener(OnSelect);
 		}
 

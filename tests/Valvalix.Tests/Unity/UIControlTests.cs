@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Valvalix.Models.Physical;
+using Valvalix.Unity.UI;
+using Xunit;
+
+namespace Valvalix.Tests.Unity
+{
+    public class UIControlTests : SceneTest
+    {
+        [Fact]
+        public void FormatterSendsTheFormattedValueOrTheNullText()
+        {
+            var formatter = new GameObject("Formatter").AddComponent<FloatUIFormatter>();
+            Inspector.Set(formatter, "m_Format", "{0:0.00} mm");
+            var (texts, nominal, nulls) = (new List<string>(), new List<bool>(), 0);
+            formatter.onFormat.AddListener(texts.Add);
+            formatter.onFormatNominal.AddListener(nominal.Add);
+            formatter.onNull.AddListener(() => nulls++);
+
+            formatter.Format((double?)2.5);
+            formatter.Format((double?)null);
+
+            Assert.Equal(new[] { "2.50 mm", "-" }, texts);
+            Assert.Equal(new[] { true, false }, nominal);
+            Assert.Equal(1, nulls);
+        }
+
+        [Fact]
+        public void LengthFieldParsesAFractionWithItsUnit()
+        {
+            var field = new GameObject("Length").AddComponent<LengthField>();
+            var seen = new List<(double, LengthUnit)>();
+            field.onSetProperties.AddListener((units, unit) => seen.Add((units, unit)));
+
+            field.Parse("3/4 in");
+            Assert.Equal((0.75, LengthUnit.Inches), (field.units, field.unit));
+            Assert.Equal(0.01905f, field.sceneUnits, 5);
+
+            field.SetUnit(LengthUnit.Millimeters);
+            Assert.Equal(new[] { (0.75, LengthUnit.Inches), (0.75, LengthUnit.Millimeters) }, seen);
+        }
+
+        [Fact]
+        public void UnitSelectorListsAbbreviationsAndSelectsOnceAfterValidation()
+        {
+            var selectorObject = new GameObject("Units");
+            var dropdown = selectorObject.AddComponent<Dropdown>();
+            var selector = selectorObject.AddComponent<LengthUnitSelector>();
+            Messages.Send(selector, "OnValidate");
+            var selected = new List<LengthUnit>();
+            selector.onSelectUnit.AddListener(selected.Add);
+
+            selector.Select(LengthUnit.Inches);
+
+            Assert.Equal(new[] { "µm", "mm", "cm", "in", "ft" }, dropdown.options.Select(o => o.text));
+            Assert.Equal(new[] { LengthUnit.Inches }, selected);
+        }
+
+        [Fact]
+        public void ScaledSliderScalesAndRoundsHalvesToEven()
+        {
+            var sliderObject = new GameObject("Scaled");
+            var slider = new GameObject("Slider").AddComponent<Slider>();
+            slider.transform.SetParent(sliderObject.transform, false);
+            slider.maxValue = 10;
+            var scaled = sliderObject.AddComponent<ScaledSlider>();
+            Inspector.Set(scaled, "m_Scale", 0.5f);
+            var (values, rounded) = (new List<float>(), new List<int>());
+            scaled.onScaledValueChanged.AddListener(values.Add);
+            scaled.onScaledValueChangedInt.AddListener(rounded.Add);
+
+            slider.value = 5;
+            slider.value = 7;
+
+            Assert.Equal(new[] { 2.5f, 3.5f }, values);
+            Assert.Equal(new[] { 2, 4 }, rounded);
+            Assert.Equal(3.5f, scaled.scaledValue);
+        }
+    }
+}
