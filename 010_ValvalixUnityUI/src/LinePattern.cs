@@ -21,7 +21,7 @@ namespace Valvalix.Unity.UI
 		}
 		public static LinePattern Dotted(int size = 2)
 		{
-			return new LinePattern { dotted = false, scale = 1, offset = 0, dashWidth = size, gapWidth = size };
+			return new LinePattern { dotted = true, scale = 1, offset = 0, dashWidth = size, gapWidth = size };
 		}
 		/// <summary>
 		/// Keyed by dash and gap only, so scale, offset and dotted never change the texture; cached

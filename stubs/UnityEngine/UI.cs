@@ -168,7 +168,8 @@ namespace UnityEngine.UI
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
 
-        public static Material defaultGraphicMaterial => s_DefaultUI ??= new Material { name = "Default UI Material" };
+        // The default UI shader declares one texture, _MainTex, white unless a graphic sets its own.
+        public static Material defaultGraphicMaterial => s_DefaultUI ??= new Material { name = "Default UI Material", mainTexture = Texture2D.whiteTexture };
 
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
