@@ -73,7 +73,6 @@ namespace Valvalix.Tests.Dashboard
             RunUntil(() => Screen().Contains("Device ID  1044") && scene.visualizer.transform.localScale == Vector3.one);
             Assert.Equal(1f, scene.grid.size);
             var pantograph = Find("Pantograph: pantograph").GetComponent<PantographComponent>();
-            // The simulated arm also passes through poses the pantograph cannot reach.
             var solution = pantograph.solution;
             RunUntil(() => (solution = pantograph.solution).exists);
             Assert.Equal(0.2f, Find("PassiveJoint1").transform.localPosition.x, 3);
