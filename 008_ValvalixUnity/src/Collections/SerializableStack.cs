@@ -6,8 +6,7 @@ using UnityEngine;
 namespace Valvalix.Unity.Collections
 {
     /// <summary>
-    /// Stack&lt;T&gt; that also carries m_Elements as a hidden serialized array, separate from the
-    /// items held by the base stack.
+    /// Stack&lt;T&gt; whose items are serialized through m_Elements, a hidden array, top first.
     /// </summary>
     [Serializable]
     public class SerializableStack<T> : Stack<T>, ISerializationCallbackReceiver
@@ -16,10 +15,17 @@ namespace Valvalix.Unity.Collections
         protected T[] m_Elements;
         void ISerializationCallbackReceiver.OnAfterDeserialize()
         {
+            Clear();
+            // The array holds the top first, so it is pushed from its end.
+            for (int i = (m_Elements?.Length ?? 0) - 1; i >= 0; i--)
+            {
+                Push(m_Elements[i]);
+            }
         }
 
         void ISerializationCallbackReceiver.OnBeforeSerialize()
         {
+            m_Elements = ToArray();
         }
 
         public SerializableStack()

@@ -12,6 +12,7 @@ namespace Valvalix.Tests.Unity
         {
             public SerializableSortedList<string, int> sorted = new SerializableSortedList<string, int>();
             public SerializableDictionary<int, string> dictionary = new SerializableDictionary<int, string>();
+            public SerializableStack<int> stack = new SerializableStack<int>();
         }
 
         [Fact]
@@ -22,6 +23,8 @@ namespace Valvalix.Tests.Unity
             holder.sorted.Add("a", 1);
             holder.dictionary.Add(7, "seven");
             holder.dictionary.Add(3, "three");
+            holder.stack.Push(1);
+            holder.stack.Push(2);
 
             var read = JsonUtility.FromJson<Holder>(JsonUtility.ToJson(holder));
 
@@ -29,6 +32,7 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(2, read.sorted["b"]);
             Assert.Equal(2, read.dictionary.Count);
             Assert.Equal("seven", read.dictionary[7]);
+            Assert.Equal(new[] { 2, 1 }, read.stack);
         }
     }
 }
