@@ -20,9 +20,6 @@ namespace Valvalix.Unity
             public List<int> triangles;
         }
 
-        /// <summary>
-        /// Fills s_ConeMesh, which nothing in this class assigns to a MeshFilter.
-        /// </summary>
         private static void BuildArrowMesh()
         {
             s_ConeMesh = new Mesh();
@@ -153,6 +150,19 @@ namespace Valvalix.Unity
                     AddTriangle(centerIndex, offset + i_n, offset + i, 0, ref builder);
                 }
             }
+        }
+
+        [SerializeField, HideInInspector]
+        private MeshFilter m_MeshFilter;
+
+        private void Awake()
+        {
+            m_MeshFilter = GetComponent<MeshFilter>();
+
+            // generate the mesh once and assign it to all instances
+            if (s_ConeMesh == null) BuildArrowMesh();
+
+            m_MeshFilter.sharedMesh = s_ConeMesh;
         }
     }
 }
