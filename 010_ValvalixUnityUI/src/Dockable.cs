@@ -159,16 +159,15 @@ namespace Valvalix.Unity.UI
         }
 
         /// <summary>
-        /// Clamping keeps order within 0..childCount, so the -1 branch below is never reached
-        /// through this overload.
+        /// An order of -1 docks the panel last; any other order is clamped to 0..childCount.
         /// </summary>
         public void Dock(LayoutGroup container, int order)
         {
-            order = Mathf.Clamp(order, 0, container.transform.childCount);
+            order = Mathf.Clamp(order, -1, container.transform.childCount);
 
             // Docking again with the same container and index is refused; any difference in
             // parent, mode or index re-docks.
-            if (!m_IsDocked || container != m_DockedParent || !m_HasDockedSiblingIndex || m_DockedSiblingIndex != order)
+            if (!m_IsDocked || container.transform != m_DockedParent || !m_HasDockedSiblingIndex || m_DockedSiblingIndex != order)
             {
                 // The floating state is saved only on the first dock, so moving between docks
                 // never overwrites where Float returns to.
