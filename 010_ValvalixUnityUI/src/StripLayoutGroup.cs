@@ -27,10 +27,12 @@ namespace Valvalix.Unity.UI
 		/// <summary>
 		/// Axis that the ‘strips’ of this group are layed out along.
 		/// </summary>
+		[SerializeField]
 		private RectTransform.Axis m_StripAxis;
 		/// <summary>
 		/// The width of a strip to fit a child in one strip.
 		/// </summary>
+		[SerializeField]
 		private float m_StripSize;
 		/// <summary>
 		/// The gap between each strip.
@@ -43,6 +45,7 @@ namespace Valvalix.Unity.UI
 		/// <summary>
 		/// Number of strips.
 		/// </summary>
+		[SerializeField]
 		private int m_Count;
 		/// <summary>
 		/// Layout priority passed through element layout system.
@@ -224,6 +227,8 @@ namespace Valvalix.Unity.UI
 
 		public override void CalculateLayoutInputHorizontal()
 		{
+			// The base collects rectChildren, which the strip pass sorts.
+			base.CalculateLayoutInputHorizontal();
 			CalculateLayoutInput(0);
 		}
 		public override void CalculateLayoutInputVertical()
@@ -239,47 +244,26 @@ namespace Valvalix.Unity.UI
 		/// </param>
 		private void SetLayout(int x)
 		{
-			// Both axes place children from the same per-strip offsets and spans computed along
-			// the strip axis.
-			if (x == (int)m_StripAxis)
+			var start = x == 0 ? m_Padding.left : m_Padding.top;
+			for (int s = 0; s < m_Strips.Count; ++s)
 			{
-				foreach (var strip in m_Strips)
+				var strip = m_Strips[s];
+				for (int i = 0; i < strip.children.Count; ++i)
 				{
-					for (int i = 0; i < strip.children.Count; ++i)
+					var child = strip.children[i];
+					// Along the strip axis a child follows the spans and spacings before it in its
+					// strip; across it, the child sits in its strip.
+					float span = x == (int)m_StripAxis ? strip.childSpans[i] : m_StripSize;
+					float position = start + (x == (int)m_StripAxis ?
+						strip.childOffsets[i] + i * m_ChildSpacing :
+						s * (m_StripSize + m_StripSpacing));
+					if (m_ChildControlSpan)
 					{
-						var child = strip.children[i];
-						float span = strip.childSpans[i];
-						// For the first child (i = 0) the spacing term is negative, so it sits one
-						// child spacing before its offset.
-						float position = strip.childOffsets[i] + (i - 1) * m_ChildSpacing;
-						if (m_ChildControlSpan)
-						{
-							SetChildAlongAxis(child, x, position, span);
-						}
-						else
-						{
-							SetChildAlongAxis(child, x, position);
-						}
+						SetChildAlongAxis(child, x, position, span);
 					}
-				}
-			}
-			else
-			{
-				foreach (var strip in m_Strips)
-				{
-					for (int i = 0; i < strip.children.Count; ++i)
+					else
 					{
-						var child = strip.children[i];
-						float span = strip.childSpans[i];
-						float position = strip.childOffsets[i] + (i - 1) * m_ChildSpacing;
-						if (m_ChildControlSpan)
-						{
-							SetChildAlongAxis(child, x, position, span);
-						}
-						else
-						{
-							SetChildAlongAxis(child, x, position);
-						}
+						SetChildAlongAxis(child, x, position);
 					}
 				}
 			}
