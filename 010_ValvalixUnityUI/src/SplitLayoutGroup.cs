@@ -41,8 +41,14 @@ public abstract class SplitLayoutGroup : LayoutGroup
 
 		for (var i = 0; i < transform.childCount; i++)
 		{
-			var child = transform.GetChild(i);
+			var child = transform.GetChild(i) as RectTransform;
 			var element = child.GetComponent<LayoutElement>();
+			// Inactive children and those that ignore layout take no share.
+			if (child == null || !child.gameObject.activeInHierarchy || (element != null && element.ignoreLayout))
+				continue;
+			m_Elements.Add((child, new LayoutInput(
+				LayoutUtility.GetMinWidth(child), LayoutUtility.GetPreferredWidth(child), float.PositiveInfinity,
+				LayoutUtility.GetMinHeight(child), LayoutUtility.GetPreferredHeight(child), float.PositiveInfinity, false)));
 		}
 
 		while (m_Weights.Count > m_Elements.Count)
@@ -72,9 +78,36 @@ public abstract class SplitLayoutGroup : LayoutGroup
 		}
 	}
 
+	/// <summary>
+	/// Along the primary axis each child gets its normalized weight of the space inside the
+	/// padding, one after another; along the secondary axis each fills that space.
+	/// </summary>
 	protected void SetLayout(int currentAxis)
 	{
 		var axis = currentAxis;
+		var space = rectTransform.rect.size[axis] - (axis == 0 ? padding.horizontal : padding.vertical);
+		float position = axis == 0 ? padding.left : padding.top;
+		for (var i = 0; i < m_Elements.Count; i++)
+		{
+			var child = m_Elements[i].Item1;
+			if (axis == primaryAxis)
+			{
+				var span = space * m_NormalWeights[i];
+				SetChildAlongAxis(child, axis, position, span);
+				position += span;
+			}
+			else
+			{
+				SetChildAlongAxis(child, axis, position, space);
+			}
+		}
+	}
+
+	public override void CalculateLayoutInputHorizontal()
+	{
+		// The horizontal pass comes before either SetLayout pass, so the elements are read here too.
+		base.CalculateLayoutInputHorizontal();
+		CalculateLayoutInput();
 	}
 
 	public override void CalculateLayoutInputVertical()
