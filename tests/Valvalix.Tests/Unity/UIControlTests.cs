@@ -80,5 +80,26 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new[] { 2, 4 }, rounded);
             Assert.Equal(3.5f, scaled.scaledValue);
         }
+
+        [Fact]
+        public void ExtendedToggleSwapsItsVisualsAndRaisesOnTrueAndOnFalse()
+        {
+            var toggleObject = new GameObject("Toggle");
+            var check = new GameObject("Check").AddComponent<Image>();
+            var group = toggleObject.AddComponent<CanvasGroup>();
+            var toggle = toggleObject.AddComponent<ExtendedToggle>();
+            Inspector.Set(toggle, "m_ColorToggleList", new List<ExtendedToggle.ColorToggle> { new ExtendedToggle.ColorToggle { graphic = check, onColor = Color.green, offColor = Color.red, enabled = true } });
+            Inspector.Set(toggle, "m_CanvasGroupFadeList", new List<ExtendedToggle.CanvasGroupFade> { new ExtendedToggle.CanvasGroupFade { group = group, onAlpha = 1, offAlpha = 0.5f, toggleInteractible = true, enabled = true } });
+            var raised = new List<bool>();
+            ((UnityEngine.Events.UnityEvent)Inspector.Get(toggle, "m_OnTrue")).AddListener(() => raised.Add(true));
+            ((UnityEngine.Events.UnityEvent)Inspector.Get(toggle, "m_OnFalse")).AddListener(() => raised.Add(false));
+            Frames();
+
+            toggle.isOn = true;
+            Assert.Equal((Color.green, 1f, true), (check.color, group.alpha, group.interactable));
+            toggle.isOn = false;
+            Assert.Equal((Color.red, 0.5f, false), (check.color, group.alpha, group.interactable));
+            Assert.Equal(new[] { true, false }, raised);
+        }
     }
 }
