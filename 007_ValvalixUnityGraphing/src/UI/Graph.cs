@@ -279,6 +279,7 @@ namespace Valvalix.Unity.Graphing.UI
             grid.rectTransform.anchorMax = Vector2.one;
             grid.rectTransform.offsetMin = Vector2.zero;
             grid.rectTransform.offsetMax = Vector2.zero;
+            m_Grids.Add(grid);
             
             m_PaddingController?.SetPaddingDirty();
             return grid;
@@ -292,6 +293,7 @@ namespace Valvalix.Unity.Graphing.UI
             crosshairs.rectTransform.anchorMax = Vector2.one;
             crosshairs.rectTransform.offsetMin = Vector2.zero;
             crosshairs.rectTransform.offsetMax = Vector2.zero;
+            m_Crosshairs.Add(crosshairs);
 
             m_PaddingController?.SetPaddingDirty();
             return crosshairs;

@@ -22,5 +22,31 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(6, texture.width);
             Assert.Equal((Color.white, Color.clear), (texture.GetPixel(2, 0), texture.GetPixel(3, 0)));
         }
+
+        [Fact]
+        public void GridAndCrosshairsAddedFromTemplatesStretchOverTheGraphAndAreListed()
+        {
+            var canvas = CreateRect("Canvas", null, 400, 300);
+            canvas.gameObject.AddComponent<Canvas>();
+            var templates = new GameObject("Templates");
+            templates.SetActive(false);
+            var gridTemplate = CreateRect("Grid", templates.transform, 10, 10).gameObject;
+            gridTemplate.AddComponent<GraphGrid>();
+            var crosshairsTemplate = CreateRect("Crosshairs", templates.transform, 10, 10).gameObject;
+            crosshairsTemplate.AddComponent<GraphCrosshairs>();
+            var graph = CreateRect("Graph", canvas, 400, 300).gameObject.AddComponent<Graph>();
+            Inspector.Set(graph, "m_GridPrefab", gridTemplate);
+            Inspector.Set(graph, "m_GridContainer", graph.transform);
+            Inspector.Set(graph, "m_CrosshairsPrefab", crosshairsTemplate);
+            Inspector.Set(graph, "m_CrosshairsContainer", graph.transform);
+
+            var grid = graph.AddGrid();
+            var crosshairs = graph.AddCrosshiars();
+
+            Assert.Equal(new[] { grid }, graph.grids);
+            Assert.Equal(new[] { crosshairs }, graph.crosshairs);
+            Assert.Equal(new Vector2(400, 300), grid.rectTransform.rect.size);
+            Assert.Equal(new Vector2(400, 300), crosshairs.rectTransform.rect.size);
+        }
     }
 }
