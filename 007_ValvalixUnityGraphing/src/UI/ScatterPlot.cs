@@ -40,8 +40,7 @@ namespace Valvalix.Unity.Graphing.UI
         protected override void FillBuffers()
         {
             var count = m_Points.Count;
-            // With a single point this is zero, so the gradient is evaluated at 0/0, which gives
-            // NaN.
+            // With a single point this is zero, and that point takes the gradient's start.
             var step = (float)(count - 1);
             // Half the size, so the square is centred on the point; a size of 5 spans 2.5 either
             // side.
@@ -50,7 +49,7 @@ namespace Valvalix.Unity.Graphing.UI
             for (var i = 0; i < count; ++i)
             {
                 var point = m_Points[i];                
-                var color = m_Gradient.Evaluate(i / step);
+                var color = m_Gradient.Evaluate(step > 0 ? i / step : 0f);
 
 
                 var uv00 = new Vector2(0f, 0f);

@@ -48,5 +48,20 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new Vector2(400, 300), grid.rectTransform.rect.size);
             Assert.Equal(new Vector2(400, 300), crosshairs.rectTransform.rect.size);
         }
+
+        [Fact]
+        public void ScatterPlotDrawsASquarePerPointEvenForASinglePoint()
+        {
+            var canvas = CreateRect("Canvas", null, 400, 300);
+            canvas.gameObject.AddComponent<Canvas>();
+            var plot = CreateRect("Plot", canvas, 400, 300).gameObject.AddComponent<ScatterPlot>();
+            plot.size = 4;
+            plot.CopyPointsFromList(new[] { new Vector2(10, 20) });
+            Frames();
+
+            var mesh = plot.canvasRenderer.GetMesh();
+            Assert.Equal(new Vector3[] { new Vector3(8, 18), new Vector3(8, 22), new Vector3(12, 22), new Vector3(12, 18) }, mesh.vertices);
+            Assert.Equal(6, mesh.triangles.Length);
+        }
     }
 }
