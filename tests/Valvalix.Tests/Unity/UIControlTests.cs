@@ -101,5 +101,30 @@ namespace Valvalix.Tests.Unity
             Assert.Equal((Color.red, 0.5f, false), (check.color, group.alpha, group.interactable));
             Assert.Equal(new[] { true, false }, raised);
         }
+
+        [Fact]
+        public void LetterSpacingMovesEachFollowingCharacterFurther()
+        {
+            var canvas = CreateRect("Canvas", null, 400, 100);
+            canvas.gameObject.AddComponent<Canvas>();
+            Text Label(string name)
+            {
+                var text = CreateRect(name, canvas, 400, 100).gameObject.AddComponent<Text>();
+                text.fontSize = 20;
+                text.text = "abc";
+                return text;
+            }
+            var plain = Label("Plain");
+            var spaced = Label("Spaced");
+            spaced.gameObject.AddComponent<LetterSpacing>().spacing = 50;
+            Frames();
+
+            var (before, after) = (plain.canvasRenderer.GetMesh().vertices, spaced.canvasRenderer.GetMesh().vertices);
+            // Each character's quad, as four vertices before and two triangles after the effect.
+            float Left(Vector3[] vertices, int perCharacter, int character) => vertices.Skip(character * perCharacter).Take(perCharacter).Min(v => v.x);
+            Assert.Equal(18, after.Length);
+            // 50 per cent of the font size: 10 units more for each character after the first.
+            for (int c = 0; c < 3; c++) Assert.Equal(Left(before, 4, c) + c * 10, Left(after, 6, c), 3);
+        }
     }
 }
