@@ -126,5 +126,22 @@ namespace Valvalix.Tests.Unity
             // 50 per cent of the font size: 10 units more for each character after the first.
             for (int c = 0; c < 3; c++) Assert.Equal(Left(before, 4, c) + c * 10, Left(after, 6, c), 3);
         }
+
+        [Fact]
+        public void ModifierAddedToAnElementChangesItsMesh()
+        {
+            var canvas = CreateRect("Canvas", null, 400, 100);
+            canvas.gameObject.AddComponent<Canvas>();
+            var plain = CreateRect("Plain", canvas, 100, 100).gameObject.AddComponent<Valvalix.Unity.UI.BoxModel.Element>();
+            var rounded = CreateRect("Rounded", canvas, 100, 100).gameObject.AddComponent<Valvalix.Unity.UI.BoxModel.Element>();
+            var corners = rounded.gameObject.AddComponent<Valvalix.Unity.UI.BoxModel.Modifiers.RoundedCorners>();
+            corners.lowerLeftRadius = 20;
+            Frames();
+
+            Assert.Same(corners, rounded.GetModifier<Valvalix.Unity.UI.BoxModel.Modifiers.RoundedCorners>());
+            // The rounded corner cuts the square's lower left vertex off.
+            Assert.Contains(plain.canvasRenderer.GetMesh().vertices, v => v == new Vector3(-50, -50));
+            Assert.DoesNotContain(rounded.canvasRenderer.GetMesh().vertices, v => v == new Vector3(-50, -50));
+        }
     }
 }

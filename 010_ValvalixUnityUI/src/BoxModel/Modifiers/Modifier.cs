@@ -46,11 +46,19 @@ namespace Valvalix.Unity.UI.BoxModel.Modifiers
       m_Element.CheckForModifiers();
     }
 
+    protected override void Awake()
+    {
+      base.Awake();
+
+      // The element this modifier changes, which then lists it among its modifiers.
+      m_Element = GetComponent<Element>();
+      m_Element.CheckForModifiers();
+    }
+
     protected override void OnEnable()
     {
       base.OnEnable();
 
-      // Can be null on first enable, before the element reference has been assigned.
       if (m_Element != null)
       {
         m_Element.SetVerticesDirty();
