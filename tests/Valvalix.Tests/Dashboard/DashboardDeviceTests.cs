@@ -53,22 +53,29 @@ namespace Valvalix.Tests.Dashboard
             var data = Path.Combine(Path.GetTempPath(), "valvalix-tests", "device-names.json");
             File.WriteAllText(data, $"[{{ \"id\": 1, \"device_model_number\": 4, \"device_id_number\": {id}, \"device_name\": \"Test Arm\" }}]");
             var server = Process.Start("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "DeviceNameServer.dll")} http://localhost:13371/ {data}");
-            using (var client = new HttpClient())
-            {
-                Inverse3BehaviourTests.Eventually(() =>
-                {
-                    try { return client.GetAsync("http://localhost:13371/api/device-names").Result.IsSuccessStatusCode; }
-                    catch (AggregateException) { return false; }
-                }, 20);
-            }
             using var arm = new SimulatedPort("inverse3", id, "/dev/ttyACM93");
-            var scene = Start();
-            RunUntil(() => Status(scene, arm) == SerialPortStatus.Accepted);
-            Assert.Equal("Test Arm", scene.serialPortProvider.Query(arm.address).info.Value.name);
-            Assert.Equal("Test Arm", File.ReadAllText(cache));
-
-            server.Kill();
-            server.WaitForExit();
+            Valvalix.Examples.DeviceDashboard.DashboardScene scene;
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    Inverse3BehaviourTests.Eventually(() =>
+                    {
+                        try { return client.GetAsync("http://localhost:13371/api/device-names").Result.IsSuccessStatusCode; }
+                        catch (AggregateException) { return false; }
+                    }, 60);
+                }
+                scene = Start();
+                RunUntil(() => Status(scene, arm) == SerialPortStatus.Accepted);
+                Assert.Equal("Test Arm", scene.serialPortProvider.Query(arm.address).info.Value.name);
+                Assert.Equal("Test Arm", File.ReadAllText(cache));
+            }
+            finally
+            {
+                // A failure above leaves no server behind for the next run.
+                server.Kill();
+                server.WaitForExit();
+            }
             Player.Reset();
             using var unnamed = new SimulatedPort("inverse3", id + 1, "/dev/ttyACM94");
             scene = Start();
