@@ -817,6 +817,7 @@ namespace Valvalix.Unity.Graphing.UI
                     // shares the welded vertices.
                     corner.lhsIncomingVertexIndex = corner.lhsOutgoingVertexIndex;
                     corner.rhsIncomingVertexIndex = corner.rhsOutgoingVertexIndex;
+                    m_CornerBuffer[i] = corner;
                 }
             }
         }
