@@ -126,7 +126,7 @@ namespace Valvalix.Unity.Graphing.UI
 		{
 			get
 			{
-				return m_GraduationLabelsReadOnly;
+				return m_GraduationLabelsReadOnly ?? (m_GraduationLabelsReadOnly = m_GraduationLabels.AsReadOnly());
 			}
 		}
 
@@ -643,6 +643,12 @@ namespace Valvalix.Unity.Graphing.UI
 				orthoAxis = 1;
 			}
 
+			// Graduations changed since the last Update get their labels before they are placed.
+			if (m_LabelsAreDirty)
+			{
+				UpdateLabels();
+			}
+
 			// Labels are placed first because their widest size along the orthogonal axis sets the
 			// axis thickness.
 			SetLayoutText(primaryAxis, orthoAxis, alignment, pivot, out var maxLabelSize);
@@ -716,7 +722,7 @@ namespace Valvalix.Unity.Graphing.UI
 
 		void ISerializationCallbackReceiver.OnAfterDeserialize()
 		{
-			// Built after deserialization, so labels is null until then.
+			// Rebuilt after deserialization, as the list itself is replaced.
 			m_GraduationLabelsReadOnly = m_GraduationLabels.AsReadOnly();
 		}
 		#endregion

@@ -57,8 +57,8 @@ namespace Valvalix.Unity.Graphing.UI
         private const string PERSISTENT_DATA_KEY = "Valvalix.Unity.GraphHandleManager.persistentData";
         
         /// <summary>
-        /// These statics are only assigned in Initialize, which runs from Start; calling Add before
-        /// any manager has started would enqueue into a null queue.
+        /// The lock and instance are assigned in Initialize, which runs from Start; the queue
+        /// exists from the first use, so handles added before a manager starts wait in it.
         /// </summary>
         private static object s_Lock;
         private static GraphHandleManager s_Instance;
@@ -66,7 +66,7 @@ namespace Valvalix.Unity.Graphing.UI
         /// Handles can be added from any thread, so they pass through a concurrent queue and are
         /// turned into UI only on the main thread in Update.
         /// </summary>
-        private static ConcurrentQueue<ManagedGraphHandle> s_Handles;
+        private static ConcurrentQueue<ManagedGraphHandle> s_Handles = new ConcurrentQueue<ManagedGraphHandle>();
 
         private Dictionary<ManagedGraphHandle, ManagedGraphUIHarness> m_Graphs = new Dictionary<ManagedGraphHandle, ManagedGraphUIHarness>();
         private PersistentData m_PersistedData = new PersistentData();
@@ -74,7 +74,6 @@ namespace Valvalix.Unity.Graphing.UI
         private static void Initialize(GraphHandleManager instance)
         {
             s_Lock = new object();
-            s_Handles = new ConcurrentQueue<ManagedGraphHandle>();
             s_Instance = instance;
         }
 
@@ -121,7 +120,7 @@ namespace Valvalix.Unity.Graphing.UI
                     var graph = GameObject.Instantiate(m_GraphPrefab, window.contentRect, true).GetComponent<Graph>();
                     graph.gameObject.hideFlags = HideFlags.NotEditable;
                     graph.gameObject.name = "Graph " + handle.info;
-                    graph.AddLine();
+                    var line = graph.AddLine();
                     graph.AddAxis(RectTransform.Axis.Horizontal);
                     graph.AddAxis(RectTransform.Axis.Vertical);
                     graph.AddGrid();
@@ -130,6 +129,12 @@ namespace Valvalix.Unity.Graphing.UI
                         graph = graph,
                         windowed = true
                     };
+                    // The handle's own line is its plot when it owns a group.
+                    harness.plots.Add(handle, line);
+                    // Saved preferences put the window back where it was left.
+                    if (m_PersistedData.TryGetValue(handle.info, out harness.userPrefs)) {
+                        window.GetComponent<RectTransform>().SetPlacement(harness.userPrefs.windowPlacement);
+                    }
                     m_Graphs.Add(handle, harness);
                     window.BringToTop();
                     // Forces layout now so the new window has correct size on its first frame
@@ -242,6 +247,9 @@ namespace Valvalix.Unity.Graphing.UI
 
             foreach (var axis in graph.axes) {
                 axis.color = settings.axisColor ?? axis.color;
+                // The axes span what the plots show, so graduations and labels sit over the data.
+                axis.min = new Vector2(harness.horizontalMinMax[0], harness.verticalMinMax[0]);
+                axis.max = new Vector2(harness.horizontalMinMax[1], harness.verticalMinMax[1]);
                 switch (axis.direction) {
                     case RectTransform.Axis.Horizontal:
                         if (settings.horizontalMinMaxGraduations) {
@@ -252,7 +260,7 @@ namespace Valvalix.Unity.Graphing.UI
                         break;
 
                     case RectTransform.Axis.Vertical:
-                        if (settings.horizontalMinMaxGraduations) {
+                        if (settings.verticalMinMaxGraduations) {
                             ResolveGraduations(axis, harness.verticalMinMax);
                         } else {
                             ResolveGraduations(axis, settings.verticalGraduations);
@@ -372,6 +380,9 @@ namespace Valvalix.Unity.Graphing.UI
         private void PersistUserPrefs() {
             var userPrefsMap = new PersistentData();
             foreach (var pair in m_Graphs) {
+                if (pair.Value.window != null) {
+                    pair.Value.userPrefs.windowPlacement = pair.Value.window.GetComponent<RectTransform>().GetPlacement();
+                }
                 userPrefsMap.Add(pair.Key.info, pair.Value.userPrefs);
             }
             PlayerPrefs.SetString(PERSISTENT_DATA_KEY, JsonUtility.ToJson(userPrefsMap));

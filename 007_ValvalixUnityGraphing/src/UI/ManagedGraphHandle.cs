@@ -71,8 +71,14 @@ namespace Valvalix.Unity.Graphing.UI
         private void ClearSettings()
         {
             settings.title = null;
+            // Other handles may still share the group, so this handle only leaves it; the last
+            // to leave pools it.
             if (settings.group != null) {
-                ReleaseGroup(settings.group);
+                settings.group.members.Remove(this);
+                if (settings.group.members.Count == 0) {
+                    ReleaseGroup(settings.group);
+                }
+                settings.group = null;
             }
             settings.container = null;
             settings.containerPlacement = null;
@@ -113,12 +119,15 @@ namespace Valvalix.Unity.Graphing.UI
 
         /// <summary>
         /// Called by the manager after each frame it processes the handle; Refresh sets isFresh
-        /// back to true.
+        /// back to true. The time is stamped when a fresh value is drawn, so it is the time of
+        /// the last use.
         /// </summary>
         public void Use()
         {
             lock (handleMutex) {
-                timestamp = DateTime.Now;
+                if (isFresh) {
+                    timestamp = DateTime.Now;
+                }
                 isFresh = false;
             }
         }
@@ -133,7 +142,7 @@ namespace Valvalix.Unity.Graphing.UI
                 lock (settingsMutex) {
                     // A handle with no timeout never expires; a fresh handle never counts as
                     // expired.
-                    return (!isFresh && settings.timeout != null && (DateTime.Now - timestamp).TotalSeconds < settings.timeout);
+                    return (!isFresh && settings.timeout != null && (DateTime.Now - timestamp).TotalSeconds >= settings.timeout);
                 }
             }
         }
@@ -300,7 +309,7 @@ namespace Valvalix.Unity.Graphing.UI
         IGraphHandle IGraphHandle.VerticalMinMaxGraduations(bool visible)
         {
             lock (settingsMutex) {
-                settings.horizontalMinMaxGraduations = true;
+                settings.verticalMinMaxGraduations = visible;
             }
             return this;
         }

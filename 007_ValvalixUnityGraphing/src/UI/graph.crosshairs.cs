@@ -2,6 +2,7 @@ using System;
 using Valvalix.Unity.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
 namespace Valvalix.Unity.Graphing.UI
@@ -39,6 +40,10 @@ namespace Valvalix.Unity.Graphing.UI
         /// top-left, top-right, bottom-right), so nothing is allocated per pointer event.
         /// </summary>
         private Vector3[] m_WorldCorners = new Vector3[4];
+        /// <summary>
+        /// The camera of the pointer event that entered, which the cursor is followed with.
+        /// </summary>
+        private Camera m_PointerCamera;
 
         /// <summary>
         ///   Gets or sets the coordinates representing the crosshairs' cursor.
@@ -121,11 +126,10 @@ namespace Valvalix.Unity.Graphing.UI
         {
             base.Update();
 
-            // Reached every frame while the pointer is inside an event-based crosshairs after
-            // entering.
-            if (m_EventBased && m_HasCursor)
+            // While the pointer is inside an event-based crosshairs, the cursor follows it.
+            if (m_EventBased && m_HasCursor && RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTransform, Mouse.current.position.ReadValue(), m_PointerCamera, out Vector3 pointerWorldPosition))
             {
-                throw new NotSupportedException();
+                SetCursor(pointerWorldPosition);
             }
         }
 
@@ -134,6 +138,7 @@ namespace Valvalix.Unity.Graphing.UI
             if (m_EventBased)
             {
                 m_HasCursor = true;
+                m_PointerCamera = eventData.pressEventCamera;
                 // The cursor is set only when the screen point hits the rectangle plane; otherwise
                 // the previous cursor is kept but is still drawn.
                 if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTransform, eventData.position, eventData.pressEventCamera, out Vector3 pointerWorldPosition))

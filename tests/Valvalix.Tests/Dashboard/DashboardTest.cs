@@ -13,24 +13,18 @@ namespace Valvalix.Tests.Dashboard
 {
     /// <summary>
     /// A test through the Device Dashboard's scene as the start builds it, with simulated devices
-    /// linked among the machine's serial ports and the preferences in a file of the test's own.
+    /// linked among the machine's serial ports.
     /// </summary>
     public abstract class DashboardTest : SceneTest
     {
-        internal static readonly string s_Preferences = Path.Combine(Path.GetTempPath(), "valvalix-tests", "playerprefs.json");
-
         static DashboardTest()
         {
-            Environment.SetEnvironmentVariable("VALVALIX_PLAYERPREFS", s_Preferences);
             // No device-name server unless a test starts one here.
             Environment.SetEnvironmentVariable("VALVALIX_DEVICE_NAME_HOST", "http://localhost:13371/api");
         }
 
         protected DashboardTest()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(s_Preferences));
-            File.Delete(s_Preferences);
-            PlayerPrefs.Reload();
             Valvalix.DeviceDashboard.UI.ControllerListUI.deviceCount = 0;
         }
 

@@ -1,17 +1,26 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
 
 namespace Valvalix.Tests.Unity
 {
     /// <summary>
-    /// A test on the engine stand-in: starts with an empty scene and closes it at the end.
+    /// A test on the engine stand-in: starts with an empty scene and no saved preferences (kept in
+    /// a file of the tests' own), and closes the scene at the end.
     /// </summary>
     public abstract class SceneTest : IDisposable
     {
+        static readonly string s_Preferences = Path.Combine(Path.GetTempPath(), "valvalix-tests", "playerprefs.json");
+
+        static SceneTest() => Environment.SetEnvironmentVariable("VALVALIX_PLAYERPREFS", s_Preferences);
+
         protected SceneTest()
         {
             Player.Reset();
+            Directory.CreateDirectory(Path.GetDirectoryName(s_Preferences));
+            File.Delete(s_Preferences);
+            PlayerPrefs.Reload();
             Debug.writeToConsole = false;
             lock (Debug.messages) Debug.messages.Clear();
         }
