@@ -181,12 +181,14 @@ namespace Valvalix.Tests.Unity
         }
 
         [Fact]
-        public void AxisDrawsItsLineMarksAndLabelsAndThePaddingMakesRoomForThemUntilHidden()
+        public void GridAndAxisDrawTheirGraduationsAndThePaddingMakesRoomForTheAxisUntilHidden()
         {
             var canvas = CreateRect("Canvas", null, 800, 600);
             canvas.gameObject.AddComponent<Canvas>();
             var graph = Object.Instantiate(CreateGraphTemplate(CreateTemplates().transform).gameObject, canvas).GetComponent<Graph>();
-            graph.AddGrid();
+            var grid = graph.AddGrid();
+            grid.max = new Vector2(10, 5);
+            grid.SetGraduations(RectTransform.Axis.Horizontal, 5);
             var axis = graph.AddAxis(RectTransform.Axis.Horizontal);
             axis.min = new Vector2(0, 0);
             axis.max = new Vector2(10, 5);
@@ -196,6 +198,8 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new[] { ("0", 0f), ("5", 0.5f), ("10", 1f) }, axis.labels.Select(l => (l.text.text, l.text.rectTransform.anchorMin.x)));
             // The axis line and a hash mark per graduation.
             Assert.Equal(16, axis.canvasRenderer.GetMesh().vertices.Length);
+            // The grid's line at 5 runs up the middle of the plot.
+            Assert.Equal(new[] { 0f, 1f, 1f, 0f }, grid.canvasRenderer.GetMesh().vertices.Select(v => v.x));
             // Below the plot: a label line, the axis line and a hash mark; at the sides: half
             // the end labels.
             var padding = graph.GetComponent<LayoutGroup>().padding;
