@@ -30,6 +30,11 @@ namespace Valvalix.Unity.UI {
 
 		public RectTransform rectTransform => m_RectTransform;
 
+		protected override void Awake() {
+			base.Awake();
+			m_RectTransform = GetComponent<RectTransform>();
+		}
+
 		/// <summary>
 		/// Setters re-apply the constraint at once instead of waiting for LateUpdate.
 		/// </summary>
