@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Valvalix.Models.Physical;
@@ -142,6 +143,48 @@ namespace Valvalix.Tests.Unity
             // The rounded corner cuts the square's lower left vertex off.
             Assert.Contains(plain.canvasRenderer.GetMesh().vertices, v => v == new Vector3(-50, -50));
             Assert.DoesNotContain(rounded.canvasRenderer.GetMesh().vertices, v => v == new Vector3(-50, -50));
+        }
+
+        [Fact]
+        public void ExtendedSelectablesRunTheirAdditionalTransitionsOnEachState()
+        {
+            foreach (var type in new[] { typeof(ExtendedButton), typeof(ExtendedToggle), typeof(ExtendedSlider), typeof(ExtendedDropdown), typeof(ExtendedInputField), typeof(ExtendedScrollbar) })
+            {
+                var selectableObject = new GameObject(type.Name);
+                var tint = new GameObject("Tint").AddComponent<Image>();
+                var swap = new GameObject("Swap").AddComponent<Image>();
+                var pressedSprite = new Sprite();
+                var selectable = (Selectable)selectableObject.AddComponent(type);
+                var custom = ColorBlock.defaultColorBlock;
+                custom.highlightedColor = Color.yellow;
+                object transitions = new TransitionSet();
+                Inspector.Set(transitions, "m_Items", new[]
+                {
+                    new TransitionSetItem { transition = Selectable.Transition.ColorTint, targetGraphic = tint, hasCustomColors = true, colors = custom },
+                    new TransitionSetItem { transition = Selectable.Transition.SpriteSwap, targetGraphic = swap },
+                });
+                selectable.spriteState = new SpriteState { pressedSprite = pressedSprite };
+                Inspector.Set(selectable, "m_AdditionalTransitions", transitions);
+
+                var pointer = new PointerEventData();
+                selectable.OnPointerEnter(pointer);
+                Assert.Equal(Color.yellow, tint.canvasRenderer.GetColor());
+                selectable.OnPointerDown(pointer);
+                Assert.Equal(pressedSprite, swap.overrideSprite);
+                selectableObject.SetActive(false);
+                Assert.Equal((Color.white, null), (tint.canvasRenderer.GetColor(), swap.overrideSprite));
+            }
+        }
+
+        [Fact]
+        public void ExtendedTextSwitchesBoldAndKeepsItalic()
+        {
+            var text = new GameObject("Text").AddComponent<ExtendedText>();
+            text.fontStyle = FontStyle.Italic;
+            text.isBold = true;
+            Assert.Equal(FontStyle.BoldAndItalic, text.fontStyle);
+            text.isBold = false;
+            Assert.Equal((FontStyle.Italic, false), (text.fontStyle, text.isBold));
         }
     }
 }
