@@ -20,16 +20,19 @@ namespace UnityEngine
         readonly List<Color> m_Colors = new List<Color>();
         readonly List<int> m_Triangles = new List<int>();
         readonly List<Vector3> m_Normals = new List<Vector3>();
+        readonly List<Vector2> m_UV = new List<Vector2>();
 
         public Vector3[] vertices => m_Vertices.ToArray();
+        public Vector2[] uv => m_UV.ToArray();
         public Color[] colors => m_Colors.ToArray();
         public int[] triangles => m_Triangles.ToArray();
         public Vector3[] normals => m_Normals.ToArray();
 
         public void SetVertices(List<Vector3> vertices) { m_Vertices.Clear(); m_Vertices.AddRange(vertices); }
         public void SetColors(List<Color> colors) { m_Colors.Clear(); m_Colors.AddRange(colors); }
+        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) { m_UV.Clear(); m_UV.AddRange(uvs); } }
         public void SetTriangles(List<int> triangles, int submesh) { m_Triangles.Clear(); m_Triangles.AddRange(triangles); }
-        public void Clear() { m_Vertices.Clear(); m_Colors.Clear(); m_Triangles.Clear(); m_Normals.Clear(); }
+        public void Clear() { m_Vertices.Clear(); m_Colors.Clear(); m_Triangles.Clear(); m_Normals.Clear(); m_UV.Clear(); }
 
         public void RecalculateNormals()
         {

@@ -151,6 +151,7 @@ namespace UnityEngine.UI
             mesh.Clear();
             mesh.SetVertices(m_Vertices.Select(v => v.position).ToList());
             mesh.SetColors(m_Vertices.Select(v => (Color)v.color).ToList());
+            mesh.SetUVs(0, m_Vertices.Select(v => (Vector2)v.uv0).ToList());
             mesh.SetTriangles(m_Indices.ToList(), 0);
         }
 

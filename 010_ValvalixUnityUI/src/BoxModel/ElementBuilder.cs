@@ -84,15 +84,16 @@ namespace Valvalix.Unity.UI.BoxModel
 
       if (image != null)
       {
-        // Width times texel size, so padding in pixels is turned into a fraction of the texture
-        // before padding the UV rect.
+        // Width times texel size, the texture's extent in UV units.
         var textureWidth = image.width * image.texelSize.x;
         var textureHeight = image.height * image.texelSize.y;
 
-        imagePadding.x /= textureWidth;
-        imagePadding.y /= textureHeight;
-        imagePadding.z /= textureWidth;
-        imagePadding.w /= textureHeight;
+        // Padding in pixels over the texture's size in pixels is a fraction of the texture, used
+        // to pad the UV rect.
+        imagePadding.x /= image.width;
+        imagePadding.y /= image.height;
+        imagePadding.z /= image.width;
+        imagePadding.w /= image.height;
 
         uvRect = uvRect.Pad(imagePadding.x, imagePadding.y, imagePadding.z, imagePadding.w, RectSpace.UV);
 

@@ -6,6 +6,8 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Valvalix.Models.Physical;
 using Valvalix.Unity.UI;
+using Valvalix.Unity.UI.BoxModel;
+using Valvalix.Unity.UI.BoxModel.Modifiers;
 using Xunit;
 
 namespace Valvalix.Tests.Unity
@@ -143,6 +145,42 @@ namespace Valvalix.Tests.Unity
             // The rounded corner cuts the square's lower left vertex off.
             Assert.Contains(plain.canvasRenderer.GetMesh().vertices, v => v == new Vector3(-50, -50));
             Assert.DoesNotContain(rounded.canvasRenderer.GetMesh().vertices, v => v == new Vector3(-50, -50));
+        }
+
+        [Fact]
+        public void CornerBorderAndImageModifiersShapeTheElementsMesh()
+        {
+            var canvas = CreateRect("Canvas", null, 400, 100);
+            canvas.gameObject.AddComponent<Canvas>();
+            Element Create(string name) => CreateRect(name, canvas, 100, 100).gameObject.AddComponent<Element>();
+            var cut = Create("Cut");
+            var chamfer = cut.gameObject.AddComponent<CutCorners>();
+            chamfer.SetRadiusAll(0);
+            chamfer.lowerLeftRadius = 20;
+            var flared = Create("Flared");
+            var rounded = flared.gameObject.AddComponent<RoundedCorners>();
+            rounded.SetRadiusAll(0);
+            rounded.lowerLeftRadius = 20;
+            flared.gameObject.AddComponent<ConcaveCorners>().lowerLeftAxis = Concavity.X;
+            var framed = Create("Framed");
+            framed.gameObject.AddComponent<Border>().thickness = 5;
+            var picture = Create("Picture");
+            picture.texture = new Texture2D(100, 100);
+            picture.gameObject.AddComponent<ImagePadding>().padding = new RectOffset(10, 10, 10, 10);
+            picture.gameObject.AddComponent<ImageZoom>().factor = 2;
+            Frames();
+
+            (float, float) Rounded(Vector3 v) => (System.MathF.Round(v.x), System.MathF.Round(v.y));
+            Assert.Equal(new[] { (-50f, -30f), (-30f, -50f) }, cut.canvasRenderer.GetMesh().vertices[..2].Select(Rounded));
+            // Concave along x, the corner curves out past the left edge to meet the bottom.
+            var flare = flared.canvasRenderer.GetMesh().vertices;
+            Assert.Equal(((-50f, -30f), (-70f, -50f)), (Rounded(flare[0]), Rounded(flare[9])));
+            // A hollow frame from five outside the rect to its edge.
+            Assert.Equal(new[] { new Vector3(-55, -55), new Vector3(-50, -50) }, framed.canvasRenderer.GetMesh().vertices[..2]);
+            // Ten pixels of padding leave 0.1 to 0.9 of the texture; zooming twice halves that.
+            var uv = picture.canvasRenderer.GetMesh().uv;
+            Assert.Equal(0.3f, uv[0].x, 5);
+            Assert.Equal(0.7f, uv[4].x, 5);
         }
 
         [Fact]
