@@ -10,5 +10,6 @@ namespace Valvalix.Unity.UI
     {
         [SerializeField]
         private BoxData<Sprite> m_Sprites;
+        public BoxData<Sprite> sprites => m_Sprites;
     }
 }

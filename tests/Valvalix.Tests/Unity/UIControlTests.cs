@@ -184,6 +184,21 @@ namespace Valvalix.Tests.Unity
         }
 
         [Fact]
+        public void BoxTakesTheSpritesOfASpriteSet()
+        {
+            var images = new BoxData<Image>(new GameObject("Fill").AddComponent<Image>(), new GameObject("Stroke").AddComponent<Image>(), new GameObject("Shadow").AddComponent<Image>());
+            var box = new GameObject("Box").AddComponent<Box>();
+            Inspector.Set(box, "m_Images", images);
+            var set = ScriptableObject.CreateInstance<BoxSprites>();
+            var sprites = new BoxData<Sprite>(new Sprite(), new Sprite(), new Sprite());
+            Inspector.Set(set, "m_Sprites", sprites);
+
+            box.SetSprites(set.sprites);
+
+            Assert.Equal(new[] { sprites.fill, sprites.stroke, sprites.shadow }, new[] { images.fill.sprite, images.stroke.sprite, images.shadow.sprite });
+        }
+
+        [Fact]
         public void ExtendedSelectablesRunTheirAdditionalTransitionsOnEachState()
         {
             foreach (var type in new[] { typeof(ExtendedButton), typeof(ExtendedToggle), typeof(ExtendedSlider), typeof(ExtendedDropdown), typeof(ExtendedInputField), typeof(ExtendedScrollbar) })
