@@ -106,7 +106,7 @@ namespace Valvalix.Tests.Unity
         }
 
         [Fact]
-        public void LetterSpacingMovesEachFollowingCharacterFurther()
+        public void LetterSpacingMovesEachFollowingCharacterFurtherAndMonoSpacingCentresEachInACell()
         {
             var canvas = CreateRect("Canvas", null, 400, 100);
             canvas.gameObject.AddComponent<Canvas>();
@@ -128,6 +128,14 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(18, after.Length);
             // 50 per cent of the font size: 10 units more for each character after the first.
             for (int c = 0; c < 3; c++) Assert.Equal(Left(before, 4, c) + c * 10, Left(after, 6, c), 3);
+
+            // Mono spacing at 100 per cent: every character centred in a cell of the font size,
+            // from the left edge.
+            var mono = Label("Mono");
+            mono.gameObject.AddComponent<MonoSpacing>().Spacing = 100;
+            Frames();
+            var cells = mono.canvasRenderer.GetMesh().vertices;
+            for (int c = 0; c < 3; c++) Assert.Equal(-190f + c * 20, cells.Skip(c * 6).Take(6).Average(v => v.x), 3);
         }
 
         [Fact]
