@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Valvalix.Models.Physical;
+using Valvalix.Unity;
 using Valvalix.Unity.UI;
 using Valvalix.Unity.UI.BoxModel;
 using Valvalix.Unity.UI.BoxModel.Modifiers;
@@ -136,6 +137,25 @@ namespace Valvalix.Tests.Unity
             Frames();
             var cells = mono.canvasRenderer.GetMesh().vertices;
             for (int c = 0; c < 3; c++) Assert.Equal(-190f + c * 20, cells.Skip(c * 6).Take(6).Average(v => v.x), 3);
+        }
+
+        [Fact]
+        public void UnitGridSetsItsCellSizeInMetersAndItsSubGridsFractions()
+        {
+            UnitGrid Grid(string name)
+            {
+                var gridObject = new GameObject(name);
+                gridObject.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+                return gridObject.AddComponent<UnitGrid>();
+            }
+            var grid = Grid("Grid");
+            var fine = Grid("Fine");
+            Inspector.Set(grid, "m_SubGrids", new List<UnitGrid.SubGrid> { new UnitGrid.SubGrid { grid = fine, denominator = 5 } });
+            grid.SetProperties(5f, LengthUnit.Centimeters);
+            Frames();
+
+            Assert.Equal(0.05f, grid.GetComponent<MeshRenderer>().sharedMaterial.GetFloat("Grid_Size"), 6);
+            Assert.Equal(0.01f, fine.GetComponent<MeshRenderer>().sharedMaterial.GetFloat("Grid_Size"), 6);
         }
 
         [Fact]
