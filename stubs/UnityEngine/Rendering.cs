@@ -264,9 +264,22 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] sharedMaterials { get => material == null ? new Material[0] : new[] { material }; set => material = value.FirstOrDefault(); }
+        Material m_Material;
+        bool m_Instanced;
+
+        /// <summary>The renderer's own copy of its material, made the first time it is read.</summary>
+        public Material material
+        {
+            get
+            {
+                if (!m_Instanced && m_Material != null) m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" };
+                m_Instanced = true;
+                return m_Material;
+            }
+            set => sharedMaterial = value;
+        }
+        public Material sharedMaterial { get => m_Material; set { m_Material = value; m_Instanced = false; } }
+        public Material[] sharedMaterials { get => m_Material == null ? new Material[0] : new[] { m_Material }; set => sharedMaterial = value.FirstOrDefault(); }
     }
 
     public class MeshRenderer : Renderer { }
