@@ -465,9 +465,9 @@ namespace Valvalix.Unity.UI
 			groupSize[primaryAxis] -= m_Spacing;
 			m_Groups.Add(new Group(offset, groupSize, currentRow));
 			totalMin[primaryAxis] -= m_Spacing;
-			// This adds one spacing per group, including the last one. For 3 groups of height 20
-			// with spacing 5, the secondary minimum is 60 + 15 before padding.
-			totalMin[secondaryAxis] += groupSize[secondaryAxis] + (m_Spacing * m_Groups.Count);
+			// This adds one spacing between each two groups. For 3 groups of height 20 with
+			// spacing 5, the secondary minimum is 60 + 10 before padding.
+			totalMin[secondaryAxis] += groupSize[secondaryAxis] + (m_Spacing * (m_Groups.Count - 1));
 			// Expand
 			totalMin[primaryAxis] += combinedPrimaryPadding;
 			totalMin[secondaryAxis] += combinedSecondaryPadding;

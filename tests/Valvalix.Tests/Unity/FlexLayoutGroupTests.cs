@@ -63,5 +63,34 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new Vector2(130, 5), TopLeft(children[1]));
             Assert.Equal(new Vector2(130, 35), TopLeft(children[2]));
         }
+
+        [Fact]
+        public void RightToLeftAndBottomToTopFlowStartsAtTheLowerRight()
+        {
+            var (group, children) = CreateLayout();
+            group.horizontalFlow = FlexLayoutGroup.HorizontalFlow.RightToLeft;
+            group.verticalFlow = FlexLayoutGroup.VerticalFlow.BottomToTop;
+
+            Frames();
+
+            Assert.Equal(new[] { new Vector2(130, 75), new Vector2(60, 75), new Vector2(130, 45) }, children.Select(TopLeft));
+        }
+
+        [Fact]
+        public void FlexibleChildGrowsIntoItsLineShorterOnesAreCentredAndTheGroupPrefersItsContent()
+        {
+            var (group, children) = CreateLayout();
+            group.forceExpand = true;
+            group.align = FlexLayoutGroup.Align.Middle;
+            children[0].GetComponent<LayoutElement>().flexibleWidth = 1;
+            children[1].GetComponent<LayoutElement>().preferredHeight = 10;
+
+            Frames();
+
+            Assert.Equal(new Vector2(110, 20), children[0].rect.size);
+            Assert.Equal(new Vector2(130, 10), TopLeft(children[1]));
+            // Two lines of 20 with a spacing between them, inside the padding.
+            Assert.Equal((200f, 60f), (group.preferredWidth, group.preferredHeight));
+        }
     }
 }
