@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Valvalix.Unity;
 using Valvalix.Unity.UI.BoxModel.Modifiers;
 using UnityEngine;
@@ -173,6 +174,8 @@ namespace Valvalix.Unity.UI.BoxModel
         Quad(ul.firstInner, ul.firstOuter, ur.lastOuter, ur.lastInner, ref a);
         Quad(lr.lastInner, ur.firstInner, ur.firstOuter, lr.lastOuter, ref a);
         Quad(ll.lastOuter, ll.lastInner, lr.firstInner, lr.firstOuter, ref a);
+
+        Feather(new[] { (ll.firstOuter, ll.lastOuter), (lr.firstOuter, lr.lastOuter), (ur.firstOuter, ur.lastOuter), (ul.firstOuter, ul.lastOuter) }, ref a);
       }
 
       else
@@ -188,6 +191,64 @@ namespace Valvalix.Unity.UI.BoxModel
         Quad(ul.center, ul.first, ur.last, ur.center, ref a);
         Quad(lr.center, ur.center, ur.first, lr.last, ref a);
         Quad(ll.last, ll.center, lr.center, lr.first, ref a);
+
+        Feather(new[] { (ll.first, ll.last), (lr.first, lr.last), (ur.first, ur.last), (ul.first, ul.last) }, ref a);
+      }
+    }
+
+    /// <summary>
+    /// With feathering on, adds a fringe featherAmount wide around the outer edge, fading from the
+    /// edge to transparent. The corners' outer runs are given counter-clockwise from the lower
+    /// left, each from its first to its last vertex.
+    /// </summary>
+    private static void Feather((int first, int last)[] corners, ref Builder a)
+    {
+      if (!a.ed.featered || a.ed.featherAmount <= 0)
+      {
+        return;
+      }
+
+      var outline = new List<int>();
+      foreach (var (first, last) in corners)
+      {
+        for (var i = first; i <= last; i++)
+        {
+          outline.Add(i);
+        }
+      }
+
+      var count = outline.Count;
+      var positions = new Vector2[count];
+      var vertex = default(UIVertex);
+      for (var i = 0; i < count; i++)
+      {
+        a.vh.PopulateUIVertex(ref vertex, outline[i]);
+        positions[i] = vertex.position;
+      }
+
+      var edgeColor = a.color32;
+      a.color32.a = 0;
+      var fringe = a.vh.currentVertCount;
+      // Outward from a counter-clockwise outline is the direction along it turned clockwise.
+      var normals = new Vector2[count];
+      for (var i = 0; i < count; i++)
+      {
+        var along = (positions[(i + 1) % count] - positions[i]).normalized;
+        normals[i] = new Vector2(along.y, -along.x);
+      }
+      for (var i = 0; i < count; i++)
+      {
+        // Mitred, so both edges meeting at the vertex move out by the whole amount.
+        var before = normals[(i + count - 1) % count];
+        var after = normals[i];
+        Point(positions[i] + (before + after) * (a.ed.featherAmount / (1 + Vector2.Dot(before, after))), ref a);
+      }
+      a.color32 = edgeColor;
+
+      for (var i = 0; i < count; i++)
+      {
+        var next = (i + 1) % count;
+        Quad(outline[i], fringe + i, fringe + next, outline[next], ref a);
       }
     }
 

@@ -176,7 +176,7 @@ namespace Valvalix.Tests.Unity
         }
 
         [Fact]
-        public void CornerBorderAndImageModifiersShapeTheElementsMesh()
+        public void CornerBorderFeatherAndImageModifiersShapeTheElementsMesh()
         {
             var canvas = CreateRect("Canvas", null, 400, 100);
             canvas.gameObject.AddComponent<Canvas>();
@@ -192,6 +192,8 @@ namespace Valvalix.Tests.Unity
             flared.gameObject.AddComponent<ConcaveCorners>().lowerLeftAxis = Concavity.X;
             var framed = Create("Framed");
             framed.gameObject.AddComponent<Border>().thickness = 5;
+            var soft = Create("Soft");
+            soft.gameObject.AddComponent<Feathering>().amount = 4;
             var picture = Create("Picture");
             picture.texture = new Texture2D(100, 100);
             picture.gameObject.AddComponent<ImagePadding>().padding = new RectOffset(10, 10, 10, 10);
@@ -205,6 +207,9 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(((-50f, -30f), (-70f, -50f)), (Rounded(flare[0]), Rounded(flare[9])));
             // A hollow frame from five outside the rect to its edge.
             Assert.Equal(new[] { new Vector3(-55, -55), new Vector3(-50, -50) }, framed.canvasRenderer.GetMesh().vertices[..2]);
+            // Feathered: a transparent fringe four out from each edge.
+            var fringe = soft.canvasRenderer.GetMesh();
+            Assert.Equal((12, 0f, 54f), (fringe.vertices.Length, fringe.colors[8].a, fringe.vertices.Skip(8).Max(v => v.y)));
             // Ten pixels of padding leave 0.1 to 0.9 of the texture; zooming twice halves that.
             var uv = picture.canvasRenderer.GetMesh().uv;
             Assert.Equal(0.3f, uv[0].x, 5);

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Valvalix.Unity.UI.BoxModel.Modifiers
 {
   /// <summary>
-  /// Sets the feathering flag and amount in the element data; how they are drawn is handled
-  /// elsewhere.
+  /// Sets the feathering flag and amount in the element data; ElementBuilder draws them as a
+  /// fringe fading out around the edge.
   /// </summary>
   [AddComponentMenu("UI/Modifiers/Feathering")]
   public class Feathering : Modifier, IFeathering
