@@ -247,6 +247,7 @@ namespace Valvalix.Unity.Graphing.UI
 
             foreach (var axis in graph.axes) {
                 axis.color = settings.axisColor ?? axis.color;
+                axis.lineWidth = settings.axisLineWeight ?? axis.lineWidth;
                 // The axes span what the plots show, so graduations and labels sit over the data.
                 axis.min = new Vector2(harness.horizontalMinMax[0], harness.verticalMinMax[0]);
                 axis.max = new Vector2(harness.horizontalMinMax[1], harness.verticalMinMax[1]);

@@ -51,6 +51,19 @@ namespace Valvalix.Unity.Graphing.UI
         public event UnityAction onSetDirty;
 
         /// <summary>
+        ///   Gets and sets the width of the markup's lines, in pixels.
+        /// </summary>
+        public float lineWidth
+        {
+            get => m_LineWidth;
+            set
+            {
+                if (SetPropertyUtility.SetStruct(ref m_LineWidth, value))
+                    SetAllDirty();
+            }
+        }
+
+        /// <summary>
         ///   Gets and sets the <see cref="IArea"/> interface which bounds will be shown by this <see cref="GraphMarkup"/>.
         /// </summary>
         public IArea areaSource

@@ -117,7 +117,7 @@ namespace Valvalix.Tests.Unity
         public void LiveGraphShowsValuesFromAnotherThreadWithItsSettingsAndHidesOnceUnused()
         {
             using var producer = new Producer(value => Graph.Value(value, id: "force")
-                .Title("Force").PlotColor(Color.red).VerticalMinMaxGraduations().Timeout(0.5f));
+                .Title("Force").PlotColor(Color.red).AxisWeight(3).VerticalMinMaxGraduations().Timeout(0.5f));
             // Values may come before any manager has started.
             producer.Record(3);
             producer.Record(7);
@@ -132,6 +132,7 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new[] { 3f, 7f }, graph.GetVerticalAxis().graduations);
             Assert.Empty(graph.GetHorizontalAxis().graduations);
             Assert.Equal(new[] { "3", "7" }, graph.GetVerticalAxis().labels.Select(l => l.text.text));
+            Assert.Equal(3f, graph.GetVerticalAxis().lineWidth);
 
             Frames();
             Assert.True(window.gameObject.activeSelf);
