@@ -116,9 +116,12 @@ namespace Valvalix.Unity.Graphing.UI
             Rect imaginaryRect = new Rect(min, max - min);
             // For example, with world x from 0 to 200 and min.x 0 and max.x 10, a pointer at world
             // x 50 gives cursor.x 2.5.
-            m_Cursor = legitRect.TransferPoint(position, imaginaryRect);
-            // Only the vertices change here, so the material and layout are not rebuilt.
-            SetVerticesDirty();
+            // Only the vertices change here, and only with the cursor, so a resting pointer followed
+            // every frame rebuilds nothing.
+            if (SetPropertyUtility.SetStruct(ref m_Cursor, legitRect.TransferPoint(position, imaginaryRect)))
+            {
+                SetVerticesDirty();
+            }
         }
 
         /// <inheritdoc />
@@ -139,6 +142,8 @@ namespace Valvalix.Unity.Graphing.UI
             {
                 m_HasCursor = true;
                 m_PointerCamera = eventData.pressEventCamera;
+                // Entering shows the crosshairs, as leaving hides them.
+                SetVerticesDirty();
                 // The cursor is set only when the screen point hits the rectangle plane; otherwise
                 // the previous cursor is kept but is still drawn.
                 if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTransform, eventData.position, eventData.pressEventCamera, out Vector3 pointerWorldPosition))
