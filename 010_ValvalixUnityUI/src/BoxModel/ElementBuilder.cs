@@ -175,7 +175,7 @@ namespace Valvalix.Unity.UI.BoxModel
         Quad(lr.lastInner, ur.firstInner, ur.firstOuter, lr.lastOuter, ref a);
         Quad(ll.lastOuter, ll.lastInner, lr.firstInner, lr.firstOuter, ref a);
 
-        Feather(new[] { (ll.firstOuter, ll.lastOuter), (lr.firstOuter, lr.lastOuter), (ur.firstOuter, ur.lastOuter), (ul.firstOuter, ul.lastOuter) }, ref a);
+        Feather((ll.firstOuter, ll.lastOuter), (lr.firstOuter, lr.lastOuter), (ur.firstOuter, ur.lastOuter), (ul.firstOuter, ul.lastOuter), ref a);
       }
 
       else
@@ -192,16 +192,16 @@ namespace Valvalix.Unity.UI.BoxModel
         Quad(lr.center, ur.center, ur.first, lr.last, ref a);
         Quad(ll.last, ll.center, lr.center, lr.first, ref a);
 
-        Feather(new[] { (ll.first, ll.last), (lr.first, lr.last), (ur.first, ur.last), (ul.first, ul.last) }, ref a);
+        Feather((ll.first, ll.last), (lr.first, lr.last), (ur.first, ur.last), (ul.first, ul.last), ref a);
       }
     }
 
     /// <summary>
     /// With feathering on, adds a fringe featherAmount wide around the outer edge, fading from the
     /// edge to transparent. The corners' outer runs are given counter-clockwise from the lower
-    /// left, each from its first to its last vertex.
+    /// left, each from its first to its last vertex; nothing is allocated when feathering is off.
     /// </summary>
-    private static void Feather((int first, int last)[] corners, ref Builder a)
+    private static void Feather((int first, int last) ll, (int first, int last) lr, (int first, int last) ur, (int first, int last) ul, ref Builder a)
     {
       if (!a.ed.featered || a.ed.featherAmount <= 0)
       {
@@ -209,7 +209,7 @@ namespace Valvalix.Unity.UI.BoxModel
       }
 
       var outline = new List<int>();
-      foreach (var (first, last) in corners)
+      foreach (var (first, last) in new[] { ll, lr, ur, ul })
       {
         for (var i = first; i <= last; i++)
         {
