@@ -456,11 +456,13 @@ namespace Valvalix.DeviceDashboard
                     }
                 }
 
-                // Delist listeners still find the port listed, with its info.
+                // Delist listeners still find the port listed, with its info. Only a port that
+                // was accepted is delisted, as only it was announced.
                 while (m_DelistedQueue.Count > 0)
                 {
                     var portName = m_DelistedQueue.Dequeue();
-                    m_OnDelist.Invoke(portName);
+                    if (m_Accepted.Contains(portName))
+                        m_OnDelist.Invoke(portName);
                 }
 
                 foreach (var removal in m_Removals)

@@ -37,6 +37,8 @@ namespace Valvalix.Tests.Dashboard
                 other.Unplug();
 
                 RunUntil(() => Status(scene, other) == SerialPortStatus.Unlisted);
+                // The rejected port never had a row, so its vanishing changes nothing.
+                Assert.DoesNotContain(UnityEngine.Debug.messages, m => m.type == LogType.Exception);
             }
             finally
             {
@@ -49,6 +51,7 @@ namespace Valvalix.Tests.Dashboard
         {
             int id = new Random().Next(0x2000, 0xF000);
             var cache = Path.Combine(Path.GetTempPath(), "Valvalix", "HardwareAPI", "device-names", $"4-{id:x4}.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(cache));
             File.Delete(cache);
             var data = Path.Combine(Path.GetTempPath(), "valvalix-tests", "device-names.json");
             File.WriteAllText(data, $"[{{ \"id\": 1, \"device_model_number\": 4, \"device_id_number\": {id}, \"device_name\": \"Test Arm\" }}]");
