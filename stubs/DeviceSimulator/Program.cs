@@ -152,7 +152,10 @@ class Inverse3
 
     double[] ReadFloats() => new double[] { Program.input.ReadSingle(), Program.input.ReadSingle(), Program.input.ReadSingle() };
 
-    void JointStates() => Program.Send(w => { w.Write((byte)0x1B); Floats(w, m_Angles); Floats(w, m_Velocities); });
+    /// <summary>The joints' angles in degrees and velocities in degrees a second, as the device reports them.</summary>
+    void JointStates() => Program.Send(w => { w.Write((byte)0x1B); Floats(w, m_Angles.Select(Degrees).ToArray()); Floats(w, m_Velocities.Select(Degrees).ToArray()); });
+
+    static double Degrees(double radians) => radians * 180 / Math.PI;
 
     void CursorState()
     {
@@ -209,7 +212,7 @@ class Inverse3
                 JointStates();
                 break;
             case 0x1C:
-                m_JointTarget = ReadFloats();
+                m_JointTarget = ReadFloats().Select(degrees => degrees * Math.PI / 180).ToArray();
                 m_JointTargetTime = m_Time;
                 JointStates();
                 break;

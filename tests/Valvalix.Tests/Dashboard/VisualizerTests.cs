@@ -31,6 +31,8 @@ namespace Valvalix.Tests.Dashboard
             var pantograph = Find("Pantograph: pantograph").GetComponent<PantographComponent>();
             RunUntil(() => elbow.position != elbowBefore && upperArm.localRotation != upperArmBefore && pantograph.solution.exists);
             Assert.Equal((float)pantograph.solution.passiveJoint1Angle, scene.mapper.mappings[3].value, 3);
+            // The arm model turns its upper arm by the degrees the document's shoulder takes.
+            Assert.InRange(scene.mapper.mappings[1].value - pantograph.activeJoint1Angle.degrees, -1, 1);
         }
 
         [Fact]
