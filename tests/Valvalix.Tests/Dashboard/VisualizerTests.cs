@@ -50,11 +50,11 @@ namespace Valvalix.Tests.Dashboard
                 Assert.False(Find("X").GetComponent<MeshRenderer>().enabled);
                 Assert.True(Find("Plane").GetComponent<MeshRenderer>().enabled);
                 Assert.Equal("Flat", armPart.sharedMaterial.name);
+                Assert.Equal("Flat", Find("Joint").GetComponent<MeshRenderer>().sharedMaterial.name);
                 Assert.Equal(Matrix4x4.Rotate(Quaternion.Euler(-90, 0, 0)), Find("Frame: base").GetComponent<FrameComponent>().graphicsMatrix);
                 Assert.Equal((false, true, false), (Find("Shaded Shading").GetComponent<UnityEngine.UI.Toggle>().isOn, Find("Flat Shading").GetComponent<UnityEngine.UI.Toggle>().isOn, Find("Show Axes").GetComponent<UnityEngine.UI.Toggle>().isOn));
             }
             AssertChosen();
-            Assert.Equal("Flat", Find("Joint").GetComponent<MeshRenderer>().sharedMaterial.name);
 
             Player.Reset();
             PlayerPrefs.Reload();

@@ -158,6 +158,9 @@ namespace Valvalix.DeviceDashboard.UI
             LoadAndInitializeRenderLayerUI ();
             LoadAndInitializeRenderStyleUI ();
             LoadAndInitializeMatrixTypeUI ();
+
+            // Frames the visualizer builds later take the chosen style too.
+            visualizer.onRepopulateContext.AddListener (() => mapper.Apply (m_RenderStyles.First (x => x.toggle.isOn).materialSet));
         }
 
         public void ActivateRenderStyle (MaterialSet materialSet)
