@@ -195,8 +195,7 @@ namespace Valvalix.HardwareAPI.Unity
 
 			if (task.IsCompletedSuccessfully)
 			{
-				// This overload has no null check, so a null callback throws here.
-				callback();
+				callback?.Invoke();
 			}
 			else
 			{

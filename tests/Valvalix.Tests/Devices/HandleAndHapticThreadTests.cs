@@ -34,6 +34,10 @@ namespace Valvalix.Tests.Devices
             handle.CalibrateOrientation();
 
             Eventually(() => Math.Abs(handle.orientation.w) > 0.999f);
+
+            // Without a callback, the frames that wait for the calibration run on.
+            handle.CalibrateOrientationAsync();
+            for (int i = 0; i < 50; ++i, System.Threading.Thread.Sleep(10)) Frames();
         }
 
         [Fact]
