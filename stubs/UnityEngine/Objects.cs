@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using UnityEngine.StandIn;
 
@@ -398,40 +399,44 @@ namespace UnityEngine
 
 namespace UnityEngine.StandIn
 {
-    /// <summary>Calls the engine messages (Awake, Update, ...) by name, as the engine does.</summary>
+    /// <summary>
+    /// Calls the engine messages (Awake, Update, ...) by name, as the engine does: through a
+    /// delegate made once per method, so every call runs on the same stack.
+    /// </summary>
     public static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), Action<object>> s_Methods = new Dictionary<(Type, string), Action<object>>();
 
-        internal static MethodInfo Find(Type type, string name)
+        static Action<object> Find(Type type, string name)
         {
             lock (s_Methods)
             {
-                if (s_Methods.TryGetValue((type, name), out var method)) return method;
+                if (s_Methods.TryGetValue((type, name), out var call)) return call;
+                MethodInfo method = null;
                 for (var t = type; t != null && method == null; t = t.BaseType)
                 {
                     method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                         .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
                 }
-                s_Methods[(type, name)] = method;
-                return method;
+                var target = Expression.Parameter(typeof(object));
+                if (method != null) call = Expression.Lambda<Action<object>>(Expression.Call(Expression.Convert(target, method.DeclaringType), method), target).Compile();
+                s_Methods[(type, name)] = call;
+                return call;
             }
         }
-
-        internal static bool Has(Object target, string name) => Find(target.GetType(), name) != null;
 
         /// <summary>Calls the message; an exception is logged and the caller goes on, as in the engine.</summary>
         public static void Send(Object target, string name)
         {
-            var method = Find(target.GetType(), name);
-            if (method == null) return;
+            var call = Find(target.GetType(), name);
+            if (call == null) return;
             try
             {
-                method.Invoke(target, null);
+                call(target);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogException(e.InnerException, target);
+                Debug.LogException(e, target);
             }
         }
     }

@@ -145,6 +145,22 @@ namespace Valvalix.Tests.Unity
             Assert.DoesNotContain(Debug.messages, m => m.type == LogType.Exception);
         }
 
+        /// <summary>A script that graphs a value each frame from its Update.</summary>
+        sealed class Plotter : MonoBehaviour
+        {
+            void Update() => Graph.Value(Time.frameCount);
+        }
+
+        [Fact]
+        public void ValueFromAScriptsUpdateKeepsOneWindow()
+        {
+            var manager = CreateManager("Graphs");
+            new GameObject("Plotter").AddComponent<Plotter>();
+            Frames(4);
+
+            Assert.Equal(3, ((LinePlot)Windows(manager).Single().GetComponentInChildren<Graph>().plots.Single()).pointCount);
+        }
+
         [Fact]
         public void GroupedValuesArePlottedTogetherOnTheOwnersGraph()
         {
