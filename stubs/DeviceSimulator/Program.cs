@@ -48,6 +48,9 @@ static class Program
 
     public static BinaryReader input => s_In;
 
+    /// <summary>Answers the discovery bus's extended ID (0xD1) or firmware (0xD2) request.</summary>
+    public static void SendExtended(ushort id, byte code) => Send(w => { w.Write(code); w.Write((byte)0); w.Write(MakeGuid(id, code).ToByteArray()); });
+
     public static Guid MakeGuid(ushort id, byte kind) => new Guid(0x56a1b000 + id, (short)kind, 0x4a11, 1, 2, 3, 4, 5, 6, 7, 8);
 
     public static double Seconds => Environment.TickCount64 / 1000.0;
@@ -190,6 +193,10 @@ class Inverse3
                 byte info = Program.input.ReadByte();
                 Program.Send(w => { w.Write((byte)0x0D); w.Write(info); w.Write((byte)0); w.Write(Program.MakeGuid(m_Id, info).ToByteArray()); });
                 break;
+            case 0xD1:
+            case 0xD2:
+                Program.SendExtended(m_Id, code);
+                break;
             case 0x0E:
                 Configure(Program.input.ReadByte());
                 break;
@@ -287,7 +294,7 @@ class Handle
                     break;
                 case 0xD1:
                 case 0xD2:
-                    Program.Send(w => { w.Write(code); w.Write((byte)0); w.Write(Program.MakeGuid(m_Id, code).ToByteArray()); });
+                    Program.SendExtended(m_Id, code);
                     break;
                 case 0xDF:
                     ushort id = Program.input.ReadUInt16();

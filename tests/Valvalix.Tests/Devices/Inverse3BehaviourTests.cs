@@ -75,6 +75,18 @@ namespace Valvalix.Tests.Devices
         }
 
         [Fact]
+        public void DiscoveryBusReadsAnArmsExtendedIdAndFirmware()
+        {
+            using var port = new SimulatedPort("inverse3", 1236);
+            using var serialPort = new Valvalix.IO.Ports.SerialPort(port.address);
+            serialPort.Open();
+            using var bus = new Valvalix.HardwareAPI.Runtime.Generated.DiscoveryMessageBus(serialPort.BaseStream);
+
+            Assert.NotEqual(Guid.Empty, bus.SendDeviceIdExtRequest().deviceId);
+            Assert.NotEqual(Guid.Empty, bus.SendFirmwareVersionExtRequest().firmwareVersionId);
+        }
+
+        [Fact]
         public void CommandsBeforeTheDeviceIsReadyReportNotInitialized()
         {
             var arm = Bind<Inverse3Behaviour>(null, 100);
