@@ -257,9 +257,11 @@ namespace Valvalix.HardwareAPI.Protocol
 
                 if (dataLength != null)
                 {                  
-                    messageType = new MessageType(group, name, type, tags, paddingBytes, fields);
-                    // "dataBytes" is only checked against the fixed data bytes the fields need,
-                    // not stored in the message type.
+                    // Without fields, "dataBytes" is the message's fixed size; otherwise it is
+                    // checked against the fixed data bytes the fields need.
+                    messageType = fields.Length == 0
+                        ? new MessageType(group, name, type, tags, fixedDataBytes: dataLength.Value, padding: paddingBytes)
+                        : new MessageType(group, name, type, tags, paddingBytes, fields);
                     Assert.MessageLengthIsSufficient(messageType.fixedDataBytes, (int)dataLength, "Message");
                 }
                 else

@@ -284,13 +284,17 @@ namespace Valvalix.HardwareAPI.Protocol
 					throw new Exception($"Payload '{payloadTypeName}' not defined.");
 				}
 			}
+			else if (fields.Length == 0 && dataBytesQueried.HasValue)
+			{
+				messageType = new MessageType(group: @group, name: name, headerType: header, tags: tags, fixedDataBytes: dataBytesQueried.Value, padding: padding);
+			}
 			else
 			{
 				messageType = new MessageType(group: @group, name: name, headerType: header, tags: tags, padding: padding, fields: fields);
 			}
 
-			// dataBytes is not stored on the message type. It is only handed to Assert together
-			// with the fixedDataBytes computed for the type.
+			// Without fields, dataBytes is the message's fixed size; otherwise it is checked against
+			// the fixedDataBytes computed for the type.
 			if (dataBytesQueried.HasValue)
 				Assert.MessageLengthIsSufficient(messageType.fixedDataBytes, (int) dataBytesQueried, "Message");
 			
@@ -395,12 +399,12 @@ namespace Valvalix.HardwareAPI.Protocol
 			// fetched during Load.
 			document.XmlResolver = null;
 			
-			// Only a document whose first node is the Protocol element is read. Otherwise nothing
-			// is added after the builder was cleared.
+			// Only a document whose root element is Protocol is read. Otherwise nothing is added
+			// after the builder was cleared.
 			document.Load(stream);
 
 			//The root element must be Protocol
-			if (document.FirstChild is XmlElement protocolElement && protocolElement.Name == "Protocol")
+			if (document.DocumentElement is XmlElement protocolElement && protocolElement.Name == "Protocol")
 			{
 				//Iterate over and read child elements
 				foreach (XmlElement element in protocolElement.ChildNodes)

@@ -95,6 +95,32 @@ namespace Valvalix.Tests.Protocol
         }
 
         [Fact]
+        public void XmlDocumentWithADeclarationAndACommentIsRead()
+        {
+            var definition = Generate();
+            var xml = new MemoryStream();
+            new XmlProtocolDefinitionWriter().Write(definition, xml);
+            var text = "<?xml version=\"1.0\"?><!-- generated -->" + System.Text.Encoding.UTF8.GetString(xml.ToArray()).TrimStart('\uFEFF');
+
+            var read = new XmlProtocolDefinitionReader().Read(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)));
+
+            Assert.Equal(Describe(definition), Describe(read));
+        }
+
+        [Fact]
+        public void FixedDataSizeSurvivesBothRoundTrips()
+        {
+            var builder = new ProtocolDefinitionBuilder();
+            var header = new HeaderType("A", 1, new string[0]);
+            builder.AddHeaderType(header);
+            builder.AddDeviceMessageType(new MessageType("M", header, new string[0], fixedDataBytes: 4));
+            var definition = builder.GetProtocolDefinition();
+
+            Assert.Equal(4, RoundTrip(definition, new XmlProtocolDefinitionWriter(), new XmlProtocolDefinitionReader()).deviceMessageTypes.Single().fixedDataBytes);
+            Assert.Equal(4, RoundTrip(definition, new JsonProtocolDefinitionWriter(), new JsonProtocolDefinitiontReader()).deviceMessageTypes.Single().fixedDataBytes);
+        }
+
+        [Fact]
         public void ReadersReadTwoDocumentsInARow()
         {
             var definition = Generate();
