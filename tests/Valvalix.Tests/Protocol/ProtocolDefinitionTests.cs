@@ -169,6 +169,7 @@ namespace Valvalix.Tests.Protocol
             Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.HeaderTypeNode>(), h => h.name == "DEVICE_ID" && h.code == "0x000B");
             Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.MessageFieldNode>(), f => f.name == "DEVICE_ID" && f.type == "UINT_16");
             Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.UsagePatternNode>(), u => u.sends == "DEVICE_WAKEUP");
+            Assert.Contains(tree.GetAllNodes<Valvalix.Models.NodeModel.Schemas.Protocol.MessageTypeNode>(), m => m.name == "JOINT_ANGLES" && m.dataBytes == 12);
             Assert.Contains(xmlParser.errors, e => e.message.Contains("\"UsagePatterns\" cannot have children of type \"Tag\""));
 
             var jsonParser = new Valvalix.Models.NodeModel.Schemas.Protocol.ProtocolJsonDocumentParser();

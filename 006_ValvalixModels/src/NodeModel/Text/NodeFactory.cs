@@ -66,9 +66,8 @@ namespace Valvalix.Models.NodeModel.Text
 
             foreach (var (key, value) in properties)
             {
-                // Keys are matched exactly against lower-case names, so mixed-case keys are
-                // reported as unknown.
-                if(m_PropertyInfoLookup.TryGetValue(key, out var propertyInfo))
+                // Keys are matched against lower-case names, whatever their case.
+                if(m_PropertyInfoLookup.TryGetValue(key.ToLowerInvariant(), out var propertyInfo))
                 {
                     var propertyType = propertyInfo.PropertyType;
 
