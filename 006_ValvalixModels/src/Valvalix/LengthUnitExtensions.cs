@@ -28,9 +28,9 @@ namespace Valvalix
                 case LengthUnit.Twentieths:
                     // Most imperial units are derived from the inch or foot with the same
                     // denominator passed down, so the fraction applies once at the base and the
-                    // ratio multiplies it. Example: one twentieth is 0.0254 / 144, about 0.000176
-                    // m.
-                    return GetLengthInMeters(LengthUnit.Inches, denominator) / 144.0;
+                    // ratio multiplies it. Example: one twentieth of a point is 0.0254 / 1440,
+                    // about 0.0000176 m.
+                    return GetLengthInMeters(LengthUnit.Inches, denominator) / 1440.0;
                 case LengthUnit.Points:
                     return GetLengthInMeters(LengthUnit.Inches, denominator) / 72.0;
                 case LengthUnit.Picas:

@@ -22,6 +22,7 @@ namespace Valvalix.Tests.Models
             Assert.Equal(0.01905, ParseLength("3/4 in").meters, 6);
             Assert.Equal(200, ParseLength("20 cm").As(LengthUnit.Millimeters), 6);
             Assert.Equal(2, ParseLength("2").meters, 6);
+            Assert.Equal(0.0254, ParseLength("1440 twips").meters, 6);
 
             Assert.True(s_Angle.TryParse("pi/2 rad"));
             Assert.Equal(Math.PI / 2, s_Angle.output.radians, 6);
