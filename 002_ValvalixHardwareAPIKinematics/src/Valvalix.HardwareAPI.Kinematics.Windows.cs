@@ -168,12 +168,9 @@ namespace Valvalix.HardwareAPI.Kinematics {
 			(double x, double y) h1 = ( p.L1 * lambda * H.x, p.L1 * lambda * H.y );
 
 			// Component perpendicular to H, sin of that angle. The sign of h2 picks one of the two
-			// assembly modes: h1 rotated by +90 degrees.
+			// assembly modes: the unit H rotated by +90 degrees, whatever the sign of lambda.
 			double sqrt = Math.Sqrt(1d - ( lambda * lambda ));
-			// h1norm equals L1 * |lambda|, so lambda = 0 (dsq = L2² - L1²) makes h2 NaN even
-			// though the linkage is valid there.
-			double h1norm = Math.Sqrt(( h1.x * h1.x ) + ( h1.y * h1.y ));
-			(double x, double y) h2 = ( -p.L1 * sqrt * h1.y / h1norm, p.L1 * sqrt * h1.x / h1norm );
+			(double x, double y) h2 = ( -p.L1 * sqrt * H.y, p.L1 * sqrt * H.x );
 
 			result.Pa = Ma;
 			result.Pb = Mb;

@@ -51,5 +51,17 @@ namespace Valvalix.Tests.Models
             Assert.Equal(1, solution.Pee.x, 6);
             Assert.Equal(2, solution.Pee.y, 6);
         }
+
+        [Fact]
+        public void MathUtilityKeepsItsAssemblyModeWhenLambdaIsNegativeOrZero()
+        {
+            // Active link ends 1.5 m apart, distal links 1 m and 2 m: lambda is -0.25.
+            var negative = MathUtility.Solve(new PantographOffsets { l1 = 1, l2 = 1, L1 = 1, L2 = 2, ap = 1.5 }, Math.PI / 2, Math.PI / 2);
+            Assert.Equal((-0.25, 1.968246), (Math.Round(negative.Pee.x, 6), Math.Round(negative.Pee.y, 6)));
+
+            // √3 m apart: lambda is 0 and the first distal link stands straight up.
+            var zero = MathUtility.Solve(new PantographOffsets { l1 = 1, l2 = 1, L1 = 1, L2 = 2, ap = Math.Sqrt(3) }, Math.PI / 2, Math.PI / 2);
+            Assert.Equal((0, 2), (Math.Round(zero.Pee.x, 6), Math.Round(zero.Pee.y, 6)));
+        }
     }
 }
