@@ -282,7 +282,7 @@ namespace Valvalix.Unity.Graphing.Data
         public static IEnumerable<Vector2> Fit(this IEnumerable<Vector2> points, Rect rect, (float min, float max)? xWindow, (float min, float max)? yWindow, out Rect span, out Vector2 translation, out Vector2 scale)
         {
             span = points.GetSpan();
-            return Fit(points, span, rect, xWindow, yWindow, out translation, out scale);
+            return Fit(points, ref span, rect, xWindow, yWindow, out translation, out scale);
         }
 
         /// <summary>
@@ -294,7 +294,11 @@ namespace Valvalix.Unity.Graphing.Data
             return Fit(points, span, rect, out var translation, out var scale);
         }
 
-        public static IEnumerable<Vector2> Fit(this IEnumerable<Vector2> points, Rect span, Rect rect, (float min, float max)? xWindow, (float min, float max)? yWindow, out Vector2 translation, out Vector2 scale)
+        /// <summary>
+        /// The span is narrowed to the windows, so the caller's span is the one the points are
+        /// fitted to.
+        /// </summary>
+        public static IEnumerable<Vector2> Fit(this IEnumerable<Vector2> points, ref Rect span, Rect rect, (float min, float max)? xWindow, (float min, float max)? yWindow, out Vector2 translation, out Vector2 scale)
         {
             if (xWindow.HasValue)
             {

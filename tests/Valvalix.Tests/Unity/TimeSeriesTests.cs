@@ -65,6 +65,10 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new Vector2(0, 2), plot.GetPoint(0));
             Assert.Equal(new Vector2(200 / 3f, 48), plot.GetPoint(2));
             Assert.Equal(new Vector2(100, 50), plot.rectTransform.rect.size);
+
+            // A length of 2 s shows the last two seconds, and the span says so.
+            (span, _) = plot.SetPointsFromTimeSeries(CreateSeries(), out _, length: 2);
+            Assert.Equal(new Rect(1, 1, 2, 6), span);
         }
     }
 }
