@@ -13,16 +13,16 @@ namespace Valvalix.HardwareAPI.Unity
     {
         public enum SimulationStatus { Stopped, Running, Paused }
 
-        [SerializeField] string m_DeviceAddress;
-        [SerializeField] float m_TargetFrequency = 1000;
+        [SerializeField] private string m_DeviceAddress;
+        [SerializeField] private float m_TargetFrequency = 1000;
 
-        readonly object m_DataMutex = new object();
-        Inverse3 m_Device;
-        Inverse3.CursorControlDelegate m_Control;
-        object m_AdditionalData;
-        Task<(float x, float y, float z, float w)> m_OrientationQuery;
-        Quaternion m_Orientation = Quaternion.identity;
-        Quaternion m_OrientationOffset = Quaternion.identity;
+        private readonly object m_DataMutex = new object();
+        private Inverse3 m_Device;
+        private Inverse3.CursorControlDelegate m_Control;
+        private object m_AdditionalData;
+        private Task<(float x, float y, float z, float w)> m_OrientationQuery;
+        private Quaternion m_Orientation = Quaternion.identity;
+        private Quaternion m_OrientationOffset = Quaternion.identity;
 
         public string deviceAddress { get => m_DeviceAddress; set => m_DeviceAddress = value; }
 
@@ -140,7 +140,5 @@ namespace Valvalix.HardwareAPI.Unity
             m_Device?.Dispose();
             m_Device = null;
         }
-
-        void OnApplicationQuit() => OnDestroy();
     }
 }

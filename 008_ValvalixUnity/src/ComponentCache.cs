@@ -10,7 +10,7 @@ namespace Valvalix.Unity
     /// </summary>
     public class ComponentCache
     {
-        readonly Dictionary<Type, List<Component>> m_Components;
+        private readonly Dictionary<Type, List<Component>> m_Components;
 
         public ComponentCache()
         {

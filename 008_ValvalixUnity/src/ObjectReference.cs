@@ -9,7 +9,7 @@ namespace Valvalix.Unity
     [Serializable]
     public struct ObjectReference<T> where T : class
     {
-        [SerializeField] UnityEngine.Object m_Object;
+        [SerializeField] private UnityEngine.Object m_Object;
 
         /// <summary>
         /// The object as a <typeparamref name="T"/>, or null when it is none or destroyed.

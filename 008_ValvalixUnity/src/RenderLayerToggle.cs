@@ -9,9 +9,9 @@ namespace Valvalix.Unity
     /// </summary>
     public class RenderLayerToggle : MonoBehaviour
     {
-        [SerializeField] RenderLayer m_Layer;
+        [SerializeField] private RenderLayer m_Layer;
 
-        bool m_IsDirty = true;
+        private bool m_IsDirty = true;
 
         public RenderLayer layer
         {

@@ -12,20 +12,20 @@ namespace Valvalix.HardwareAPI.Runtime
     /// </summary>
     public abstract class AsyncMessageBus : IMessageBus
     {
-        readonly Stream m_Stream;
-        readonly BinaryReader m_Reader;
-        readonly MemoryStream m_WriteBuffer;
-        readonly BinaryWriter m_Writer;
-        readonly object m_WriteMutex = new object();
-        readonly object m_ReceiveSignal = new object();
-        readonly Thread m_ReceiveThread;
-        volatile bool m_Disposed;
-        volatile Exception m_ReceiveException;
+        private readonly Stream m_Stream;
+        private readonly BinaryReader m_Reader;
+        private readonly MemoryStream m_WriteBuffer;
+        private readonly BinaryWriter m_Writer;
+        private readonly object m_WriteMutex = new object();
+        private readonly object m_ReceiveSignal = new object();
+        private readonly Thread m_ReceiveThread;
+        private volatile bool m_Disposed;
+        private volatile Exception m_ReceiveException;
 
         /// <summary>
         /// How long a request waits for its reply before it throws a <see cref="TimeoutException"/>.
         /// </summary>
-        public int millisecondsTimeoutPerReceive { get; set; } = 5000;
+        public int millisecondsTimeoutPerReceive { get; } = 5000;
 
         protected AsyncMessageBus(Stream stream, int bufferSize, int millisecondsTimeoutPerWrite)
         {

@@ -8,11 +8,11 @@ namespace Valvalix.HardwareAPI.Runtime
     /// </summary>
     public abstract class MessageBus : IMessageBus
     {
-        readonly Stream m_Stream;
-        readonly byte[] m_ReceiveBuffer;
-        readonly MemoryStream m_SendBuffer;
-        readonly BinaryWriter m_Writer;
-        int m_DataOffset;
+        private readonly Stream m_Stream;
+        private readonly byte[] m_ReceiveBuffer;
+        private readonly MemoryStream m_SendBuffer;
+        private readonly BinaryWriter m_Writer;
+        private int m_DataOffset;
 
         protected MessageBus(Stream stream, int bufferSize)
         {

@@ -8,12 +8,12 @@ namespace Valvalix.HardwareAPI
     /// </summary>
     sealed class ControlLoop : ILoop
     {
-        readonly Stopwatch m_Clock = Stopwatch.StartNew();
-        long m_Index;
-        double m_NextPass;
-        double m_WindowStart;
-        long m_WindowIndex;
-        double m_ActualFrequency;
+        private readonly Stopwatch m_Clock = Stopwatch.StartNew();
+        private long m_Index;
+        private double m_NextPass;
+        private double m_WindowStart;
+        private long m_WindowIndex;
+        private double m_ActualFrequency;
 
         public double targetFrequency { get; }
         public double actualFrequency => Volatile.Read(ref m_ActualFrequency);

@@ -20,27 +20,21 @@ namespace Valvalix.HardwareAPI
         {
             public string address { get; set; }
             public string addressNamespace => "SerialPort";
-            public bool isOpen { get; set; }
         }
 
-        readonly SerialConnection m_Connection;
-        readonly ControlLoop m_Loop;
-        readonly Thread m_Thread;
-        readonly ManualResetEventSlim m_Ready = new ManualResetEventSlim(false);
-        readonly CancellationTokenSource m_Cancellation = new CancellationTokenSource();
-        volatile SerialPort m_Port;
-        volatile Status m_Status = Status.Offline;
+        private readonly SerialConnection m_Connection;
+        private readonly ControlLoop m_Loop;
+        private readonly Thread m_Thread;
+        private readonly ManualResetEventSlim m_Ready = new ManualResetEventSlim(false);
+        private readonly CancellationTokenSource m_Cancellation = new CancellationTokenSource();
+        private volatile SerialPort m_Port;
+        private volatile Status m_Status = Status.Offline;
 
         public Status status => m_Status;
         public IConnection connection => m_Connection;
         public ILoop controlLoop => m_Loop;
         public DeviceInfo? deviceInfo { get; protected set; }
         public ExtendedDeviceInfo? extendedDeviceInfo { get; protected set; }
-
-        /// <summary>
-        /// Why the link last failed; null while it holds.
-        /// </summary>
-        public Exception exception { get; private set; }
 
         protected CancellationToken disposeToken => m_Cancellation.Token;
 
@@ -86,11 +80,9 @@ namespace Valvalix.HardwareAPI
                         port.DiscardInBuffer();
                         port.DiscardOutBuffer();
                         if (port.BaseStream.CanTimeout) port.BaseStream.ReadTimeout = readTimeout;
-                        m_Connection.isOpen = true;
                         try
                         {
                             Open(port.BaseStream);
-                            exception = null;
                             m_Status = Status.Online;
                             m_Ready.Set();
                             while (!m_Cancellation.IsCancellationRequested)
@@ -102,14 +94,12 @@ namespace Valvalix.HardwareAPI
                         finally
                         {
                             m_Ready.Reset();
-                            m_Connection.isOpen = false;
                             Close();
                         }
                     }
                 }
-                catch (Exception e) when (!m_Cancellation.IsCancellationRequested)
+                catch (Exception) when (!m_Cancellation.IsCancellationRequested)
                 {
-                    exception = e;
                     m_Status = Status.Offline;
                     m_Cancellation.Token.WaitHandle.WaitOne(1000);
                 }

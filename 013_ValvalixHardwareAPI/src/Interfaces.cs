@@ -14,7 +14,6 @@ namespace Valvalix.HardwareAPI
     /// </summary>
     public interface IConnection : IEndpoint
     {
-        bool isOpen { get; }
     }
 
     /// <summary>

@@ -19,31 +19,22 @@ namespace Valvalix.Examples.DeviceDashboard
     /// </summary>
     public class DashboardScene
     {
-        public GameObject root;
         public SerialPortProvider serialPortProvider;
         public ControllerManager controllerManager;
         public WirelessToolManager wirelessToolManager;
-        public ControllerListUI controllerList;
-        public WirelessToolListUI wirelessToolList;
-        public DeviceInspectorUI inspector;
-        public HapticOverlay hapticOverlay;
-        public FullScreenToggle fullScreenToggle;
         public SerialPortSelector portSelector;
         public NodeTreeVisualizer visualizer;
         public HapticThreadDataProvider dataProvider;
         public AngleMapper mapper;
-        public DeviceVisualizerUI visualizerUI;
         public MaterialMapper materialMapper;
-        public VisualizerFade fade;
         public UnitGrid grid;
         public PantographDebugger pantographDebugger;
-        public TooltipView tooltipView;
 
         public static DashboardScene Build()
         {
             var scene = new DashboardScene();
-            scene.root = Object("Device Dashboard", null, false);
-            var root = scene.root.transform;
+            var dashboard = Object("Device Dashboard", null, false);
+            var root = dashboard.transform;
 
             scene.serialPortProvider = Object("SerialPortProvider", root).AddComponent<SerialPortProvider>();
 
@@ -71,7 +62,7 @@ namespace Valvalix.Examples.DeviceDashboard
 
             BuildCanvas(scene, root);
 
-            scene.root.SetActive(true);
+            dashboard.SetActive(true);
             return scene;
         }
 
@@ -148,10 +139,10 @@ namespace Valvalix.Examples.DeviceDashboard
             var grid = Object("UnitGrid", root);
             grid.AddComponent<MeshRenderer>().sharedMaterial = new Material();
             scene.grid = grid.AddComponent<UnitGrid>();
-            scene.fade = Object("VisualizerFade", root).AddComponent<VisualizerFade>();
-            (scene.fade.visualizer, scene.fade.grid) = (scene.visualizer, scene.grid);
-            scene.dataProvider.onModified.AddListener(scene.fade.Show);
-            scene.serialPortProvider.onDelist.AddListener(_ => scene.fade.Hide());
+            var fade = Object("VisualizerFade", root).AddComponent<VisualizerFade>();
+            (fade.visualizer, fade.grid) = (scene.visualizer, scene.grid);
+            scene.dataProvider.onModified.AddListener(fade.Show);
+            scene.serialPortProvider.onDelist.AddListener(_ => fade.Hide());
         }
 
         /// <summary>A part with a blank mesh, in a render layer and styled by the material mapper.</summary>
@@ -214,38 +205,38 @@ namespace Valvalix.Examples.DeviceDashboard
             // The haptic overlay fades the device panels in and out.
             var overlay = Rect("Overlay", canvas);
             overlay.gameObject.AddComponent<CanvasGroup>();
-            scene.hapticOverlay = overlay.gameObject.AddComponent<HapticOverlay>();
-            Set(scene.hapticOverlay, "m_CanvasGroup", overlay.GetComponent<CanvasGroup>());
-            Set(scene.hapticOverlay, "m_SceneGraphics", scene.visualizer.gameObject);
-            Set(scene.hapticOverlay, "m_Visible", true);
+            var hapticOverlay = overlay.gameObject.AddComponent<HapticOverlay>();
+            Set(hapticOverlay, "m_CanvasGroup", overlay.GetComponent<CanvasGroup>());
+            Set(hapticOverlay, "m_SceneGraphics", scene.visualizer.gameObject);
+            Set(hapticOverlay, "m_Visible", true);
 
-            scene.inspector = BuildInspector(scene, overlay);
-            scene.controllerList = BuildList<ControllerListUI, ControllerInspectorUIModel>(scene, overlay, "Controllers", "No controllers.", model =>
+            var inspector = BuildInspector(scene, overlay);
+            var controllerList = BuildList<ControllerListUI, ControllerInspectorUIModel>(scene, overlay, "Controllers", "No controllers.", model =>
             {
                 model.deviceManager = scene.controllerManager;
                 model.dataProvider = scene.dataProvider;
             });
-            scene.controllerList.controllerManager = scene.controllerManager;
-            scene.controllerList.deviceInspector = scene.inspector;
-            scene.wirelessToolList = BuildList<WirelessToolListUI, HandleInspectorUIModel>(scene, overlay, "Wireless Tools", "No wireless tools.", model =>
+            controllerList.controllerManager = scene.controllerManager;
+            controllerList.deviceInspector = inspector;
+            var wirelessToolList = BuildList<WirelessToolListUI, HandleInspectorUIModel>(scene, overlay, "Wireless Tools", "No wireless tools.", model =>
             {
                 model.deviceManager = scene.wirelessToolManager;
             });
-            scene.wirelessToolList.wirelessToolManager = scene.wirelessToolManager;
-            scene.wirelessToolList.deviceInspector = scene.inspector;
+            wirelessToolList.wirelessToolManager = scene.wirelessToolManager;
+            wirelessToolList.deviceInspector = inspector;
             // The inspector's rows follow the lists in the hierarchy.
-            scene.inspector.transform.SetAsLastSibling();
+            inspector.transform.SetAsLastSibling();
 
             var factory = Object("DeviceListUIFactory", overlay).AddComponent<DeviceListUIFactory>();
-            Set(factory, "m_Lists", new List<DeviceListUI> { scene.controllerList, scene.wirelessToolList });
+            Set(factory, "m_Lists", new List<DeviceListUI> { controllerList, wirelessToolList });
             factory.provider = scene.serialPortProvider;
 
             var tooltip = Rect("TooltipView", canvas);
             tooltip.gameObject.AddComponent<CanvasGroup>();
-            scene.tooltipView = tooltip.gameObject.AddComponent<TooltipView>();
-            scene.tooltipView.textView = Text("Text", tooltip, "");
-            scene.tooltipView.textViewLayoutElement = scene.tooltipView.textView.gameObject.AddComponent<LayoutElement>();
-            scene.tooltipView.iconView = Rect("Icon", tooltip).gameObject.AddComponent<Image>();
+            var tooltipView = tooltip.gameObject.AddComponent<TooltipView>();
+            tooltipView.textView = Text("Text", tooltip, "");
+            tooltipView.textViewLayoutElement = tooltipView.textView.gameObject.AddComponent<LayoutElement>();
+            tooltipView.iconView = Rect("Icon", tooltip).gameObject.AddComponent<Image>();
         }
 
         /// <summary>
@@ -255,7 +246,7 @@ namespace Valvalix.Examples.DeviceDashboard
         static void BuildVisualizerOptions(DashboardScene scene, Transform canvas)
         {
             var panel = Rect("VisualizerOptions", canvas);
-            var ui = scene.visualizerUI = panel.gameObject.AddComponent<DeviceVisualizerUI>();
+            var ui = panel.gameObject.AddComponent<DeviceVisualizerUI>();
             (ui.visualizer, ui.dataProvider, ui.mapper) = (scene.visualizer, scene.dataProvider, scene.materialMapper);
             Toggle Option(string label)
             {
@@ -329,11 +320,11 @@ namespace Valvalix.Examples.DeviceDashboard
             Set(scene.portSelector, "m_Initialized", true);
 
             var fullScreen = Button("FullScreen", toolbar, "Full Screen");
-            scene.fullScreenToggle = fullScreen.gameObject.AddComponent<FullScreenToggle>();
-            scene.fullScreenToggle.image = fullScreen.GetComponent<Image>();
-            scene.fullScreenToggle.maximizeSprite = new Sprite { name = "Maximize" };
-            scene.fullScreenToggle.minimizeSprite = new Sprite { name = "Minimize" };
-            fullScreen.onClick.AddListener(scene.fullScreenToggle.Toggle);
+            var fullScreenToggle = fullScreen.gameObject.AddComponent<FullScreenToggle>();
+            fullScreenToggle.image = fullScreen.GetComponent<Image>();
+            fullScreenToggle.maximizeSprite = new Sprite { name = "Maximize" };
+            fullScreenToggle.minimizeSprite = new Sprite { name = "Minimize" };
+            fullScreen.onClick.AddListener(fullScreenToggle.Toggle);
 
             var quit = Button("Quit", toolbar, "Quit");
             quit.onClick.AddListener(quit.gameObject.AddComponent<ApplicationQuit>().Quit);

@@ -70,12 +70,12 @@ static class Program
 /// </summary>
 class Inverse3
 {
-    const double k_Link1 = 0.2, k_Link2 = 0.2, k_Hand = 4, k_Damping = 6, k_Inertia = 5, k_Target = 30;
+    const double LINK1 = 0.2, LINK2 = 0.2, HAND = 4, DAMPING = 6, INERTIA = 5, TARGET = 30;
 
     readonly ushort m_Id;
     readonly byte m_Model, m_Hardware;
     // Each command lasts a little while unless sent again, as a device's safety watchdog does.
-    const double k_CommandLifetime = 0.05;
+    const double COMMAND_LIFETIME = 0.05;
 
     readonly double[] m_Angles = { 0, 0.6, -1.2 }, m_Velocities = new double[3];
     double[] m_Torques = new double[3], m_Force = new double[3], m_Applied = new double[3], m_JointTarget, m_CursorTarget;
@@ -96,8 +96,8 @@ class Inverse3
     /// <summary>The cursor position of joint angles, in meters.</summary>
     static double[] Forward(double[] a)
     {
-        double reach = k_Link1 * Math.Cos(a[1]) + k_Link2 * Math.Cos(a[1] + a[2]);
-        double height = k_Link1 * Math.Sin(a[1]) + k_Link2 * Math.Sin(a[1] + a[2]);
+        double reach = LINK1 * Math.Cos(a[1]) + LINK2 * Math.Cos(a[1] + a[2]);
+        double height = LINK1 * Math.Sin(a[1]) + LINK2 * Math.Sin(a[1] + a[2]);
         return new[] { reach * Math.Cos(a[0]), reach * Math.Sin(a[0]), height };
     }
 
@@ -126,18 +126,18 @@ class Inverse3
         for (; m_Time < now; m_Time += 0.001)
         {
             var hand = new[] { 0.4 * Math.Sin(m_Time * 0.7), 0.6 + 0.3 * Math.Sin(m_Time * 0.9), -1.2 + 0.3 * Math.Cos(m_Time * 1.1) };
-            bool Live(double time) => m_Time - time < k_CommandLifetime;
+            bool Live(double time) => m_Time - time < COMMAND_LIFETIME;
             var cursor = Forward(m_Angles);
             var force = new[] { 0, 1, 2 }.Select(i =>
                 (Live(m_ForceTime) ? m_Force[i] : 0) +
-                (m_CursorTarget != null && Live(m_CursorTargetTime) ? k_Target * (m_CursorTarget[i] - cursor[i]) : 0)).ToArray();
+                (m_CursorTarget != null && Live(m_CursorTargetTime) ? TARGET * (m_CursorTarget[i] - cursor[i]) : 0)).ToArray();
             var push = TorquesOfForce(force);
             for (int i = 0; i < 3; ++i)
             {
-                double target = m_JointTarget != null && Live(m_JointTargetTime) ? k_Target * (m_JointTarget[i] - m_Angles[i]) : 0;
+                double target = m_JointTarget != null && Live(m_JointTargetTime) ? TARGET * (m_JointTarget[i] - m_Angles[i]) : 0;
                 double torque = Live(m_TorquesTime) ? m_Torques[i] : 0;
                 m_Applied[i] = torque + push[i] + target;
-                double acceleration = (k_Hand * (hand[i] - m_Angles[i]) - k_Damping * m_Velocities[i] + m_Applied[i]) / k_Inertia;
+                double acceleration = (HAND * (hand[i] - m_Angles[i]) - DAMPING * m_Velocities[i] + m_Applied[i]) / INERTIA;
                 m_Velocities[i] += acceleration * 0.001;
                 m_Angles[i] += m_Velocities[i] * 0.001;
             }

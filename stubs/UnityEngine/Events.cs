@@ -20,8 +20,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => m_Listeners.Clear();
 
-        public int GetPersistentEventCount() => 0;
-
         protected void AddDelegate(Delegate listener) => m_Listeners.Add(listener);
 
         protected void RemoveDelegate(Delegate listener) => m_Listeners.Remove(listener);
@@ -72,20 +70,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1, T2> call) => AddDelegate(call);
         public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveDelegate(call);
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(arg0, arg1, arg2);
-    }
-}
-
-namespace UnityEditor.Events
-{
-    /// <summary>Stand-in for the editor's event tools; nothing of it is used at run time.</summary>
-    public static class UnityEventTools { }
-}
-
-namespace UnityEditor
-{
-    /// <summary>Stand-in for the editor namespace; nothing of it is used at run time.</summary>
-    public static class EditorApplication
-    {
-        public static bool isPlaying => true;
     }
 }

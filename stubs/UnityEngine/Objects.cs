@@ -393,7 +393,6 @@ namespace UnityEngine
             }
         }
 
-        public static void print(object message) => Debug.Log(message);
     }
 }
 

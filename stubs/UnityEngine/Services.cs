@@ -110,8 +110,6 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, s_Settings);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
-
         sealed class FieldResolver : DefaultContractResolver
         {
             static bool IsListLike(Type type) => type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>));
@@ -212,9 +210,6 @@ namespace UnityEngine
     public sealed class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) { }
@@ -251,7 +246,5 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) throw new Exception(message ?? "Assertion failed."); }
-        public static void IsNotNull(object value, string message = null) { if (value == null || (value is Object o && !o)) throw new Exception(message ?? "Value was null."); }
     }
 }

@@ -22,11 +22,8 @@ namespace UnityEngine.EventSystems
         protected virtual void OnValidate() { }
         protected virtual void Reset() { }
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnBeforeTransformParentChanged() { }
         protected virtual void OnTransformParentChanged() { }
         protected virtual void OnDidApplyAnimationProperties() { }
-        protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnCanvasHierarchyChanged() { }
     }
 
     public interface IEventSystemHandler { }
@@ -53,11 +50,7 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
         public Camera pressEventCamera { get; set; }
-        public Camera enterEventCamera { get; set; }
     }
 }
 
@@ -97,7 +90,6 @@ namespace UnityEngine.UI
         public Vector4 uv0;
         public Vector4 uv1;
 
-        public static UIVertex simpleVert => new UIVertex { color = (Color32)Color.white, normal = Vector3.back, tangent = new Vector4(1, 0, 0, -1) };
     }
 
     /// <summary>The vertices and triangles a graphic populates; they can be read back.</summary>
@@ -107,7 +99,6 @@ namespace UnityEngine.UI
         readonly List<int> m_Indices = new List<int>();
 
         public int currentVertCount => m_Vertices.Count;
-        public int currentIndexCount => m_Indices.Count;
 
         public void Clear() { m_Vertices.Clear(); m_Indices.Clear(); }
 
@@ -119,14 +110,6 @@ namespace UnityEngine.UI
         public void AddVert(UIVertex v) => m_Vertices.Add(v);
 
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = m_Vertices.Count;
-            foreach (var v in verts) AddVert(v);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
 
         /// <summary>Adds a triangle list; replaces nothing.</summary>
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
@@ -144,7 +127,6 @@ namespace UnityEngine.UI
         }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Vertices[i];
-        public void SetUIVertex(UIVertex vertex, int i) => m_Vertices[i] = vertex;
 
         public void FillMesh(Mesh mesh)
         {
@@ -163,17 +145,14 @@ namespace UnityEngine.UI
     {
         static Material s_DefaultUI;
         protected static Texture2D s_WhiteTexture => Texture2D.whiteTexture;
-        protected static Mesh s_Mesh => new Mesh();
 
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         // The default UI shader declares one texture, _MainTex, white unless a graphic sets its own.
         public static Material defaultGraphicMaterial => s_DefaultUI ??= new Material { name = "Default UI Material", mainTexture = Texture2D.whiteTexture };
 
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
         public virtual Material materialForRendering => material;
@@ -266,13 +245,10 @@ namespace UnityEngine.UI
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) => canvasRenderer.SetColor(targetColor);
 
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = canvasRenderer.GetColor(); c.a = alpha; canvasRenderer.SetColor(c); }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
 
         protected override void OnEnable() => base.OnEnable();
         protected override void OnDisable() => base.OnDisable();
@@ -577,12 +553,9 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public virtual float value { get => m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; set => Set(value, true); }
-        public float normalizedValue { get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
@@ -670,16 +643,13 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected string m_Text = "";
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public string text
@@ -692,19 +662,6 @@ namespace UnityEngine.UI
                 if (m_TextComponent != null) m_TextComponent.text = m_Text;
                 m_OnValueChanged.Invoke(m_Text);
             }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            m_Text = input ?? "";
-            if (m_TextComponent != null) m_TextComponent.text = m_Text;
-        }
-
-        /// <summary>Ends editing with the text typed, as pressing Enter does.</summary>
-        public void Submit(string input)
-        {
-            text = input;
-            m_OnEndEdit.Invoke(m_Text);
         }
 
         protected override void DoStateTransition(SelectionState state, bool instant) => base.DoStateTransition(state, instant);
@@ -741,13 +698,11 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
-        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
         protected DrivenRectTransformTracker m_Tracker;
         readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
         Vector2 m_TotalMinSize, m_TotalPreferredSize, m_TotalFlexibleSize;
 
         public RectOffset padding { get => m_Padding; set => SetProperty(ref m_Padding, value); }
-        public TextAnchor childAlignment { get => m_ChildAlignment; set => SetProperty(ref m_ChildAlignment, value); }
         protected RectTransform rectTransform => transform as RectTransform;
         protected List<RectTransform> rectChildren => m_RectChildren;
 
@@ -778,22 +733,6 @@ namespace UnityEngine.UI
         protected float GetTotalMinSize(int axis) => m_TotalMinSize[axis];
         protected float GetTotalPreferredSize(int axis) => m_TotalPreferredSize[axis];
         protected float GetTotalFlexibleSize(int axis) => m_TotalFlexibleSize[axis];
-
-        protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
-        {
-            m_TotalMinSize[axis] = totalMin;
-            m_TotalPreferredSize[axis] = totalPreferred;
-            m_TotalFlexibleSize[axis] = totalFlexible;
-        }
-
-        protected float GetAlignmentOnAxis(int axis) => axis == 0 ? ((int)m_ChildAlignment % 3) * 0.5f : ((int)m_ChildAlignment / 3) * 0.5f;
-
-        protected float GetStartOffset(int axis, float requiredSpaceWithoutPadding)
-        {
-            float required = requiredSpaceWithoutPadding + (axis == 0 ? padding.horizontal : padding.vertical);
-            float surplus = rectTransform.rect.size[axis] - required;
-            return (axis == 0 ? padding.left : padding.top) + surplus * GetAlignmentOnAxis(axis);
-        }
 
         /// <summary>Places a child from the top left, along one axis, keeping its size.</summary>
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos) => SetChildAlongAxis(rect, axis, pos, rect.sizeDelta[axis]);
@@ -875,7 +814,6 @@ namespace UnityEngine.UI
     {
         public static void MarkLayoutForRebuild(RectTransform rect) => CanvasUpdate.MarkLayout(rect);
 
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) => CanvasUpdate.RebuildLayout(layoutRoot);
     }
 
     public static class LayoutUtility
@@ -1057,8 +995,6 @@ namespace UnityEngine.InputSystem
         public Controls.KeyControl this[Key key] => m_Keys.TryGetValue(key, out var control) ? control : m_Keys[key] = new Controls.KeyControl(key);
 
         public Controls.KeyControl hKey => this[Key.H];
-        public Controls.KeyControl escapeKey => this[Key.Escape];
-        public Controls.KeyControl f11Key => this[Key.F11];
     }
 }
 
@@ -1068,7 +1004,6 @@ namespace UnityEngine.InputSystem.Controls
     {
         readonly Func<bool> m_Pressed;
         internal ButtonControl(Func<bool> pressed) => m_Pressed = pressed;
-        public bool isPressed => m_Pressed();
         public bool wasPressedThisFrame => m_Pressed();
         public override float ReadValue() => m_Pressed() ? 1 : 0;
     }
@@ -1097,7 +1032,6 @@ namespace TMPro
         public virtual string text { get => m_text; set { if (m_text == value) return; m_text = value; SetVerticesDirty(); } }
     }
 
-    public class TextMeshProUGUI : TMP_Text { }
 }
 
 namespace Unity.Mathematics

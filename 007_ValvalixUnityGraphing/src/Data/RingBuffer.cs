@@ -12,9 +12,9 @@ namespace Valvalix.Unity.Graphing.Data
     [Serializable]
     public class RingBuffer<T> : IEnumerable<T>
     {
-        [SerializeField] T[] m_Values;
-        [SerializeField] int m_Start;
-        [SerializeField] int m_Count;
+        [SerializeField] private T[] m_Values;
+        [SerializeField] private int m_Start;
+        [SerializeField] private int m_Count;
 
         public RingBuffer(int capacity)
         {

@@ -10,7 +10,7 @@ namespace Valvalix.IO.Ports
     /// </summary>
     public class SerialPort : IDisposable
     {
-        readonly System.IO.Ports.SerialPort m_Port;
+        private readonly System.IO.Ports.SerialPort m_Port;
 
         public Stream BaseStream => m_Port.BaseStream;
 

@@ -13,9 +13,9 @@ namespace Valvalix.HardwareAPI.Devices
     /// </summary>
     public class Handle : Device<HandleMessageBus>
     {
-        readonly object m_StateMutex = new object();
-        readonly Stopwatch m_SinceStatus = new Stopwatch();
-        HandleStatusMessage m_Status = new HandleStatusMessage { orientationW = 1, userData = new byte[0] };
+        private readonly object m_StateMutex = new object();
+        private readonly Stopwatch m_SinceStatus = new Stopwatch();
+        private HandleStatusMessage m_Status = new HandleStatusMessage { orientationW = 1, userData = new byte[0] };
         (float x, float y, float z, float w) m_OrientationOffset = Orientation.identity;
 
         public Handle(string address, double targetFrequency = 100) : base(address, targetFrequency) { }

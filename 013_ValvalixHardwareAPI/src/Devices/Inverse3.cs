@@ -45,21 +45,21 @@ namespace Valvalix.HardwareAPI.Devices
 
         enum Mode { Idle, IdleHold, JointTorque, JointAngle, CursorForce, CursorPosition }
 
-        const double k_StatusPeriod = 0.2;
+        private const double STATUS_PERIOD = 0.2;
 
-        readonly object m_BusMutex = new object();
-        readonly object m_StateMutex = new object();
-        readonly Stopwatch m_StatusClock = new Stopwatch();
-        Mode m_Mode;
-        JointControlDelegate m_JointControl;
-        CursorControlDelegate m_CursorControl;
-        (float, float, float) m_Command;
-        (float x, float y, float z) m_CursorPosition, m_CursorVelocity;
-        Joint[] m_Joints = new Joint[3];
-        (float x, float y, float z, float w) m_Orientation = Orientation.identity;
-        (float x, float y, float z, float w) m_OrientationOffset = Orientation.identity;
-        float m_Temperature;
-        bool m_IsPowered;
+        private readonly object m_BusMutex = new object();
+        private readonly object m_StateMutex = new object();
+        private readonly Stopwatch m_StatusClock = new Stopwatch();
+        private Mode m_Mode;
+        private JointControlDelegate m_JointControl;
+        private CursorControlDelegate m_CursorControl;
+        private (float, float, float) m_Command;
+        private (float x, float y, float z) m_CursorPosition, m_CursorVelocity;
+        private Joint[] m_Joints = new Joint[3];
+        private (float x, float y, float z, float w) m_Orientation = Orientation.identity;
+        private (float x, float y, float z, float w) m_OrientationOffset = Orientation.identity;
+        private float m_Temperature;
+        private bool m_IsPowered;
 
         public Inverse3(string address, double targetFrequency = 1000) : base(address, targetFrequency) { }
 
@@ -131,7 +131,7 @@ namespace Valvalix.HardwareAPI.Devices
                         SetCursorState(messageBus.EndEffectorForceRequest(default));
                         break;
                 }
-                if (m_StatusClock.Elapsed.TotalSeconds >= k_StatusPeriod)
+                if (m_StatusClock.Elapsed.TotalSeconds >= STATUS_PERIOD)
                 {
                     ReadStatus();
                 }

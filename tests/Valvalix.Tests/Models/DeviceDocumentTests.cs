@@ -8,7 +8,7 @@ namespace Valvalix.Tests.Models
 {
     public class DeviceDocumentTests
     {
-        internal const string k_Xml = @"<Device>
+        internal const string XML = @"<Device>
   <Name>Arm</Name>
   <Frames>
     <Frame symbol=""base"" d=""10 cm"" r=""0"" theta=""$a0"" alpha=""90"">
@@ -18,7 +18,7 @@ namespace Valvalix.Tests.Models
   </Frames>
 </Device>";
 
-        internal const string k_Json = @"{ ""Device"": {
+        internal const string JSON = @"{ ""Device"": {
   ""children"": [
     { ""Name"": { ""value"": ""Arm"" } },
     { ""Frames"": { ""children"": [
@@ -47,7 +47,7 @@ namespace Valvalix.Tests.Models
         {
             var parser = new DeviceXmlDocumentParser();
             var document = new XmlDocument();
-            document.LoadXml(k_Xml);
+            document.LoadXml(XML);
 
             parser.TryParse(document);
 
@@ -59,7 +59,7 @@ namespace Valvalix.Tests.Models
         {
             var parser = new DeviceJsonDocumentParser();
 
-            parser.TryParse(k_Json);
+            parser.TryParse(JSON);
 
             AssertTree(parser.output, parser.errors);
         }

@@ -68,7 +68,7 @@ namespace Valvalix.Tests.Runtime
         public void DiscoveryWakeupTimesOutOrIsCancelledOrFailsWithoutAnAnswer()
         {
             using var silent = new AnsweringStream(request => null);
-            using var bus = new DiscoveryMessageBus(silent) { millisecondsTimeoutPerReceive = 100 };
+            using var bus = new DiscoveryMessageBus(silent);
             Assert.Throws<TimeoutException>(() => bus.SendDeviceWakeupRequest());
             Assert.Throws<OperationCanceledException>(() => bus.SendDeviceWakeupRequest(new CancellationToken(true)));
 

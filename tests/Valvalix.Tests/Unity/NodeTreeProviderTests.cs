@@ -27,7 +27,7 @@ namespace Valvalix.Tests.Unity
         [Fact]
         public void XmlDocumentReachesListenersAndErrorsAreLogged()
         {
-            var tree = Provide<DeviceXmlNodeTreeProvider>("m_XmlAsset", DeviceDocumentTests.k_Xml);
+            var tree = Provide<DeviceXmlNodeTreeProvider>("m_XmlAsset", DeviceDocumentTests.XML);
 
             Assert.Equal(new[] { "base", "tip" }, tree.GetAllNodes<FrameNode>().Select(f => f.symbol));
             Assert.Contains(Debug.messages, m => m.type == LogType.Error && m.message.Contains("\"Arm\""));
@@ -36,7 +36,7 @@ namespace Valvalix.Tests.Unity
         [Fact]
         public void JsonDocumentReachesListeners()
         {
-            var tree = Provide<DeviceJsonNodeTreeProvider>("m_JsonAsset", DeviceDocumentTests.k_Json);
+            var tree = Provide<DeviceJsonNodeTreeProvider>("m_JsonAsset", DeviceDocumentTests.JSON);
 
             Assert.Equal("Arm", tree.GetNode<NameNode>().value);
         }

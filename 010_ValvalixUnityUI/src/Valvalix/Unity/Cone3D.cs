@@ -152,17 +152,13 @@ namespace Valvalix.Unity
             }
         }
 
-        [SerializeField, HideInInspector]
-        private MeshFilter m_MeshFilter;
-
+        /// <summary>
+        /// Builds the mesh once and gives it to every cone, as Arrow3D does.
+        /// </summary>
         private void Awake()
         {
-            m_MeshFilter = GetComponent<MeshFilter>();
-
-            // generate the mesh once and assign it to all instances
             if (s_ConeMesh == null) BuildArrowMesh();
-
-            m_MeshFilter.sharedMesh = s_ConeMesh;
+            GetComponent<MeshFilter>().sharedMesh = s_ConeMesh;
         }
     }
 }
