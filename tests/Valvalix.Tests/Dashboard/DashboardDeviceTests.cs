@@ -55,8 +55,8 @@ namespace Valvalix.Tests.Dashboard
             File.Delete(cache);
             var data = Path.Combine(Path.GetTempPath(), "valvalix-tests", "device-names.json");
             File.WriteAllText(data, $"[{{ \"id\": 1, \"device_model_number\": 4, \"device_id_number\": {id}, \"device_name\": \"Test Arm\" }}]");
-            var server = Process.Start("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "DeviceNameServer.dll")} http://localhost:13371/ {data}");
             using var arm = new SimulatedPort("inverse3", id, "/dev/ttyACM93");
+            var server = Process.Start("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "DeviceNameServer.dll")} http://localhost:13371/ {data}");
             Valvalix.Examples.DeviceDashboard.DashboardScene scene;
             try
             {
