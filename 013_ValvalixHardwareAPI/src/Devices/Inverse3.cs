@@ -277,10 +277,9 @@ namespace Valvalix.HardwareAPI.Devices
         /// </summary>
         public void CalibrateOrientation(CancellationToken token = default)
         {
-            var raw = Query(bus => bus.DeviceOrientationRequest(), token);
+            QueryOrientation(token);
             lock (m_StateMutex)
             {
-                m_Orientation = (raw.orientationX, raw.orientationY, raw.orientationZ, raw.orientationW);
                 m_OrientationOffset = Orientation.Inverse(m_Orientation);
             }
         }
