@@ -315,9 +315,6 @@ namespace Valvalix.Examples.DeviceDashboard
             dropdown.captionText = Text("Label", portRect, "");
             scene.portSelector = portRect.gameObject.AddComponent<SerialPortSelector>();
             Set(scene.portSelector, "m_PortNameDropdown", dropdown);
-            // The scene keeps the selector's preference key, so the chosen port is kept across runs.
-            Set(scene.portSelector, "m_PlayerPrefsInstanceKey", "DeviceDashboard");
-            Set(scene.portSelector, "m_Initialized", true);
 
             var fullScreen = Button("FullScreen", toolbar, "Full Screen");
             var fullScreenToggle = fullScreen.gameObject.AddComponent<FullScreenToggle>();

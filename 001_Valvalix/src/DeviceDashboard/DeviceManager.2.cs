@@ -37,9 +37,12 @@ namespace Valvalix.DeviceDashboard
                     if (portInfo.info.HasValue && portInfo.info.Value.deviceType == deviceType)
                     {
                         device = CreateDevice(address);
-                        // If CreateDevice returns null, null is still stored, so later accepts
-                        // call Wake with null and never retry creation.
-                        m_Lookup.Add(address, device);
+                        // A device that could not be created is not stored, so a later accept
+                        // tries again.
+                        if (device != null)
+                        {
+                            m_Lookup.Add(address, device);
+                        }
                     }
                 }
             });

@@ -46,13 +46,12 @@ namespace Valvalix.DeviceDashboard
         private bool m_Persist;
 
         /// <summary>
-        /// Reference to the HapticOverlay instance.
+        /// Reference to the HapticOverlay instance, shared by every overlay.
         /// </summary>
-        public HapticOverlay instance { get; set; }
+        public static HapticOverlay instance { get; set; }
 
         /// <summary>
-        /// instance is a per-object property, so each new overlay sees null here and none is ever
-        /// destroyed by this check.
+        /// An overlay made while another one lives is destroyed.
         /// </summary>
         void Awake()
         {

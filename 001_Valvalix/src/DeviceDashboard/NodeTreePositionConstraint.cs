@@ -20,12 +20,14 @@ namespace Valvalix.DeviceDashboard
         [SerializeField, ReadOnly()]
         FrameComponent m_Binding;
 
+        UnityEngine.Events.UnityAction m_Rebind;
+
         void Awake()
         {
             // With no symbol set, this object is never bound and never moves.
             if (!string.IsNullOrWhiteSpace(m_Symbol))
             {
-                m_Visualizer.onRepopulateContext.AddListener(() =>
+                m_Visualizer.onRepopulateContext.AddListener(m_Rebind = () =>
                 {
                     // Drops the old binding first so a rebuilt context does not leave a listener
                     // on a stale component.
@@ -61,6 +63,21 @@ namespace Valvalix.DeviceDashboard
             if (m_Binding != null)
             {
                 UpdatePosition();
+            }
+        }
+
+        /// <summary>
+        /// Lets go of the visualizer and the frame, so neither calls back into a destroyed object.
+        /// </summary>
+        void OnDestroy()
+        {
+            if (m_Rebind != null)
+            {
+                m_Visualizer.onRepopulateContext.RemoveListener(m_Rebind);
+            }
+            if (m_Binding != null)
+            {
+                m_Binding.onUpdateGraphics.RemoveListener(UpdatePosition);
             }
         }
     }

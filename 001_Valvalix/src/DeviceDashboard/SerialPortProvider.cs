@@ -283,15 +283,21 @@ namespace Valvalix.DeviceDashboard
                                     Task<string> getDeviceNameTask = Strapi.GetDeviceName(deviceInfoResponse.deviceModelNumber,
                                         deviceInfoResponse.deviceId);
 
-                                    // Blocks this background task, with m_Mutex held, until the
-                                    // lookup ends, so Query and Update wait that long. A failed
-                                    // lookup leaves the name null and caches nothing.
+                                    // Blocks this background task until the lookup ends, with
+                                    // m_Mutex let go meanwhile, so Query and Update go on; the
+                                    // running probe keeps others off this port. A failed lookup
+                                    // leaves the name null and caches nothing.
+                                    Monitor.Exit(m_Mutex);
                                     try
                                     {
                                         getDeviceNameTask.Wait();
                                     }
                                     catch (AggregateException)
                                     {
+                                    }
+                                    finally
+                                    {
+                                        Monitor.Enter(m_Mutex);
                                     }
                                     if (getDeviceNameTask.IsCompletedSuccessfully)
                                     {
@@ -363,8 +369,9 @@ namespace Valvalix.DeviceDashboard
                         m_CancellationToken.ThrowIfCancellationRequested();
                         var nextAppCookie = Guid.NewGuid().ToString().Substring(0, 4);
                 
+                        // Made before it starts, so it finds itself for m_ActiveTasks.
                         Task waitTask = null;
-                        waitTask = Task.Run(() =>
+                        waitTask = new Task(() =>
                         {
                             try
                             {
@@ -388,8 +395,12 @@ namespace Valvalix.DeviceDashboard
                                 {
                                     m_CancellationToken.ThrowIfCancellationRequested();
                                     // Recurses into a new probe; this repeats every second for as
-                                    // long as the port keeps failing with I/O errors.
-                                    PollLocked(portName);
+                                    // long as the port is listed and keeps failing with I/O
+                                    // errors. A port listed again later is probed by Update.
+                                    if (m_Listed.Contains(portName))
+                                    {
+                                        PollLocked(portName);
+                                    }
                                 }
                             }
                             finally
@@ -400,6 +411,7 @@ namespace Valvalix.DeviceDashboard
                                 }
                             }
                         });
+                        waitTask.Start();
                     }
                 }
                 finally

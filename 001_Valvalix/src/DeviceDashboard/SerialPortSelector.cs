@@ -54,7 +54,9 @@ namespace Valvalix.DeviceDashboard
 
         private void Initialize()
         {
-            m_PlayerPrefsInstanceKey = Guid.NewGuid().ToString();
+            // The object's name stays the same from one run to the next, so the saved preference
+            // is found again.
+            m_PlayerPrefsInstanceKey = name;
         }
 
         private void TryInitialize()

@@ -399,6 +399,6 @@ namespace Valvalix.DeviceDashboard
         [SerializeField, HideInInspector] string m_StatusTimestampMainThread;
 
         [SerializeField, Delayed, Tooltip("Status message receipt frequency."), Range(30, 10000)]
-        int m_FrameCounter = 1000;
+        int m_FrameCounter;
     }
 }

@@ -39,6 +39,15 @@ namespace Valvalix.Tests.Dashboard
                 RunUntil(() => Status(scene, other) == SerialPortStatus.Unlisted);
                 // The rejected port never had a row, so its vanishing changes nothing.
                 Assert.DoesNotContain(UnityEngine.Debug.messages, m => m.type == LogType.Exception);
+
+                // A failing port that vanishes is probed no more.
+                File.Delete("/dev/ttyUSB90");
+                RunUntil(() => scene.serialPortProvider.Query("/dev/ttyUSB90").status == SerialPortStatus.Unlisted);
+                File.CreateSymbolicLink("/dev/ttyUSB90", "/nonexistent/valvalix-port");
+                RunUntil(() => scene.serialPortProvider.Query("/dev/ttyUSB90").status == SerialPortStatus.Excepted);
+                File.Delete("/dev/ttyUSB90");
+                RunFor(1.5);
+                Assert.Empty((System.Collections.Generic.List<System.Threading.Tasks.Task>)Inspector.Get(scene.serialPortProvider, "m_ActiveTasks"));
             }
             finally
             {
@@ -86,6 +95,30 @@ namespace Valvalix.Tests.Dashboard
 
             Assert.Equal("Test Arm", scene.serialPortProvider.Query(arm.address).info.Value.name);
             Assert.Null(scene.serialPortProvider.Query(unnamed.address).info.Value.name);
+        }
+
+        [Fact]
+        public void DashboardGoesOnWhileAControllerNameIsLookedUp()
+        {
+            using var arm = new SimulatedPort("inverse3", new Random().Next(0x2000, 0xF000), "/dev/ttyACM85");
+            // A name server that takes the request and does not answer.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 13371);
+            listener.Start();
+            try
+            {
+                var scene = Start();
+                RunUntil(() => listener.Pending());
+                var clock = Stopwatch.StartNew();
+                Player.Frame();
+                Assert.InRange(clock.Elapsed.TotalSeconds, 0, 1);
+                Assert.Equal(SerialPortStatus.Awaiting, Status(scene, arm));
+                listener.Stop();
+                RunUntil(() => Status(scene, arm) == SerialPortStatus.Accepted);
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]

@@ -61,6 +61,32 @@ namespace Valvalix.Tests.Dashboard
             RunFor(0.1);
             Assert.False(Shows(tooltip));
             RunUntil(() => Shows(tooltip), 2);
+
+            // Passing over another tooltip's row on the way out still hides the one shown.
+            Player.Type("hover Row(Clone)");
+            RunFor(0.1);
+            Player.Type("hover Quit");
+            RunUntil(() => !Shows(tooltip), 2);
+        }
+
+        struct Reading
+        {
+            public int batteryLevel;
+            public int MAX_TEMP;
+            [Valvalix.DeviceDashboard.UI.Label("Custom")] public int x;
+            [Valvalix.DeviceDashboard.UI.Format("0.00")] public float ratio;
+        }
+
+        [Fact]
+        public void ValueListLabelsAStructsFieldsByTheirNamesOrAttributes()
+        {
+            Start();
+            var info = Object.FindObjectOfType<Valvalix.DeviceDashboard.UI.DeviceInspectorUI>().info;
+
+            info.Show(new Reading { batteryLevel = 80, MAX_TEMP = 40, x = 1, ratio = 2 });
+
+            Assert.Equal(new[] { "Battery Level 80", "MAX TEMP 40", "Custom 1", "Ratio 2.00" },
+                info.GetComponentsInChildren<Valvalix.DeviceDashboard.UI.LabeledValueUI>().Select(r => r.labelText.text + " " + r.valueText.text));
         }
 
         [Fact]
@@ -93,6 +119,10 @@ namespace Valvalix.Tests.Dashboard
             RunUntil(() => !Shows("Controllers"));
             Player.Type("H");
             RunUntil(() => Shows("Controllers"));
+            // A second overlay, as when its scene is loaded again, goes.
+            var second = new GameObject("Second Overlay").AddComponent<HapticOverlay>();
+            Player.Frame();
+            Assert.True(second == null);
 
             Player.Type("F11");
             RunUntil(() => UnityEngine.Screen.fullScreen);

@@ -85,6 +85,13 @@ namespace Valvalix.Tests.Dashboard
             Assert.Equal(solved.y, endEffector.z, 2);
             Assert.Equal(Find("Frame: shoulder").transform.position, scene.pantographDebugger.transform.position);
 
+            // A destroyed constraint moves the markers no more.
+            Object.Destroy(scene.pantographDebugger.GetComponent<Valvalix.DeviceDashboard.NodeTreePositionConstraint>());
+            Frames(1);
+            var (markers, shoulder) = (scene.pantographDebugger.transform.position, Find("Frame: shoulder").transform.position);
+            RunUntil(() => Find("Frame: shoulder").transform.position != shoulder);
+            Assert.Equal(markers, scene.pantographDebugger.transform.position);
+
             arm.Unplug();
             RunUntil(() => scene.visualizer.transform.localScale == Vector3.zero && scene.grid.size == 0);
         }

@@ -26,11 +26,7 @@ namespace Valvalix.DeviceDashboard.UI
 
         [SerializeField, HideInInspector] TKey m_KeyToAdd;
 
-        /// <summary>
-        /// The asset parameter is not an out parameter, so the caller never receives the found
-        /// value. Only the bool result is usable.
-        /// </summary>
-        public bool TryGetAsset(TKey key, TValue asset)
+        public bool TryGetAsset(TKey key, out TValue asset)
         {
             return m_Assets.TryGetValue(key, out asset);
         }

@@ -10,7 +10,7 @@ namespace Valvalix.DeviceDashboard.UI
     {
         public readonly string format;
 
-        public FormatAttribute(in string format)
+        public FormatAttribute(string format)
         {
             this.format = format;
         }

@@ -10,7 +10,7 @@ namespace Valvalix.DeviceDashboard.UI
     {
         public readonly string label;
 
-        public LabelAttribute(in string label)
+        public LabelAttribute(string label)
         {
             this.label = label;
         }

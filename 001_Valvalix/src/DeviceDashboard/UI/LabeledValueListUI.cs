@@ -31,7 +31,7 @@ namespace Valvalix.DeviceDashboard.UI
         /// <summary>
         /// Matches SNAKE_CASE names such as "MAX_TEMP", giving the words "MAX" and "TEMP".
         /// </summary>
-        static readonly Regex s_UppercaseUnderscoreDelimited = new Regex (@"(?:([A-Z]+)_?)+");
+        static readonly Regex s_UppercaseUnderscoreDelimited = new Regex (@"^(?:([A-Z]+)_?)+$");
         /// <summary>
         /// Matches camel case with an optional "m_" prefix, e.g. "m_batteryLevel" gives "battery"
         /// and "Level".
@@ -110,9 +110,9 @@ namespace Valvalix.DeviceDashboard.UI
         {
             match = pattern.Match (input);
 
-            // Collects every capture of every group, including group 0's whole match, so the word
-            // list starts with the full matched text.
+            // Collects every capture of every group but group 0, the whole match.
             words = match.Groups
+                .Where ((g, i) => i > 0)
                 .SelectMany (g => g.Captures)
                 .Select (c => c.Value);
 

@@ -170,12 +170,13 @@ namespace Valvalix.HardwareAPI.Unity
 
         public void Hide()
         {
-            // A hide during the show delay cancels the pending show, so brief hovers never appear.
+            // A hide during the show delay cancels the pending show, so brief hovers never appear;
+            // a tooltip still shown from before fades out.
             if (m_IsWaitingToShow)
             {
                 StopAllCoroutines();
             }
-            else if (isVisible && !m_IsWaitingToHide)
+            if (isVisible && !m_IsWaitingToHide)
             {
                 StartCoroutine(HideCoroutine());
             }
