@@ -51,7 +51,7 @@ namespace Valvalix.HardwareAPI.Protocol
 			
 			m_MessageFields.Clear();
 			
-			foreach (XmlElement node in element.ChildNodes)
+			foreach (XmlElement node in element.ChildNodes.OfType<XmlElement>())
 			{
 				if (node.Name != "MessageField")
 					continue;
@@ -205,7 +205,8 @@ namespace Valvalix.HardwareAPI.Protocol
 			}
 			else if (codeString.Contains("b"))
 			{
-				code = Convert.ToByte(codeString, 2);
+				// The 'b' marks the binary form, as in "0b1011", and is no digit.
+				code = Convert.ToByte(codeString.Replace("b", ""), 2);
 			}
 			else
 			{
@@ -307,7 +308,7 @@ namespace Valvalix.HardwareAPI.Protocol
 		/// </summary>
 		private void ReadMessageTypes(XmlElement element, Action<MessageType> add, MessageTypeGroup group)
 		{
-			foreach (XmlElement childNode in element.ChildNodes)
+			foreach (XmlElement childNode in element.ChildNodes.OfType<XmlElement>())
 			{
 				switch (childNode.Name)
 				{
@@ -342,7 +343,7 @@ namespace Valvalix.HardwareAPI.Protocol
 
 		private void ReadTags(XmlElement element, Action<Tag> add)
 		{
-			foreach (XmlElement node in element.ChildNodes)
+			foreach (XmlElement node in element.ChildNodes.OfType<XmlElement>())
 			{
 				if (node.Name != "Tag")
 					continue;
@@ -353,7 +354,7 @@ namespace Valvalix.HardwareAPI.Protocol
 
 		private void ReadHeaderTypes(XmlElement element, Action<HeaderType> add)
 		{
-			foreach (XmlElement node in element.ChildNodes)
+			foreach (XmlElement node in element.ChildNodes.OfType<XmlElement>())
 			{
 				if (node.Name != "HeaderType")
 					continue;
@@ -364,7 +365,7 @@ namespace Valvalix.HardwareAPI.Protocol
 
 		private void ReadPayloadTypes(XmlElement element, Action<PayloadType> add)
 		{
-			foreach (XmlElement node in element.ChildNodes)
+			foreach (XmlElement node in element.ChildNodes.OfType<XmlElement>())
 			{
 				if (node.Name != "PayloadType")
 					continue;
@@ -375,7 +376,7 @@ namespace Valvalix.HardwareAPI.Protocol
 
 		private void ReadUsagePatterns(XmlElement element, Action<UsagePattern> add)
 		{
-			foreach (XmlElement node in element.ChildNodes)
+			foreach (XmlElement node in element.ChildNodes.OfType<XmlElement>())
 			{
 				if (node.Name != "UsagePattern")
 					continue;
@@ -407,7 +408,7 @@ namespace Valvalix.HardwareAPI.Protocol
 			if (document.DocumentElement is XmlElement protocolElement && protocolElement.Name == "Protocol")
 			{
 				//Iterate over and read child elements
-				foreach (XmlElement element in protocolElement.ChildNodes)
+				foreach (XmlElement element in protocolElement.ChildNodes.OfType<XmlElement>())
 				{
 					switch (element.Name)
 					{

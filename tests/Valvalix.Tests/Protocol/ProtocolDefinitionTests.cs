@@ -95,12 +95,13 @@ namespace Valvalix.Tests.Protocol
         }
 
         [Fact]
-        public void XmlDocumentWithADeclarationAndACommentIsRead()
+        public void XmlDocumentWithADeclarationCommentsAndABinaryCodeIsRead()
         {
             var definition = Generate();
             var xml = new MemoryStream();
             new XmlProtocolDefinitionWriter().Write(definition, xml);
-            var text = "<?xml version=\"1.0\"?><!-- generated -->" + System.Text.Encoding.UTF8.GetString(xml.ToArray()).TrimStart('\uFEFF');
+            var text = "<?xml version=\"1.0\"?><!-- generated -->" + System.Text.Encoding.UTF8.GetString(xml.ToArray()).TrimStart('\uFEFF')
+                .Replace("<HeaderTypes>", "<!-- headers --><HeaderTypes><!-- first -->").Replace("code=\"0x000B\"", "code=\"0b1011\"");
 
             var read = new XmlProtocolDefinitionReader().Read(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text)));
 
