@@ -47,11 +47,16 @@ namespace Valvalix.HardwareAPI.Runtime.Generated
             int _userDataOffset = this.userDataOffset;
             this.userDataBuffer = userDataBuffer;
             this.userDataOffset = userDataOffset;
-            Read(reader, out data);
-            // The restore is skipped if the read throws, which leaves the per-call buffer
-            // installed.
-            this.userDataBuffer = _userDataBuffer;
-            this.userDataOffset = _userDataOffset;
+            // Restored even when the read throws.
+            try
+            {
+                Read(reader, out data);
+            }
+            finally
+            {
+                this.userDataBuffer = _userDataBuffer;
+                this.userDataOffset = _userDataOffset;
+            }
         }
 
         public void Read(in BinaryReader reader)

@@ -13,9 +13,13 @@ namespace Valvalix.HardwareAPI.Runtime.Generated
 
         public void Write(in BinaryWriter writer, in HandleStateMessage data)
         {
+            // The length goes out as a single byte, so user data longer than 255 bytes cannot be
+            // sent; nothing is written for it.
+            if (data.userData.Length > byte.MaxValue)
+            {
+                throw new System.ArgumentException($"User data of {data.userData.Length} bytes is longer than 255 bytes.", nameof(data));
+            }
             writer.Write(data.deviceId);
-            // The length goes out as a single byte, so user data longer than 255 bytes has a
-            // prefix that wraps, for example 300 becomes 44.
             writer.Write((byte)data.userData.Length);
             writer.Write(data.userData);
         }

@@ -127,6 +127,10 @@ namespace Valvalix.Tests.Runtime
 
             bus.SendHandleStateMessage(new HandleStateMessage { deviceId = 77, userData = new byte[] { 1, 2, 3 } });
             Assert.Equal(Bytes((byte)0xDB, (ushort)77, (byte)3, new byte[] { 1, 2, 3 }), stream.written.ToArray());
+
+            // More user data than its one-byte length can tell is refused, and nothing goes out.
+            Assert.Throws<ArgumentException>(() => bus.SendHandleStateMessage(new HandleStateMessage { deviceId = 77, userData = new byte[300] }));
+            Assert.Equal(7, stream.written.Length);
         }
     }
 }
