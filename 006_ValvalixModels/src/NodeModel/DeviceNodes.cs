@@ -202,15 +202,12 @@ namespace Valvalix.Models.NodeModel
         public System.Collections.Generic.List<Node> children { get; set; }
     }
 
-    /// <summary>
-    /// VersionNode allows name and number children, but it does not implement IParentNode, so
-    /// TryAddChildNode rejects any child of it with IsNotParentNode.
-    /// </summary>
     [AllowedParentTypes(typeof(DeviceNode))]
     [AllowedChildTypes(typeof(NameNode), typeof(NumberNode))]
-    public class VersionNode : Node, IChildNode, IValueNode<string>, IAltProperty
+    public class VersionNode : Node, IChildNode, IParentNode, IValueNode<string>, IAltProperty
     {
         public Node parent { get; set; }
+        public System.Collections.Generic.List<Node> children { get; set; }
         public string value { get; set; }
         public string alt { get; set; }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Valvalix.Models.NodeModel
 {
@@ -35,9 +36,9 @@ namespace Valvalix.Models.NodeModel
 
         private void FindConstraintsInNodeTypeAttributes()
         {
-            // Attributes are not inherited here (false). Every attribute on the type is cast to
-            // ITypeConstraint, so any other attribute on a node class throws InvalidCastException.
-            foreach (ITypeConstraint attribute in m_NodeType.GetCustomAttributes(false))
+            // Attributes are not inherited here (false). Only the type constraints among them are
+            // read; other attributes on a node class are passed over.
+            foreach (ITypeConstraint attribute in m_NodeType.GetCustomAttributes(false).OfType<ITypeConstraint>())
             {
                 // An attribute that is both kinds counts only as a parent constraint.
                 if(attribute is IParentTypeConstraint parentConstraint)

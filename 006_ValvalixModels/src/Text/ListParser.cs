@@ -80,6 +80,10 @@ namespace Valvalix.Models.Text
                 // The capacity is m_Max, so a very large max preallocates that much.
                 m_Elements = new List<T>(m_Max);
             }
+            else
+            {
+                m_Elements.Clear();
+            }
 
             m_Output = m_Elements.AsReadOnly();
         }

@@ -53,9 +53,9 @@ namespace Valvalix.Models.Text
 		{
 			TryParseMatchGroups(match, out double value, out int divisor, out AngleUnit qUnit, out double qn);
 			// The default AngleUnit value stands for no parsed unit. Only then is the number
-			// interpreted in the target unit.
+			// interpreted in the target unit, so it is returned as it is.
 			if (qUnit == default(AngleUnit))
-				return unit.GetArclengthInDegrees(value / divisor);
+				return value / divisor;
             else
             {
 				// Otherwise convert through degrees: multiply by the degrees in 1/divisor of the
@@ -273,9 +273,9 @@ namespace Valvalix.Models.Text
 		{
 			TryParseMatchGroups(match, out double value, out int divisor, out LengthUnit qUnit, out double qn);
 			// The default LengthUnit value stands for no parsed unit. Only in that case does the
-			// target unit interpret the number.
+			// target unit interpret the number, so it is returned as it is.
 			if (qUnit == default(LengthUnit))
-				return unit.GetLengthInMeters(divisor, value);
+				return value / divisor;
 			else
 			{
 				// Otherwise scale through meters: multiply by the parsed unit's meters with the

@@ -87,7 +87,8 @@ namespace Valvalix
                     return "rad";
                 case AngleUnit.Degrees:
                     return "deg";
-                // Gradians has no abbreviation here and falls to the empty string.
+                case AngleUnit.Gradians:
+                    return "grad";
                 default:
                     return string.Empty;
             }

@@ -26,11 +26,21 @@ namespace Valvalix
         }
 
         /// <summary>
-        /// Multiplies the per-unit value by the count, so the Kelvin and Fahrenheit offsets are
-        /// scaled along with it: 2 Kelvin gives 2 * -272.15 = -544.3.
+        /// The count of units over the denominator in degrees Celcius: the Kelvin and Fahrenheit
+        /// offsets are applied once, so 2 Kelvin gives 2 - 273.15 = -271.15.
         /// </summary>
         public static double GetDegreesCelcius(this TemperatureUnit unit, int denominator, double units)
-            => units * unit.GetDegreesCelcius(denominator);
+        {
+            switch (unit)
+            {
+                case TemperatureUnit.Kelvin:
+                    return units / denominator - 273.15;
+                case TemperatureUnit.Fahrenheit:
+                    return (units / denominator - 32.0) * 5.0 / 9.0;
+                default:
+                    return units * unit.GetDegreesCelcius(denominator);
+            }
+        }
 
         public static string ToSingularString(this TemperatureUnit unit)
         {

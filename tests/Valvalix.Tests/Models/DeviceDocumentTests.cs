@@ -62,6 +62,31 @@ namespace Valvalix.Tests.Models
             parser.TryParse(JSON);
 
             AssertTree(parser.output, parser.errors);
+
+            // Text that is no document, or a value outside any node, is a parse error.
+            Assert.False(parser.TryParse("{ \"Device\": ] }"));
+            Assert.NotEmpty(parser.errors);
+            Assert.False(parser.TryParse("3"));
+        }
+
+        [System.ComponentModel.Description("A node class may carry attributes that are no constraints.")]
+        [AllowedParentTypes(typeof(DeviceNode))]
+        public class NoteNode : Node, IChildNode
+        {
+            public Node parent { get; set; }
+        }
+
+        [Fact]
+        public void VersionTakesANameAndConstraintsComeFromTheirAttributesAlone()
+        {
+            var parser = new DeviceXmlDocumentParser();
+            var document = new XmlDocument();
+            document.LoadXml(@"<Device><Version alt=""beta""><Name>Beta</Name></Version></Device>");
+
+            parser.TryParse(document);
+
+            Assert.IsType<VersionNode>(parser.output.GetNode<NameNode>().parent);
+            Assert.Single(new NodeConstraintLookup(typeof(NoteNode)).parentTypeConstraints);
         }
     }
 }

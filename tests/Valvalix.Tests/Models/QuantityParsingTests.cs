@@ -33,6 +33,26 @@ namespace Valvalix.Tests.Models
             Assert.Equal(0.01, length3.output.x.meters, 6);
             Assert.Equal(0.002, length3.output.y.meters, 6);
             Assert.Equal(0.01905, length3.output.z.meters, 6);
+
+            // Without a unit, a number is in the unit asked for.
+            Assert.Equal(0.75, s_Angle.ParseMatchGroupsAsArclengthInUnit(s_Angle.pattern.Match("3/4"), AngleUnit.Radians), 6);
+            Assert.Equal(0.75, s_Length.ParseMatchGroupsAsLengthInUnit(s_Length.pattern.Match("3/4"), LengthUnit.Millimeters), 6);
+            Assert.Equal("grad", AngleUnit.Gradians.ToAbbreviatedString());
+
+            // Offset scales apply their offset once, whatever the count.
+            Assert.Equal(-271.15, TemperatureUnit.Kelvin.GetDegreesCelcius(1, 2), 6);
+            Assert.Equal(100, TemperatureUnit.Fahrenheit.GetDegreesCelcius(1, 212), 6);
+        }
+
+        [Fact]
+        public void AReusedListHoldsOnlyTheLatestParse()
+        {
+            var quaternion = new QuaternionParser(new DoubleParser(), ';');
+
+            Assert.True(quaternion.TryParse("1;0;0;0"));
+            Assert.True(quaternion.TryParse("0;1;0;0"));
+
+            Assert.Equal((0d, 1d, 0d, 0d), (quaternion.output.x, quaternion.output.y, quaternion.output.z, quaternion.output.w));
         }
 
         [Fact]

@@ -122,7 +122,8 @@ namespace Valvalix.Models.NodeModel.Text
                     break;
                 default:
                     // A scalar value belongs to the innermost open node, keyed by the last
-                    // property name. A scalar read outside any node throws.
+                    // property name. A scalar read outside any node throws, which TryParse
+                    // reports.
                     m_NodeInputs[PeekParent()].properties.Add((m_PropertyName, reader.Value?.ToString()));
                     break;
             }
@@ -177,7 +178,8 @@ namespace Valvalix.Models.NodeModel.Text
         }
 
         /// <summary>
-        /// Returns true even when nodes fail; problems are reported only as errors and warnings.
+        /// Returns false only for text that is no document of nodes; nodes that fail are reported
+        /// as errors and warnings.
         /// </summary>
         public override bool TryParse(string json)
         {
@@ -185,9 +187,18 @@ namespace Valvalix.Models.NodeModel.Text
 
             using (var reader = new JsonTextReader(new StringReader(json)))
             {
-                while (reader.Read())
+                // Malformed text, or a value outside any node, is a parse error.
+                try
                 {
-                    AdvanceReadState(reader);
+                    while (reader.Read())
+                    {
+                        AdvanceReadState(reader);
+                    }
+                }
+                catch (System.Exception e) when (e is JsonReaderException || e is System.ArgumentOutOfRangeException)
+                {
+                    AddError(reader, e.Message);
+                    return false;
                 }
             }
 
