@@ -51,6 +51,7 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Camera pressEventCamera { get; set; }
+        public Camera enterEventCamera { get; set; }
     }
 }
 

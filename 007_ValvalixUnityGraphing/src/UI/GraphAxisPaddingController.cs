@@ -116,11 +116,12 @@ namespace Valvalix.Unity.Graphing.UI
 		{
 			base.Awake();
 
-			m_Graph = m_Graph ?? GetComponent<Graph>();
-			m_Group = m_Group ?? GetComponent<LayoutGroup>();
-			m_RectTransform = m_RectTransform ?? GetComponent<RectTransform>();
-			// Throws when the object has no parent, as parent is null.
-			m_RectTransformParent = m_RectTransformParent ?? m_RectTransform.parent.GetComponent<RectTransform>();
+			// Compared with the engine's null, which an unassigned or destroyed reference equals.
+			if (m_Graph == null) m_Graph = GetComponent<Graph>();
+			if (m_Group == null) m_Group = GetComponent<LayoutGroup>();
+			if (m_RectTransform == null) m_RectTransform = GetComponent<RectTransform>();
+			// With no parent this stays null, and extents are taken in the object's own space.
+			if (m_RectTransformParent == null && m_RectTransform.parent != null) m_RectTransformParent = m_RectTransform.parent.GetComponent<RectTransform>();
 		}
 
 		private void GetCornersInParentSpace(RectTransform rectTransform)

@@ -193,10 +193,10 @@ namespace Valvalix.Unity.Graphing.UI
         /// </remarks>
         protected (float uv, float uv2) GetLineUV(float length)
         {
-            // Without a texture, the full 0..1 U range is used.
+            // Without a texture, the full 0..1 U range is used: one repeat from 0.
             if (texture == null)
             {
-                return (0f, 1f);
+                return (1f, 0f);
             }
 
             // The first value is how many times the texture repeats along the line, and the second

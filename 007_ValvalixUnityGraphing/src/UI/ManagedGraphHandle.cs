@@ -28,6 +28,11 @@ namespace Valvalix.Unity.Graphing.UI
         static ConcurrentStack<ManagedGraphGroup> s_GroupStack = new ConcurrentStack<ManagedGraphGroup>();
 
         /// <summary>
+        /// Taken before any handle's settings lock by With, so one grouping runs at a time.
+        /// </summary>
+        static readonly object s_GroupMutex = new object();
+
+        /// <summary>
         /// Clears the group before pooling so no stale handles stay reachable through it.
         /// </summary>
         private static void ReleaseGroup(ManagedGraphGroup group) {
@@ -181,8 +186,9 @@ namespace Valvalix.Unity.Graphing.UI
             if (other != null) {
                 var otherManagedGraph = other as ManagedGraphHandle;
                 if (otherManagedGraph != null) {
-                    // Locks this then other; two threads joining the same pair in opposite
-                    // directions can each hold one lock and wait for the other.
+                    // Locks this then other, one grouping at a time, so two threads joining the
+                    // same pair in opposite directions never hold one lock each.
+                    lock (s_GroupMutex)
                     lock (settingsMutex) {
                         lock (otherManagedGraph.settingsMutex) {
                             var ourGroup = this.settings.group;

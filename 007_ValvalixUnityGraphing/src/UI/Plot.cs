@@ -296,7 +296,7 @@ namespace Valvalix.Unity.Graphing.UI
             }
         }
 
-        public Vector2 GetPoint(int index) => m_Points[index];
+        public Vector2 GetPoint(int index) => m_PointsReadOnly != default ? m_PointsReadOnly[index] : m_Points[index];
 
         public void Allocate(int capacity) => m_Points.Allocate(capacity);
 

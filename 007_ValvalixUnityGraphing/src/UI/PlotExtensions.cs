@@ -60,9 +60,7 @@ namespace Valvalix.Unity.Graphing.UI
             IEnumerable<Vector2> points = (timeSeries != null
                 ? TimeSeriesExtensions.GetPlotPoints(timeSeries, movement, direction)
                 : null) ?? Enumerable.Empty<Vector2>();
-            // This still reads timeSeries.buffer, so a null timeSeries throws here even though the
-            // line above allows for it.
-            int count = timeSeries.buffer.values.Length;
+            int count = timeSeries?.buffer.values.Length ?? 0;
 
             RectTransform rectTransform = plot.GetComponent<RectTransform>();
             // With no plotRect given, the plot's parent RectTransform is the fitting area, so the

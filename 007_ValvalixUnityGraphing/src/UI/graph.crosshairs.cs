@@ -141,12 +141,13 @@ namespace Valvalix.Unity.Graphing.UI
             if (m_EventBased)
             {
                 m_HasCursor = true;
-                m_PointerCamera = eventData.pressEventCamera;
+                // With no button pressed there is no press camera; the entering camera is the one.
+                m_PointerCamera = eventData.enterEventCamera;
                 // Entering shows the crosshairs, as leaving hides them.
                 SetVerticesDirty();
                 // The cursor is set only when the screen point hits the rectangle plane; otherwise
                 // the previous cursor is kept but is still drawn.
-                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTransform, eventData.position, eventData.pressEventCamera, out Vector3 pointerWorldPosition))
+                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTransform, eventData.position, m_PointerCamera, out Vector3 pointerWorldPosition))
                 {
                     SetCursor(pointerWorldPosition);
                 }

@@ -235,8 +235,8 @@ namespace Valvalix.Unity.Graphing.UI
         /// </summary>
         private int AddGraduations(VertexHelper vh, in Vector2 offset, in Vector2 span, int axis, int ii)
         {
-            // Reads through the integer indexer on this object, so an external graduations source
-            // is not used here.
+            // Reads through GetGraduationsAlongAxis (the integer extension), so an external
+            // graduations source is used when one is set.
             IReadOnlyList<float> graduations = this.GetGraduations(axis);
             int along = axis;
             int across = 1 - axis;
@@ -268,7 +268,7 @@ namespace Valvalix.Unity.Graphing.UI
         {
             Vector2 offset = default;
             offset.x = -rect.size.x * rectTransform.pivot.x;
-            offset.y = -rect.size.y * (1f - rectTransform.pivot.y);
+            offset.y = -rect.size.y * rectTransform.pivot.y;
             Vector2 span = rect.size;
             // Vertical lines come first; the horizontal lines are indexed after them.
             int ii = AddGraduations(vh, offset, span, 0, 0);

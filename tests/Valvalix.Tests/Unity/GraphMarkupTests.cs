@@ -62,6 +62,10 @@ namespace Valvalix.Tests.Unity
             var mesh = plot.canvasRenderer.GetMesh();
             Assert.Equal(new Vector3[] { new Vector3(8, 18), new Vector3(8, 22), new Vector3(12, 22), new Vector3(12, 18) }, mesh.vertices);
             Assert.Equal(6, mesh.triangles.Length);
+
+            // A point is read from a read-only list while it is in use.
+            plot.SetPointsReadOnly(new[] { new Vector2(1, 2) });
+            Assert.Equal(new Vector2(1, 2), plot.GetPoint(0));
         }
     }
 }

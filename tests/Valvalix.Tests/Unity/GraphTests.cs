@@ -176,6 +176,14 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(2, windows.Length);
             var owner = windows.Single(w => w.gameObject.activeSelf).GetComponentInChildren<Graph>();
             Assert.Equal(new[] { 2, 2 }, owner.plots.Select(p => ((LinePlot)p).pointCount));
+
+            // Two threads joining the same pair in opposite directions both get through.
+            IGraphHandle a = new ManagedGraphHandle(null, new object(), "a"), b = new ManagedGraphHandle(null, new object(), "b");
+            var joins = new[] { (a, b), (b, a) }.Select(pair => System.Threading.Tasks.Task.Run(() =>
+            {
+                for (int i = 0; i < 100000; i++) pair.Item1.With(pair.Item2);
+            })).ToArray();
+            Assert.True(System.Threading.Tasks.Task.WaitAll(joins, 20000));
         }
 
         [Fact]
@@ -215,8 +223,13 @@ namespace Valvalix.Tests.Unity
             Assert.Equal(new[] { ("0", 0f), ("5", 0.5f), ("10", 1f) }, axis.labels.Select(l => (l.text.text, l.text.rectTransform.anchorMin.x)));
             // The axis line and a hash mark per graduation.
             Assert.Equal(16, axis.canvasRenderer.GetMesh().vertices.Length);
-            // The grid's line at 5 runs up the middle of the plot.
+            // The grid's line at 5 runs up the middle of the plot, whatever the pivot.
             Assert.Equal(new[] { 0f, 1f, 1f, 0f }, grid.canvasRenderer.GetMesh().vertices.Select(v => v.x));
+            grid.rectTransform.pivot = new Vector2(0.5f, 0);
+            grid.SetAllDirty();
+            Frames();
+            var ys = grid.canvasRenderer.GetMesh().vertices.Select(v => v.y).ToArray();
+            Assert.Equal((grid.rectTransform.rect.yMin, grid.rectTransform.rect.yMax), (ys.Min(), ys.Max()));
             // Below the plot: a label line, the axis line and a hash mark; at the sides: half
             // the end labels.
             var padding = graph.GetComponent<LayoutGroup>().padding;
@@ -246,6 +259,13 @@ namespace Valvalix.Tests.Unity
             var vertices = crosshairs.canvasRenderer.GetMesh().vertices;
             Assert.Equal((0f, 0f), (vertices[0].x, vertices[4].y));
             Assert.DoesNotContain(Debug.messages, m => m.type == LogType.Exception);
+
+            // On a canvas seen through a camera, the pointer enters with no button pressed.
+            new GameObject("Camera").AddComponent<Camera>();
+            canvas.position = new Vector3(0, 0, 10);
+            canvas.localScale = new Vector3(0.001f, 0.001f, 1);
+            ((IPointerEnterHandler)crosshairs).OnPointerEnter(new PointerEventData { position = new Vector2(Screen.width / 2f + 100, Screen.height / 2f + 75), enterEventCamera = Camera.main });
+            Assert.Equal(new Vector2(7.5f, 7.5f), crosshairs.cursor);
         }
     }
 }

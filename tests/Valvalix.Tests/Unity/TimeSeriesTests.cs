@@ -69,6 +69,10 @@ namespace Valvalix.Tests.Unity
             // A length of 2 s shows the last two seconds, and the span says so.
             (span, _) = plot.SetPointsFromTimeSeries(CreateSeries(), out _, length: 2);
             Assert.Equal(new Rect(1, 1, 2, 6), span);
+
+            // No series plots no points.
+            plot.SetPointsFromTimeSeries(null, out _);
+            Assert.Equal(0, plot.pointCount);
         }
     }
 }
