@@ -17,11 +17,14 @@ namespace Valvalix.Unity.NodeModel
 			if (m_ComponentTypeProvider.TryGetNodeComponentType(node, out var type))
 			{
 				// A registered component type is reused if already present, otherwise added; the
-				// result is null when that type does not derive from NodeComponent.
-				return (gameObject.GetComponent(type) ?? gameObject.AddComponent(type)) as NodeComponent;
+				// result is null when that type does not derive from NodeComponent. A missing
+				// component equals the engine's null, which ?? does not see.
+				var component = gameObject.GetComponent(type);
+				return (component != null ? component : gameObject.AddComponent(type)) as NodeComponent;
 			}
 			// Node types with no registered component fall back to the base NodeComponent.
-			return gameObject.GetComponent<NodeComponent>() ?? gameObject.AddComponent<NodeComponent>();
+			var nodeComponent = gameObject.GetComponent<NodeComponent>();
+			return nodeComponent != null ? nodeComponent : gameObject.AddComponent<NodeComponent>();
 		}
 
 		protected override void PostProcessNodeGameObject(Node node, GameObject gameObject)

@@ -57,11 +57,10 @@ namespace Valvalix.Unity.NodeModel
 
 		private void ClearBindings()
 		{
-			// Unwatching goes through the visualizer's current context, so this must run before
-			// that context is swapped.
+			// Unwatching goes through the context the watches were added to.
 			foreach (var kvp in m_Bindings)
 			{
-				m_NodeTreeVisualizer.context.expressionResolutionContext.ClearVariableWatch(kvp.Key, kvp.Value);
+				m_BoundExpressionResolutionContext.ClearVariableWatch(kvp.Key, kvp.Value);
 			}
 			foreach (var watch in m_WatchList)
 			{
@@ -109,13 +108,13 @@ namespace Valvalix.Unity.NodeModel
 					}
 				});
 				// AddVariableWatch may throw InvalidOperationException; the watch then stays
-				// unbound and is retried on the next OnValidate.
+				// unbound and is retried on the next OnValidate. A variable already watched throws
+				// ArgumentException from Dictionary.Add before it is watched twice, and that watch
+				// stays unbound.
 				try
 				{
-					expressionResolutionContext.AddVariableWatch(watch.variable, action);
-					// Dictionary.Add throws ArgumentException on a duplicate variable name, which
-					// the catch does not handle.
 					m_Bindings.Add(watch.variable, action);
+					expressionResolutionContext.AddVariableWatch(watch.variable, action);
 					watch.bound = true;
 					if (expressionResolutionContext.TryGetValue(watch.variable, Valvalix.Models.NodeModel.ExpressionResolutionClass.Variable, out var value))
 					{
@@ -123,6 +122,7 @@ namespace Valvalix.Unity.NodeModel
 					}
 				}
 				catch (InvalidOperationException) { }
+				catch (ArgumentException) { }
 				watch.owner = this;
 			}
 			m_BoundExpressionResolutionContext = expressionResolutionContext;

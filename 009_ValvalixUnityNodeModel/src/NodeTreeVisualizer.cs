@@ -217,6 +217,12 @@ namespace Valvalix.Unity.NodeModel
                 bindingComponent.Push(dataProvider);
             }
 
+            // With no tree yet there are no device roots to turn.
+            if (tree == null)
+            {
+                return;
+            }
+
             foreach (var node in tree.GetRootNodes())
             {
                 // Only root device nodes get the orientation; nested devices keep their own

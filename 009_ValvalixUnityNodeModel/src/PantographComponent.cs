@@ -113,9 +113,9 @@ namespace Valvalix.Unity.NodeModel
             SetSolutionDirty();
             if (m_Flags[1 - armIndex])
             {
-                // Only flag 0 is cleared, so arm 2's flag stays set and every later arm 1 update
-                // solves at once, while an arm 2 update alone only marks the solution dirty.
+                // Both flags are cleared, so the next solve waits for a new pair again.
                 m_Flags[0] = false;
+                m_Flags[1] = false;
                 Solve();
             }
         }

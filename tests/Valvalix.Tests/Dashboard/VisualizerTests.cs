@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
+using Angle = Valvalix.Models.Physical.Angle;
+using AngleUnit = Valvalix.Models.Physical.AngleUnit;
 using Valvalix.Tests.Devices;
 using Valvalix.Unity.NodeModel;
 using Xunit;
@@ -62,6 +64,36 @@ namespace Valvalix.Tests.Dashboard
             Frames(2);
             armPart = Find("Base").GetComponent<MeshRenderer>();
             AssertChosen();
+        }
+
+        [Fact]
+        public void PantographSolvesOnAFreshPairOfAnglesAndTheDebuggerWatchesEachVariable()
+        {
+            var scene = Start();
+            Frames(2);
+            var pantograph = Find("Pantograph: pantograph").GetComponent<PantographComponent>();
+            var variables = scene.visualizer.context.expressionResolutionContext;
+            variables.SetVariableValue("joint1", new Angle(40, AngleUnit.Degrees));
+            variables.SetVariableValue("joint2", new Angle(-60, AngleUnit.Degrees));
+            var solved = pantograph.solution;
+            Assert.True(solved.exists);
+            // Arm 1 alone makes no fresh pair, so its solve waits for the frame.
+            variables.SetVariableValue("joint1", new Angle(45, AngleUnit.Degrees));
+            Assert.Equal(solved.passiveJoint1Angle.degrees, pantograph.solution.passiveJoint1Angle.degrees);
+
+            // A variable listed twice is watched once, and the watches after it still are.
+            var holder = new GameObject("Debugger");
+            holder.SetActive(false);
+            var debugger = holder.AddComponent<NodeTreeVariableDebugger>();
+            Inspector.Set(debugger, "m_NodeTreeVisualizer", scene.visualizer);
+            var watches = new[] { "joint1", "joint1", "joint2" }.Select(v => new NodeTreeVariableDebugger.Watch { variable = v }).ToList();
+            Inspector.Set(debugger, "m_WatchList", watches);
+            holder.SetActive(true);
+            scene.visualizer.SetContextDirty();
+            Frames(2);
+            Assert.Equal(new[] { true, false, true }, watches.Select(w => w.bound));
+            scene.visualizer.context.expressionResolutionContext.SetVariableValue("joint2", new Angle(-50, AngleUnit.Degrees));
+            Assert.Equal(new Angle(-50, AngleUnit.Degrees).ToString(), watches[2].value);
         }
 
         [Fact]
