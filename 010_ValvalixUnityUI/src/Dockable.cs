@@ -245,6 +245,14 @@ namespace Valvalix.Unity.UI
         {
             if (m_IsDocked)
             {
+                // A panel docked by placement is let go by its constraint and takes part in
+                // layout again.
+                if (m_HasDockedPlacement)
+                {
+                    m_RectConstraint.SetSource(null);
+                    m_LayoutElement.ignoreLayout = false;
+                }
+
                 if (m_HasUndockedParent)
                 {
                     // worldPositionStays false, because the saved placement below is expressed in

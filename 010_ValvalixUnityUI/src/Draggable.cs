@@ -58,14 +58,15 @@ namespace Valvalix.Unity.UI
         }
 
         /// <summary>
-        /// Displacement is in screen pixels added to localPosition; a pointer moving 10 px right
-        /// moves the rect 10 local units right.
+        /// Displacement is in screen pixels, turned into the parent's local units before it is
+        /// added to localPosition; under a canvas scaled by 2, a pointer moving 10 px right moves
+        /// the rect 5 local units right.
         /// </summary>
         private void ApplyDrag(Vector2 position)
         {
             if (m_IsDragging)
             {
-                Vector2 displacement = position - m_DragStartPosition;
+                Vector2 displacement = m_RectTransform.parent.worldToLocalMatrix.MultiplyVector(position - m_DragStartPosition);
                 m_RectTransform.localPosition = m_RectStartPosition + displacement;
             }
         }

@@ -35,6 +35,13 @@ namespace Valvalix.Tests.Unity
             dockable.Float();
             Assert.Equal((floating, new Vector2(30, 40)), (panel.parent, panel.anchoredPosition));
             Assert.False(dockable.isDocked);
+
+            // Floated after a dock by placement, the panel stays where it floats.
+            dockable.Dock(dock, new RectTransformPlacement { anchoredPosition3D = new Vector3(5, 5), sizeDelta = new Vector2(100, 100), anchorMin = Vector2.zero, anchorMax = Vector2.zero, pivot = Vector2.zero });
+            dockable.Float();
+            Frames();
+            Assert.Equal(new Vector2(30, 40), panel.anchoredPosition);
+            Assert.False(panel.GetComponent<LayoutElement>().ignoreLayout);
         }
             [Fact]
         public void WindowComesToTheFrontDragsExpandsAndCollapsesBackFoldsAndResizesWithinItsMinimum()
@@ -63,6 +70,13 @@ namespace Valvalix.Tests.Unity
             draggable.UpdateDrag(new Vector2(30, -10));
             draggable.EndDrag(new Vector2(40, -20));
             Assert.Equal(start + new Vector2(40, -20), (Vector2)rect.localPosition);
+            // On a canvas scaled by 2, the window follows the pointer: half as many local units.
+            canvas.localScale = new Vector3(2, 2, 1);
+            draggable.BeginDrag(new Vector2(0, 0));
+            draggable.EndDrag(new Vector2(40, -20));
+            Assert.Equal(start + new Vector2(60, -30), (Vector2)rect.localPosition);
+            canvas.localScale = Vector3.one;
+            rect.localPosition = start + new Vector2(40, -20);
 
             void DoubleClick()
             {
