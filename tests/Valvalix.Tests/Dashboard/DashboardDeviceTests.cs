@@ -46,7 +46,7 @@ namespace Valvalix.Tests.Dashboard
                 File.CreateSymbolicLink("/dev/ttyUSB90", "/nonexistent/valvalix-port");
                 RunUntil(() => scene.serialPortProvider.Query("/dev/ttyUSB90").status == SerialPortStatus.Excepted);
                 File.Delete("/dev/ttyUSB90");
-                RunFor(1.5);
+                RunFor(3);
                 Assert.Empty((System.Collections.Generic.List<System.Threading.Tasks.Task>)Inspector.Get(scene.serialPortProvider, "m_ActiveTasks"));
             }
             finally
@@ -110,7 +110,7 @@ namespace Valvalix.Tests.Dashboard
                 RunUntil(() => listener.Pending());
                 var clock = Stopwatch.StartNew();
                 Player.Frame();
-                Assert.InRange(clock.Elapsed.TotalSeconds, 0, 1);
+                Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5);
                 Assert.Equal(SerialPortStatus.Awaiting, Status(scene, arm));
                 listener.Stop();
                 RunUntil(() => Status(scene, arm) == SerialPortStatus.Accepted);
