@@ -14,17 +14,16 @@ namespace Valvalix.Unity.NodeModel
 
 		private NodeComponent GetOrAddNodeComponent(Node node, GameObject gameObject)
 		{
-			if (m_ComponentTypeProvider.TryGetNodeComponentType(node, out var type))
-			{
-				// A registered component type is reused if already present, otherwise added; the
-				// result is null when that type does not derive from NodeComponent. A missing
-				// component equals the engine's null, which ?? does not see.
-				var component = gameObject.GetComponent(type);
-				return (component != null ? component : gameObject.AddComponent(type)) as NodeComponent;
-			}
 			// Node types with no registered component fall back to the base NodeComponent.
-			var nodeComponent = gameObject.GetComponent<NodeComponent>();
-			return nodeComponent != null ? nodeComponent : gameObject.AddComponent<NodeComponent>();
+			if (!m_ComponentTypeProvider.TryGetNodeComponentType(node, out var type))
+			{
+				type = typeof(NodeComponent);
+			}
+			// The component type is reused if already present, otherwise added; the result is null
+			// when that type does not derive from NodeComponent. A missing component equals the
+			// engine's null, which ?? does not see.
+			var component = gameObject.GetComponent(type);
+			return (component != null ? component : gameObject.AddComponent(type)) as NodeComponent;
 		}
 
 		protected override void PostProcessNodeGameObject(Node node, GameObject gameObject)

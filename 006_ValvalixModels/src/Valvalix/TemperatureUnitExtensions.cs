@@ -10,20 +10,7 @@ namespace Valvalix
         /// -272.15.
         /// </summary>
         public static double GetDegreesCelcius(this TemperatureUnit unit, int denominator = 1)
-        {
-            switch (unit)
-            {
-                case TemperatureUnit.Kelvin:
-                    return 1.0 / denominator - 273.15;
-                case TemperatureUnit.Fahrenheit:
-                    // 1 degree Fahrenheit gives (1 - 32) * 5 / 9, about -17.22.
-                    return (1.0 / denominator - 32.0) * 5.0 / 9.0;
-                case TemperatureUnit.Celcius:
-                    return 1.0 / denominator;
-                default:
-                    return double.NaN;
-            }
-        }
+            => unit.GetDegreesCelcius(denominator, 1);
 
         /// <summary>
         /// The count of units over the denominator in degrees Celcius: the Kelvin and Fahrenheit
@@ -36,9 +23,12 @@ namespace Valvalix
                 case TemperatureUnit.Kelvin:
                     return units / denominator - 273.15;
                 case TemperatureUnit.Fahrenheit:
+                    // 1 degree Fahrenheit gives (1 - 32) * 5 / 9, about -17.22.
                     return (units / denominator - 32.0) * 5.0 / 9.0;
+                case TemperatureUnit.Celcius:
+                    return units / denominator;
                 default:
-                    return units * unit.GetDegreesCelcius(denominator);
+                    return double.NaN;
             }
         }
 
