@@ -285,12 +285,8 @@ namespace Valvalix.Unity.Graphing.Data
             return Fit(points, ref span, rect, xWindow, yWindow, out translation, out scale);
         }
 
-        /// <summary>
-        /// The given span is replaced by the points' own span.
-        /// </summary>
         public static IEnumerable<Vector2> Fit(this IEnumerable<Vector2> points, Rect span, Rect rect)
         {
-            span = points.GetSpan();
             return Fit(points, span, rect, out var translation, out var scale);
         }
 
