@@ -13,7 +13,13 @@ namespace Valvalix.Tests.Unity
     {
         static readonly string s_Preferences = Path.Combine(Path.GetTempPath(), "valvalix-tests", "playerprefs.json");
 
-        static SceneTest() => Environment.SetEnvironmentVariable("VALVALIX_PLAYERPREFS", s_Preferences);
+        static SceneTest()
+        {
+            Environment.SetEnvironmentVariable("VALVALIX_PLAYERPREFS", s_Preferences);
+            // The dashboard's device loops busy-wait on pool threads; on two cores the pool would add
+            // threads for the port probes queued behind them only after seconds.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
+        }
 
         protected SceneTest()
         {
