@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Valvalix.DeviceDashboard;
@@ -65,18 +64,14 @@ namespace Valvalix.Tests.Dashboard
             var data = Path.Combine(Path.GetTempPath(), "valvalix-tests", "device-names.json");
             File.WriteAllText(data, $"[{{ \"id\": 1, \"device_model_number\": 4, \"device_id_number\": {id}, \"device_name\": \"Test Arm\" }}]");
             using var arm = new SimulatedPort("inverse3", id, "/dev/ttyACM93");
-            var server = Process.Start("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "DeviceNameServer.dll")} http://localhost:13371/ {data}");
+            var server = Process.Start(new ProcessStartInfo("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "DeviceNameServer.dll")} http://localhost:13371/ {data}") { RedirectStandardError = true });
             Valvalix.Examples.DeviceDashboard.DashboardScene scene;
             try
             {
-                using (var client = new HttpClient())
-                {
-                    Inverse3BehaviourTests.Eventually(() =>
-                    {
-                        try { return client.GetAsync("http://localhost:13371/api/device-names").Result.IsSuccessStatusCode; }
-                        catch (AggregateException) { return false; }
-                    }, 60);
-                }
+                // The server says where it listens once it does, or why it could not.
+                var ready = server.StandardError.ReadLineAsync();
+                Assert.True(ready.Wait(TimeSpan.FromSeconds(60)), "The device-name server did not start.");
+                Assert.StartsWith("Device-name server on", ready.Result);
                 scene = Start();
                 RunUntil(() => Status(scene, arm) == SerialPortStatus.Accepted);
                 Assert.Equal("Test Arm", scene.serialPortProvider.Query(arm.address).info.Value.name);
