@@ -10,8 +10,7 @@ namespace Valvalix.HardwareAPI.Kinematics {
 			Matrix3x3<double> result = new();
 			for ( int i = 0; i < 3; i++ ) {
 				for ( int j = 0; j < 3; j++ ) {
-					// The float literals widen exactly to 1.0 and 0.0.
-					result[i, j] = ( i == j ) ? 1f : 0f;
+					result[i, j] = ( i == j ) ? 1 : 0;
 				}
 			}
 			return result;
@@ -70,16 +69,16 @@ namespace Valvalix.HardwareAPI.Kinematics {
 
 		public static Matrix3x3<double> MultiplyMatrices( in Matrix3x3<double> A, in Matrix3x3<double> B ) {
 			Matrix3x3<double> result = new();
-			// Row i of A times column j of B. The index arithmetic always reduces to 0, 1 or 2.
-			result[0, 0] = ( A[0 + 0 * 1, 0] * B[0 + 0 * 1, 0] ) + ( A[0, 0 + 1 * 1] * B[0 + 1, 0] ) + ( A[0, 0 + 2 * 1] * B[0 + 2 * 1, 0] );
-			result[0, 1] = ( A[0, 0 + 0 * 1] * B[0 + 0 * 1, 1] ) + ( A[0, 0 + 1 * 1] * B[0 + 1, 1] ) + ( A[0, 0 + 2 * 1] * B[0 + 2 * 1, 1] );
-			result[0, 2] = ( A[0, 0 + 0 * 1] * B[0 + 0 * 1, 2] ) + ( A[0, 0 + 1 * 1] * B[0 + 1, 2] ) + ( A[0, 0 + 2 * 1] * B[0 + 2 * 1, 2] );
-			result[1, 0] = ( A[1, 0 + 0 * 1] * B[0 + 0 * 1, 0] ) + ( A[1, 0 + 1 * 1] * B[0 + 1, 0] ) + ( A[1, 0 + 2 * 1] * B[0 + 2 * 1, 0] );
-			result[1, 1] = ( A[1, 0 + 0 * 1] * B[0 + 0 * 1, 1] ) + ( A[1, 0 + 1 * 1] * B[0 + 1, 1] ) + ( A[1, 0 + 2 * 1] * B[0 + 2 * 1, 1] );
-			result[1, 2] = ( A[1, 0 + 0 * 1] * B[0 + 0 * 1, 2] ) + ( A[1, 0 + 1 * 1] * B[0 + 1, 2] ) + ( A[1, 0 + 2 * 1] * B[0 + 2 * 1, 2] );
-			result[2, 0] = ( A[2, 0 + 0 * 1] * B[0 + 0 * 1, 0] ) + ( A[2, 0 + 1 * 1] * B[0 + 1, 0] ) + ( A[2, 0 + 2 * 1] * B[0 + 2 * 1, 0] );
-			result[2, 1] = ( A[2, 0 + 0 * 1] * B[0 + 0 * 1, 1] ) + ( A[2, 0 + 1 * 1] * B[0 + 1, 1] ) + ( A[2, 0 + 2 * 1] * B[0 + 2 * 1, 1] );
-			result[2, 2] = ( A[2, 0 + 0 * 1] * B[0 + 0 * 1, 2] ) + ( A[2, 0 + 1 * 1] * B[0 + 1, 2] ) + ( A[2, 0 + 2 * 1] * B[0 + 2 * 1, 2] );
+			// Row i of A times column j of B.
+			result[0, 0] = ( A[0, 0] * B[0, 0] ) + ( A[0, 1] * B[1, 0] ) + ( A[0, 2] * B[2, 0] );
+			result[0, 1] = ( A[0, 0] * B[0, 1] ) + ( A[0, 1] * B[1, 1] ) + ( A[0, 2] * B[2, 1] );
+			result[0, 2] = ( A[0, 0] * B[0, 2] ) + ( A[0, 1] * B[1, 2] ) + ( A[0, 2] * B[2, 2] );
+			result[1, 0] = ( A[1, 0] * B[0, 0] ) + ( A[1, 1] * B[1, 0] ) + ( A[1, 2] * B[2, 0] );
+			result[1, 1] = ( A[1, 0] * B[0, 1] ) + ( A[1, 1] * B[1, 1] ) + ( A[1, 2] * B[2, 1] );
+			result[1, 2] = ( A[1, 0] * B[0, 2] ) + ( A[1, 1] * B[1, 2] ) + ( A[1, 2] * B[2, 2] );
+			result[2, 0] = ( A[2, 0] * B[0, 0] ) + ( A[2, 1] * B[1, 0] ) + ( A[2, 2] * B[2, 0] );
+			result[2, 1] = ( A[2, 0] * B[0, 1] ) + ( A[2, 1] * B[1, 1] ) + ( A[2, 2] * B[2, 1] );
+			result[2, 2] = ( A[2, 0] * B[0, 2] ) + ( A[2, 1] * B[1, 2] ) + ( A[2, 2] * B[2, 2] );
 			return result;
 		}
 
@@ -129,11 +128,11 @@ namespace Valvalix.HardwareAPI.Kinematics {
 		/// while d uses the frame before it.
 		/// </summary>
 		public static void AccumulateFrameOffset( ref Matrix3x3<double> R, ref (double x, double y, double z) p, double d, double theta, double a, double alpha ) {
-			p = AddVectors(p, MultiplyVector(R, (0f, 0f, d)));
-			Matrix3x3<double> ROffset = PopulateRotationMatrix(theta, 0f);
+			p = AddVectors(p, MultiplyVector(R, (0, 0, d)));
+			Matrix3x3<double> ROffset = PopulateRotationMatrix(theta, 0);
 			Matrix3x3<double> ROld = MultiplyMatrices(R, ROffset);
-			p = AddVectors(p, MultiplyVector(ROld, (a, 0f, 0f)));
-			ROffset = PopulateRotationMatrix(0f, alpha);
+			p = AddVectors(p, MultiplyVector(ROld, (a, 0, 0)));
+			ROffset = PopulateRotationMatrix(0, alpha);
 			R = MultiplyMatrices(ROld, ROffset);
 		}
 
@@ -198,7 +197,7 @@ namespace Valvalix.HardwareAPI.Kinematics {
 			/// labelWidth is not cut.
 			/// </summary>
 			public static string Label( string label, int labelWidth = DEFAULT_LABEL_WIDTH ) {
-				return ( label + ": " ).PadRight(labelWidth, ' ') ?? "";
+				return ( label + ": " ).PadRight(labelWidth, ' ');
 			}
 
 			/// <summary>
@@ -209,12 +208,12 @@ namespace Valvalix.HardwareAPI.Kinematics {
 			/// </summary>
 			public static string Format( double n,   int precision ) {
 				string format = "0." + new string('0', precision);
-				return ( n.ToString(format) ?? "" ).PadLeft(precision + 2, ' ');
+				return n.ToString(format).PadLeft(precision + 2, ' ');
 			}
 
 			public static string Format( float n,    int precision ) {
 				string format = "0." + new string('0', precision);
-				return ( n.ToString(format) ?? "" ).PadLeft(precision + 2, ' ');
+				return n.ToString(format).PadLeft(precision + 2, ' ');
 			}
 
 			public static string Format( string label, double          n, int precision = DEFAULT_PRECISION, int  labelWidth = DEFAULT_LABEL_WIDTH ) {
