@@ -5,7 +5,7 @@ namespace Valvalix.HardwareAPI.Protocol
     public abstract class MessageTypeGenerator<THeaderTypeProvider> : IProtocolDefinitionGenerator
     {
         protected readonly THeaderTypeProvider m_HeaderTypeProvider;
-        protected readonly IReadOnlyCollection<string> s_Tags;
+        protected readonly IReadOnlyCollection<string> m_Tags;
 
         /// <summary>
         /// Yields nothing by default; subclasses override only the directions they define.
@@ -24,7 +24,7 @@ namespace Valvalix.HardwareAPI.Protocol
         {
             m_HeaderTypeProvider = headerTypeProvider;
             // Copied, so later edits to the caller's array don't show here.
-            s_Tags = new List<string>(tags).AsReadOnly();
+            m_Tags = new List<string>(tags).AsReadOnly();
         }
 
         /// <summary>

@@ -104,17 +104,17 @@ namespace Valvalix.HardwareAPI.Protocol
         /// </summary>
         protected override IEnumerable<MessageType> GenerateHostMessageTypes()
         {
-            yield return new MessageType("DEVICE_ORIENTATION", m_HeaderTypeProvider.deviceOrientation, s_Tags);
-            yield return new MessageType("DEVICE_POWER", m_HeaderTypeProvider.statusPower, s_Tags);
+            yield return new MessageType("DEVICE_ORIENTATION", m_HeaderTypeProvider.deviceOrientation, m_Tags);
+            yield return new MessageType("DEVICE_POWER", m_HeaderTypeProvider.statusPower, m_Tags);
 
             // The host request name must match the device reply chosen for the same layout below.
             switch (m_Parameters.temperatureSensorLayout)
             {
                 case TemperatureSensorLayout.PER_MOTOR:
-                    yield return new MessageType("MOTOR_TEMPERATURES", m_HeaderTypeProvider.statusTemperature, s_Tags);
+                    yield return new MessageType("MOTOR_TEMPERATURES", m_HeaderTypeProvider.statusTemperature, m_Tags);
                     break;
                 case TemperatureSensorLayout.PER_DEVICE:
-                    yield return new MessageType("DEVICE_TEMPERATURE", m_HeaderTypeProvider.statusTemperature, s_Tags);
+                    yield return new MessageType("DEVICE_TEMPERATURE", m_HeaderTypeProvider.statusTemperature, m_Tags);
                     break;
                 default:
                     // An enum value outside the two known layouts fails here, and only when the
@@ -122,21 +122,21 @@ namespace Valvalix.HardwareAPI.Protocol
                     throw new NotSupportedException($"{m_Parameters.temperatureSensorLayout} is not a supported temperature sensor layout.");
             }
 
-            yield return new MessageType("MOTOR_CURRENTS", m_HeaderTypeProvider.statusCurrent, s_Tags);
+            yield return new MessageType("MOTOR_CURRENTS", m_HeaderTypeProvider.statusCurrent, m_Tags);
 
             // One float per motor, e.g. 6 motors give 24 bytes.
-            yield return new MessageType("JOINT_TORQUES", m_HeaderTypeProvider.sim1Torque, s_Tags,
+            yield return new MessageType("JOINT_TORQUES", m_HeaderTypeProvider.sim1Torque, m_Tags,
                 GenerateMessageFields(i => $"MOTOR{i}_TORQUE", MessageDataType.FLOAT_32, m_Parameters.motorCount.Value));
-            yield return new MessageType("JOINT_ANGLES", m_HeaderTypeProvider.sim1Angle, s_Tags,
+            yield return new MessageType("JOINT_ANGLES", m_HeaderTypeProvider.sim1Angle, m_Tags,
                 GenerateMessageFields(i => $"MOTOR{i}_ANGLE", MessageDataType.FLOAT_32, m_Parameters.motorCount.Value));
 
-            yield return new MessageType("END_EFFECTOR_FORCE", m_HeaderTypeProvider.sim2Force, s_Tags, new[]
+            yield return new MessageType("END_EFFECTOR_FORCE", m_HeaderTypeProvider.sim2Force, m_Tags, new[]
             {
                 (name: "FORCE_X", type: MessageDataType.FLOAT_32),
                 (name: "FORCE_Y", type: MessageDataType.FLOAT_32),
                 (name: "FORCE_Z", type: MessageDataType.FLOAT_32)
             });
-            yield return new MessageType("END_EFFECTOR_POSITION", m_HeaderTypeProvider.sim2Position, s_Tags, new[]
+            yield return new MessageType("END_EFFECTOR_POSITION", m_HeaderTypeProvider.sim2Position, m_Tags, new[]
             {
                 (name: "POSITION_X", type: MessageDataType.FLOAT_32),
                 (name: "POSITION_Y", type: MessageDataType.FLOAT_32),
@@ -146,7 +146,7 @@ namespace Valvalix.HardwareAPI.Protocol
 
         protected override IEnumerable<MessageType> GenerateDeviceMessageTypes()
         {
-            yield return new MessageType("DEVICE_ORIENTATION", m_HeaderTypeProvider.deviceOrientation, s_Tags, new[]
+            yield return new MessageType("DEVICE_ORIENTATION", m_HeaderTypeProvider.deviceOrientation, m_Tags, new[]
             {
                 (name: "ORIENTATION_X", type: MessageDataType.FLOAT_32),
                 (name: "ORIENTATION_Y", type: MessageDataType.FLOAT_32),
@@ -154,7 +154,7 @@ namespace Valvalix.HardwareAPI.Protocol
                 (name: "ORIENTATION_W", type: MessageDataType.FLOAT_32)
             });
 
-            yield return new MessageType("DEVICE_POWER", m_HeaderTypeProvider.statusPower, s_Tags, new[]
+            yield return new MessageType("DEVICE_POWER", m_HeaderTypeProvider.statusPower, m_Tags, new[]
             {
                 (name: "POWER_STATUS", type: MessageDataType.UINT_8)
             });
@@ -163,11 +163,11 @@ namespace Valvalix.HardwareAPI.Protocol
             switch (m_Parameters.temperatureSensorLayout)
             {
                 case TemperatureSensorLayout.PER_MOTOR:
-                    yield return new MessageType("MOTOR_TEMPERATURES", m_HeaderTypeProvider.statusTemperature, s_Tags,
+                    yield return new MessageType("MOTOR_TEMPERATURES", m_HeaderTypeProvider.statusTemperature, m_Tags,
                         GenerateMessageFields(i => $"MOTOR{i}_TEMPERATURE", MessageDataType.FLOAT_32, m_Parameters.motorCount.Value));
                     break;
                 case TemperatureSensorLayout.PER_DEVICE:
-                    yield return new MessageType("DEVICE_TEMPERATURE", m_HeaderTypeProvider.statusTemperature, s_Tags, new[]
+                    yield return new MessageType("DEVICE_TEMPERATURE", m_HeaderTypeProvider.statusTemperature, m_Tags, new[]
                     {
                         (name: "TEMPERATURE", type: MessageDataType.FLOAT_32)
                     });
@@ -176,15 +176,15 @@ namespace Valvalix.HardwareAPI.Protocol
                     throw new NotSupportedException($"{m_Parameters.temperatureSensorLayout} is not a supported temperature sensor layout.");
             }
 
-            yield return new MessageType("MOTOR_CURRENTS", m_HeaderTypeProvider.statusCurrent, s_Tags,
+            yield return new MessageType("MOTOR_CURRENTS", m_HeaderTypeProvider.statusCurrent, m_Tags,
                 GenerateMessageFields(i => $"MOTOR{i}_CURRENT", MessageDataType.FLOAT_32, m_Parameters.motorCount.Value));
 
             // With 3 encoders and 2 elements this is 6 floats, 24 bytes, plus 1 byte if the error
             // byte is enabled.
-            yield return new MessageType("JOINT_STATES", m_HeaderTypeProvider.sim1State, s_Tags,
+            yield return new MessageType("JOINT_STATES", m_HeaderTypeProvider.sim1State, m_Tags,
                 FieldsWithErrorByte(GenerateMessageFieldsWithElements((i, element) => $"ENCODER{i}_{element}", MessageDataType.FLOAT_32, m_Parameters.encoderCount.Value, m_Parameters.encoderElements)));
             // Six floats, 24 bytes, put after the optional error byte.
-            yield return new MessageType("END_EFFECTOR_STATE", m_HeaderTypeProvider.sim2State, s_Tags,
+            yield return new MessageType("END_EFFECTOR_STATE", m_HeaderTypeProvider.sim2State, m_Tags,
                 FieldsWithErrorByte(new[]
                 {
                     (name: "POSITION_X", type: MessageDataType.FLOAT_32),

@@ -239,9 +239,9 @@ namespace Valvalix.HardwareAPI.Protocol
                     writer.WritePropertyName( "headerTypes" );
                     writer.WriteStartArray();
 
-                    foreach ( var hedaerType in protocol.headerTypes )
+                    foreach ( var headerType in protocol.headerTypes )
                     {
-                        WriteHeaderType( writer, hedaerType );
+                        WriteHeaderType( writer, headerType );
                     }
 
                     writer.WriteEndArray();

@@ -13,7 +13,7 @@ namespace Valvalix.HardwareAPI.Protocol
         protected override IEnumerable<MessageType> GenerateDeviceMessageTypes()
         {
             // Payload is a 2-byte ID, three 1-byte fields and four 4-byte floats, 21 bytes in all.
-            yield return new MessageType("DEVICE_INFO", m_HeaderTypeProvider.deviceInfo, s_Tags, new[]
+            yield return new MessageType("DEVICE_INFO", m_HeaderTypeProvider.deviceInfo, m_Tags, new[]
             {
                 (name: "DEVICE_ID", type: MessageDataType.UINT_16),
                 (name: "DEVICE_MODEL_NUMBER", type: MessageDataType.UINT_8),

@@ -17,7 +17,7 @@ namespace Valvalix.HardwareAPI.Protocol
             yield return new MessageType(
                 "TOOL_INFO",
                 m_HeaderTypeProvider.toolInfo,
-                s_Tags,
+                m_Tags,
                 fields: new []
                 {
                     ( "HANDLE_DATA_REMAINING", MessageDataType.UINT_8 ),

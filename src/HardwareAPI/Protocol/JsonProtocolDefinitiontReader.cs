@@ -64,7 +64,7 @@ namespace Valvalix.HardwareAPI.Protocol
                     string name = (string) nameObject.Value;
                     MessageDataType type = (MessageDataType) Enum.Parse( typeof( MessageDataType ), (string) typeObject.Value );
 
-                    bool discard = false; //false by defualt
+                    bool discard = false; //false by default
 
                     // "discard" is optional; when present it must be a JSON boolean.
                     if (messageArgObject.ContainsKey("discard"))
@@ -243,8 +243,8 @@ namespace Valvalix.HardwareAPI.Protocol
 
             string name = (string) nameObject.Value;
             string headerString = (string) headerObject.Value;
-            uint? dataLength = dataBytesObject != null ? (uint?)Convert.ToUInt32(dataBytesObject.Value) : null;
-            uint paddingBytes = paddingObject == null ? (uint) 0 : Convert.ToUInt32(paddingObject.Value);
+            uint? dataLength = dataBytesObject != null ? Convert.ToUInt32(dataBytesObject.Value) : null;
+            uint paddingBytes = paddingObject == null ? 0 : Convert.ToUInt32(paddingObject.Value);
 
 
             HeaderType type;

@@ -12,7 +12,7 @@ namespace Valvalix.HardwareAPI.Protocol
         /// </summary>
         protected override IEnumerable<MessageType> GenerateHostMessageTypes()
         {
-            yield return new MessageType( "DEVICE_WAKEUP", m_HeaderTypeProvider.deviceWakeup, s_Tags );
+            yield return new MessageType( "DEVICE_WAKEUP", m_HeaderTypeProvider.deviceWakeup, m_Tags );
         }
     }
 }

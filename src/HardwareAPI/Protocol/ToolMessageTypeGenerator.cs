@@ -11,14 +11,14 @@ namespace Valvalix.HardwareAPI.Protocol
 
         protected override IEnumerable<MessageType> GenerateHostMessageTypes()
         {
-            yield return new MessageType("TOOL_ERROR", m_HeaderTypeProvider.toolError, s_Tags, new[]
+            yield return new MessageType("TOOL_ERROR", m_HeaderTypeProvider.toolError, m_Tags, new[]
             {
                 (name: "DEVICE_ID", type: MessageDataType.UINT_16)
             });
 
             // USER_DATA_LENGTH comes right before USER_DATA and gives its length, so the pair must
             // stay adjacent and last.
-            yield return new MessageType("TOOL_STATE", m_HeaderTypeProvider.toolState, s_Tags, new[]
+            yield return new MessageType("TOOL_STATE", m_HeaderTypeProvider.toolState, m_Tags, new[]
             {
                 (name: "DEVICE_ID", type: MessageDataType.UINT_16),
                 (name: "USER_DATA_LENGTH", type: MessageDataType.UINT_8_DATA_LENGTH_SPECIFIER),
