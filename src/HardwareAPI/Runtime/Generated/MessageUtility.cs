@@ -38,7 +38,7 @@ namespace Valvalix.HardwareAPI.Runtime.Generated
             readerTable[(byte)Protocol.HardwareAPIMessageType.GetHandleErrorResponse] = new HandleErrorResponseReader();
             // When buffered is true, handle status goes to the reader that fills a caller buffer,
             // and its userDataBuffer must be assigned before the first message arrives.
-            readerTable[(byte)Protocol.HardwareAPIMessageType.HandleStatusMessage] = buffered ? (IMessageReader)new BufferedHandleStatusMessageReader() : new HandleStatusMessageReader();
+            readerTable[(byte)Protocol.HardwareAPIMessageType.HandleStatusMessage] = buffered ? new BufferedHandleStatusMessageReader() : new HandleStatusMessageReader();
             return readerTable;
         }
 
@@ -60,7 +60,7 @@ namespace Valvalix.HardwareAPI.Runtime.Generated
             writerTable[(byte)Protocol.HardwareAPIMessageType.GetHandleErrorRequest] = new HandleErrorRequestWriter();
             // When buffered is true, the handle state writer reads from a buffer slice and not
             // from a whole array.
-            writerTable[(byte)Protocol.HardwareAPIMessageType.HandleStateMessage] = buffered ? (IMessageWriter)new BufferedHandleStateMessageWriter() : new HandleStateMessageWriter();
+            writerTable[(byte)Protocol.HardwareAPIMessageType.HandleStateMessage] = buffered ? new BufferedHandleStateMessageWriter() : new HandleStateMessageWriter();
             return writerTable;
         }
     }
