@@ -14,11 +14,10 @@ namespace Valvalix.Models
             => m_Parsers = new Dictionary<Type, IParser<TInput>>();
 
         /// <summary>
-        /// A later parser for the same output type replaces the earlier one. The cast throws if the
-        /// parser does not also implement the non-generic interface.
+        /// A later parser for the same output type replaces the earlier one.
         /// </summary>
         public void AddParser<TOutput>(IParser<TInput, TOutput> parser)
-            => m_Parsers[typeof(TOutput)] = (IParser<TInput>)parser;
+            => m_Parsers[typeof(TOutput)] = parser;
 
         public bool TryGetParser(Type type, out IParser<TInput> parser)
             => m_Parsers.TryGetValue(type, out parser);
