@@ -36,52 +36,52 @@ namespace Valvalix.Unity.UI.BoxModel
 
     public void PopulateMesh(VertexHelper vh, ElementData ed)
     {
-      var a = new Builder() { vh = vh, ed = ed };
+      var builder = new Builder() { vh = vh, ed = ed };
 
-      var imagePadding = new Vector4(a.ed.imagePadding.left, a.ed.imagePadding.bottom, a.ed.imagePadding.right, a.ed.imagePadding.top);
-      var uvRect = a.ed.uvRect;
+      var imagePadding = new Vector4(builder.ed.imagePadding.left, builder.ed.imagePadding.bottom, builder.ed.imagePadding.right, builder.ed.imagePadding.top);
+      var uvRect = builder.ed.uvRect;
 
-      a.thickness = a.ed.thickness;
+      builder.thickness = builder.ed.thickness;
 
-      var image = a.ed.image;
-      var imageZoom = a.ed.imageZoom;
+      var image = builder.ed.image;
+      var imageZoom = builder.ed.imageZoom;
 
       // constrain corner radius to rect
-      var verticalRadiusSum = Mathf.Max(a.ed.lowerLeftCornerRadius, a.ed.lowerRightCornerRadius) + Mathf.Max(a.ed.upperLeftCornerRadius, a.ed.upperRightCornerRadius);
-      var horizontalRadiusSum = Mathf.Max(a.ed.lowerLeftCornerRadius, a.ed.upperLeftCornerRadius) + Mathf.Max(a.ed.upperRightCornerRadius, a.ed.lowerRightCornerRadius);
+      var verticalRadiusSum = Mathf.Max(builder.ed.lowerLeftCornerRadius, builder.ed.lowerRightCornerRadius) + Mathf.Max(builder.ed.upperLeftCornerRadius, builder.ed.upperRightCornerRadius);
+      var horizontalRadiusSum = Mathf.Max(builder.ed.lowerLeftCornerRadius, builder.ed.upperLeftCornerRadius) + Mathf.Max(builder.ed.upperRightCornerRadius, builder.ed.lowerRightCornerRadius);
 
       // If the summed radii exceed the rect on either axis, every radius is scaled by the larger
       // ratio so corners never overlap. Example: radii 60 and 60 on a 100 high rect give ratio
       // 1.2, so each becomes 50.
-      var vRatio = verticalRadiusSum / a.ed.vRect.height;
-      var hRatio = horizontalRadiusSum / a.ed.vRect.width;
+      var vRatio = verticalRadiusSum / builder.ed.vRect.height;
+      var hRatio = horizontalRadiusSum / builder.ed.vRect.width;
 
       var dominantRatio = Mathf.Max(vRatio, hRatio);
 
       if (dominantRatio > 1)
       {
-        a.ed.lowerLeftCornerRadius /= dominantRatio;
-        a.ed.upperLeftCornerRadius /= dominantRatio;
-        a.ed.upperRightCornerRadius /= dominantRatio;
-        a.ed.lowerRightCornerRadius /= dominantRatio;
+        builder.ed.lowerLeftCornerRadius /= dominantRatio;
+        builder.ed.upperLeftCornerRadius /= dominantRatio;
+        builder.ed.upperRightCornerRadius /= dominantRatio;
+        builder.ed.lowerRightCornerRadius /= dominantRatio;
       }
 
       // Clearing must happen before any Point call, because the corner helpers return indices
       // counted from currentVertCount.
-      a.vh.Clear();
+      builder.vh.Clear();
 
-      a.lineRect = a.ed.vRect;
+      builder.lineRect = builder.ed.vRect;
       // A negative pad is passed, so the border rect differs from the line rect by the thickness
       // on each side.
-      a.borderRect = a.lineRect.Pad(-a.thickness);
+      builder.borderRect = builder.lineRect.Pad(-builder.thickness);
 
       // Line rectangle lines
-      a.lineCoords = new Vector4(a.lineRect.x, a.lineRect.y, a.lineRect.x + a.lineRect.width, a.lineRect.y + a.lineRect.height);
+      builder.lineCoords = new Vector4(builder.lineRect.x, builder.lineRect.y, builder.lineRect.x + builder.lineRect.width, builder.lineRect.y + builder.lineRect.height);
 
       // Border rectangle lines
-      a.borderCoords = new Vector4(a.borderRect.x, a.borderRect.y, a.borderRect.x + a.borderRect.width, a.borderRect.y + a.borderRect.height);
+      builder.borderCoords = new Vector4(builder.borderRect.x, builder.borderRect.y, builder.borderRect.x + builder.borderRect.width, builder.borderRect.y + builder.borderRect.height);
 
-      a.color32 = a.ed.color;
+      builder.color32 = builder.ed.color;
 
       if (image != null)
       {
@@ -98,12 +98,12 @@ namespace Valvalix.Unity.UI.BoxModel
 
         uvRect = uvRect.Pad(imagePadding.x, imagePadding.y, imagePadding.z, imagePadding.w, RectSpace.UV);
 
-        if (a.ed.imageScaleMode == ScaleMode.ScaleAndCrop)
+        if (builder.ed.imageScaleMode == ScaleMode.ScaleAndCrop)
         {
           // ScaleAndCrop shrinks the UV rect on the axis where the image aspect i is wider than
           // the rect aspect r, so the image fills the rect without stretching. Example: i = 2, r =
           // 1 halves the UV width around its centre.
-          var r = a.lineRect.width / a.lineRect.height;
+          var r = builder.lineRect.width / builder.lineRect.height;
           var i = (uvRect.width * image.width) / (uvRect.height * image.height);
 
           var c = uvRect.center;
@@ -152,47 +152,47 @@ namespace Valvalix.Unity.UI.BoxModel
         // for mapping vertices.
         var uvNormalRect = new Vector4(uvRect.xMin * textureWidth, uvRect.yMin * textureHeight, uvRect.xMax * textureWidth, uvRect.yMax * textureHeight);
 
-        a.uv = new Rect(uvNormalRect.x, uvNormalRect.y, uvNormalRect.z - uvNormalRect.x, uvNormalRect.w - uvNormalRect.y);
+        builder.uv = new Rect(uvNormalRect.x, uvNormalRect.y, uvNormalRect.z - uvNormalRect.x, uvNormalRect.w - uvNormalRect.y);
       }
       else
       {
         // With no image the full unit UV range is mapped across the rect.
-        a.uv = new Rect(0, 0, 1, 1);
+        builder.uv = new Rect(0, 0, 1, 1);
       }
 
-      if (a.ed.hollow)
+      if (builder.ed.hollow)
       {
         // Quadrant numbers: 0 upper right, 1 upper left, 2 lower left, 3 lower right; each
         // corner's arc starts at q times a quarter turn.
-        var ll = RoundedRectCorner(a.ed.lowerLeftCornerRadius, a.ed.lowerLeftCornerVertices, 2, a.ed.lowerLeftCornerConcavity, ref a);
-        var ul = RoundedRectCorner(a.ed.upperLeftCornerRadius, a.ed.upperLeftCornerVertices, 1, a.ed.upperLeftCornerConcavity, ref a);
-        var ur = RoundedRectCorner(a.ed.upperRightCornerRadius, a.ed.upperRightCornerVertices, 0, a.ed.upperRightCornerConcavity, ref a);
-        var lr = RoundedRectCorner(a.ed.lowerRightCornerRadius, a.ed.lowerRightCornerVertices, 3, a.ed.lowerRightCornerConcavity, ref a);
+        var ll = RoundedRectCorner(builder.ed.lowerLeftCornerRadius, builder.ed.lowerLeftCornerVertices, 2, builder.ed.lowerLeftCornerConcavity, ref builder);
+        var ul = RoundedRectCorner(builder.ed.upperLeftCornerRadius, builder.ed.upperLeftCornerVertices, 1, builder.ed.upperLeftCornerConcavity, ref builder);
+        var ur = RoundedRectCorner(builder.ed.upperRightCornerRadius, builder.ed.upperRightCornerVertices, 0, builder.ed.upperRightCornerConcavity, ref builder);
+        var lr = RoundedRectCorner(builder.ed.lowerRightCornerRadius, builder.ed.lowerRightCornerVertices, 3, builder.ed.lowerRightCornerConcavity, ref builder);
 
         // Connect the quadrants to each other
-        Quad(ll.firstOuter, ul.lastOuter, ul.lastInner, ll.firstInner, ref a);
-        Quad(ul.firstInner, ul.firstOuter, ur.lastOuter, ur.lastInner, ref a);
-        Quad(lr.lastInner, ur.firstInner, ur.firstOuter, lr.lastOuter, ref a);
-        Quad(ll.lastOuter, ll.lastInner, lr.firstInner, lr.firstOuter, ref a);
+        Quad(ll.firstOuter, ul.lastOuter, ul.lastInner, ll.firstInner, ref builder);
+        Quad(ul.firstInner, ul.firstOuter, ur.lastOuter, ur.lastInner, ref builder);
+        Quad(lr.lastInner, ur.firstInner, ur.firstOuter, lr.lastOuter, ref builder);
+        Quad(ll.lastOuter, ll.lastInner, lr.firstInner, lr.firstOuter, ref builder);
 
-        Feather((ll.firstOuter, ll.lastOuter), (lr.firstOuter, lr.lastOuter), (ur.firstOuter, ur.lastOuter), (ul.firstOuter, ul.lastOuter), ref a);
+        Feather((ll.firstOuter, ll.lastOuter), (lr.firstOuter, lr.lastOuter), (ur.firstOuter, ur.lastOuter), (ul.firstOuter, ul.lastOuter), ref builder);
       }
 
       else
       {
-        var ll = FilledRoundedRectCorner(a.ed.lowerLeftCornerRadius, a.ed.lowerLeftCornerVertices, 2, a.ed.lowerLeftCornerConcavity, ref a);
-        var ul = FilledRoundedRectCorner(a.ed.upperLeftCornerRadius, a.ed.upperLeftCornerVertices, 1, a.ed.upperLeftCornerConcavity, ref a);
-        var ur = FilledRoundedRectCorner(a.ed.upperRightCornerRadius, a.ed.upperRightCornerVertices, 0, a.ed.upperRightCornerConcavity, ref a);
-        var lr = FilledRoundedRectCorner(a.ed.lowerRightCornerRadius, a.ed.lowerRightCornerVertices, 3, a.ed.lowerRightCornerConcavity, ref a);
+        var ll = FilledRoundedRectCorner(builder.ed.lowerLeftCornerRadius, builder.ed.lowerLeftCornerVertices, 2, builder.ed.lowerLeftCornerConcavity, ref builder);
+        var ul = FilledRoundedRectCorner(builder.ed.upperLeftCornerRadius, builder.ed.upperLeftCornerVertices, 1, builder.ed.upperLeftCornerConcavity, ref builder);
+        var ur = FilledRoundedRectCorner(builder.ed.upperRightCornerRadius, builder.ed.upperRightCornerVertices, 0, builder.ed.upperRightCornerConcavity, ref builder);
+        var lr = FilledRoundedRectCorner(builder.ed.lowerRightCornerRadius, builder.ed.lowerRightCornerVertices, 3, builder.ed.lowerRightCornerConcavity, ref builder);
 
         // Connect the quadrants to each other
-        Quad(ll.center, ul.center, ur.center, lr.center, ref a);
-        Quad(ll.first, ul.last, ul.center, ll.center, ref a);
-        Quad(ul.center, ul.first, ur.last, ur.center, ref a);
-        Quad(lr.center, ur.center, ur.first, lr.last, ref a);
-        Quad(ll.last, ll.center, lr.center, lr.first, ref a);
+        Quad(ll.center, ul.center, ur.center, lr.center, ref builder);
+        Quad(ll.first, ul.last, ul.center, ll.center, ref builder);
+        Quad(ul.center, ul.first, ur.last, ur.center, ref builder);
+        Quad(lr.center, ur.center, ur.first, lr.last, ref builder);
+        Quad(ll.last, ll.center, lr.center, lr.first, ref builder);
 
-        Feather((ll.first, ll.last), (lr.first, lr.last), (ur.first, ur.last), (ul.first, ul.last), ref a);
+        Feather((ll.first, ll.last), (lr.first, lr.last), (ur.first, ur.last), (ul.first, ul.last), ref builder);
       }
     }
 
@@ -201,9 +201,9 @@ namespace Valvalix.Unity.UI.BoxModel
     /// edge to transparent. The corners' outer runs are given counter-clockwise from the lower
     /// left, each from its first to its last vertex; nothing is allocated when feathering is off.
     /// </summary>
-    private static void Feather((int first, int last) ll, (int first, int last) lr, (int first, int last) ur, (int first, int last) ul, ref Builder a)
+    private static void Feather((int first, int last) ll, (int first, int last) lr, (int first, int last) ur, (int first, int last) ul, ref Builder builder)
     {
-      if (!a.ed.featered || a.ed.featherAmount <= 0)
+      if (!builder.ed.featered || builder.ed.featherAmount <= 0)
       {
         return;
       }
@@ -222,13 +222,13 @@ namespace Valvalix.Unity.UI.BoxModel
       var vertex = default(UIVertex);
       for (var i = 0; i < count; i++)
       {
-        a.vh.PopulateUIVertex(ref vertex, outline[i]);
+        builder.vh.PopulateUIVertex(ref vertex, outline[i]);
         positions[i] = vertex.position;
       }
 
-      var edgeColor = a.color32;
-      a.color32.a = 0;
-      var fringe = a.vh.currentVertCount;
+      var edgeColor = builder.color32;
+      builder.color32.a = 0;
+      var fringe = builder.vh.currentVertCount;
       // Outward from a counter-clockwise outline is the direction along it turned clockwise.
       var normals = new Vector2[count];
       for (var i = 0; i < count; i++)
@@ -241,39 +241,39 @@ namespace Valvalix.Unity.UI.BoxModel
         // Mitred, so both edges meeting at the vertex move out by the whole amount.
         var before = normals[(i + count - 1) % count];
         var after = normals[i];
-        Point(positions[i] + (before + after) * (a.ed.featherAmount / (1 + Vector2.Dot(before, after))), ref a);
+        Point(positions[i] + (before + after) * (builder.ed.featherAmount / (1 + Vector2.Dot(before, after))), ref builder);
       }
-      a.color32 = edgeColor;
+      builder.color32 = edgeColor;
 
       for (var i = 0; i < count; i++)
       {
         var next = (i + 1) % count;
-        Quad(outline[i], fringe + i, fringe + next, outline[next], ref a);
+        Quad(outline[i], fringe + i, fringe + next, outline[next], ref builder);
       }
     }
 
-    private static int Point(Vector2 p, ref Builder a)
+    private static int Point(Vector2 p, ref Builder builder)
     {
       // Hollow shapes with a positive thickness map UVs over the border rect; all other cases map
       // over the line rect.
-      a.vh.AddVert(p, a.color32, ((Vector4)(a.ed.hollow ? a.thickness > 0 ? a.borderRect : a.lineRect : a.lineRect).TransferPoint(p, a.uv)));
+      builder.vh.AddVert(p, builder.color32, ((Vector4)(builder.ed.hollow ? builder.thickness > 0 ? builder.borderRect : builder.lineRect : builder.lineRect).TransferPoint(p, builder.uv)));
 
       // Returns the index of the vertex just added, for use in triangles.
-      return a.vh.currentVertCount - 1;
+      return builder.vh.currentVertCount - 1;
     }
 
-    private static void Triangle(int i, int j, int k, ref Builder a)
+    private static void Triangle(int i, int j, int k, ref Builder builder)
     {
-      a.vh.AddTriangle(i, j, k);
+      builder.vh.AddTriangle(i, j, k);
     }
 
     /// <summary>
     /// Two triangles sharing the LL to UR diagonal; corners are expected in a consistent winding.
     /// </summary>
-    private static void Quad(int LL, int UL, int UR, int LR, ref Builder a)
+    private static void Quad(int LL, int UL, int UR, int LR, ref Builder builder)
     {
-      Triangle(LL, UL, UR, ref a);
-      Triangle(LL, UR, LR, ref a);
+      Triangle(LL, UL, UR, ref builder);
+      Triangle(LL, UR, LR, ref builder);
     }
 
     internal static Vector2 BorderPivot(float radius, Vector4 coords, bool upper, bool right) =>
@@ -289,14 +289,14 @@ namespace Valvalix.Unity.UI.BoxModel
     /// Emits n + 2 vertices from theta over a quarter turn, including both end points, and returns
     /// their first and last indices.
     /// </summary>
-    private static (int first, int last) Arc(float theta, int n, Vector2 pivot, Vector2 outer, bool upper, bool right, Concavity concavity, ref Builder a)
+    private static (int first, int last) Arc(float theta, int n, Vector2 pivot, Vector2 outer, bool upper, bool right, Concavity concavity, ref Builder builder)
     {
       var startx = right ? pivot.x : outer.x;
       var endx = right ? outer.x : pivot.x;
       var starty = upper ? pivot.y : outer.y;
       var endy = upper ? outer.y : pivot.y;
       var inc = PI_OVER_TWO / (n + 1);
-      var first = a.vh.currentVertCount;
+      var first = builder.vh.currentVertCount;
       int last;
 
       for (var i = 0; i < n + 2; i++)
@@ -324,12 +324,12 @@ namespace Valvalix.Unity.UI.BoxModel
             break;
         }
 
-        Point(new Vector2(px, py), ref a);
+        Point(new Vector2(px, py), ref builder);
 
         theta += inc;
       }
 
-      last = a.vh.currentVertCount - 1;
+      last = builder.vh.currentVertCount - 1;
 
       return (first, last);
     }
@@ -346,7 +346,7 @@ namespace Valvalix.Unity.UI.BoxModel
     internal static float InitialTheta(int n) =>
       PI_OVER_TWO / (n + 1);
 
-    private static (int firstOuter, int lastOuter, int firstInner, int lastInner) RoundedRectCorner(float radius, int vertexCount, int q, Concavity concavity, ref Builder a)
+    private static (int firstOuter, int lastOuter, int firstInner, int lastInner) RoundedRectCorner(float radius, int vertexCount, int q, Concavity concavity, ref Builder builder)
     {
       var right = PointRight(q);
       var up = PointUp(q);
@@ -354,10 +354,10 @@ namespace Valvalix.Unity.UI.BoxModel
       var initialTheta = InitialTheta(vertexCount);
 
       // The arguments are passed in the order (right, up) to parameters named (upper, right).
-      var pivot = PivotPoint(radius, a.lineCoords, right, up);
+      var pivot = PivotPoint(radius, builder.lineCoords, right, up);
 
-      var outerCoords = a.thickness > 0 ? a.borderCoords : a.lineCoords;
-      var innerCoords = a.thickness > 0 ? a.lineCoords : a.borderCoords;
+      var outerCoords = builder.thickness > 0 ? builder.borderCoords : builder.lineCoords;
+      var innerCoords = builder.thickness > 0 ? builder.lineCoords : builder.borderCoords;
 
       var outerPivot = BorderPivot(radius, outerCoords, right, up);
       var innerPivot = BorderPivot(radius, innerCoords, right, up);
@@ -372,13 +372,13 @@ namespace Valvalix.Unity.UI.BoxModel
       if (radius > 0)
       {
         // Quadrant arc
-        var outer = Arc(theta, vertexCount, pivot, outerPivot, right, up, concavity, ref a);
+        var outer = Arc(theta, vertexCount, pivot, outerPivot, right, up, concavity, ref builder);
 
         firstOuterIndex = outer.first;
         lastOuterIndex = outer.last;
 
         // The inner arc is never concave, so only the outer edge takes the concave shape.
-        var inner = Arc(theta, vertexCount, pivot, innerPivot, right, up, Concavity.None, ref a);
+        var inner = Arc(theta, vertexCount, pivot, innerPivot, right, up, Concavity.None, ref builder);
 
         firstInnerIndex = inner.first;
         lastInnerIndex = inner.last;
@@ -386,27 +386,27 @@ namespace Valvalix.Unity.UI.BoxModel
         // Fill between arcs with quadrilaterals
         for (var n = 1; n < vertexCount + 2; n++)
         {
-          Quad(firstInnerIndex + n, firstOuterIndex + n, firstOuterIndex + n - 1, firstInnerIndex + n - 1, ref a);
+          Quad(firstInnerIndex + n, firstOuterIndex + n, firstOuterIndex + n - 1, firstInnerIndex + n - 1, ref builder);
         }
 
         return (firstOuterIndex, lastOuterIndex, firstInnerIndex, lastInnerIndex);
       }
 
-      firstOuterIndex = Point(outerPivot, ref a);
-      firstInnerIndex = Point(innerPivot, ref a);
+      firstOuterIndex = Point(outerPivot, ref builder);
+      firstInnerIndex = Point(innerPivot, ref builder);
 
       return (firstOuterIndex, firstOuterIndex, firstInnerIndex, firstInnerIndex);
     }
 
-    private static (int center, int first, int last) FilledRoundedRectCorner(float radius, int vertexCount, int q, Concavity concavity, ref Builder a)
+    private static (int center, int first, int last) FilledRoundedRectCorner(float radius, int vertexCount, int q, Concavity concavity, ref Builder builder)
     {
       var right = PointRight(q);
       var up = PointUp(q);
       var theta = FinalTheta(q);
 
       // Pivot of arc
-      var pivot = PivotPoint(radius, a.lineCoords, right, up);
-      var outer = BorderPivot(radius, a.lineCoords, right, up);
+      var pivot = PivotPoint(radius, builder.lineCoords, right, up);
+      var outer = BorderPivot(radius, builder.lineCoords, right, up);
 
       int first;
       int last;
@@ -415,7 +415,7 @@ namespace Valvalix.Unity.UI.BoxModel
       if (radius > 0)
       {
         // Quadrant arc
-        (first, last) = Arc(theta, vertexCount, pivot, outer, right, up, concavity, ref a);
+        (first, last) = Arc(theta, vertexCount, pivot, outer, right, up, concavity, ref builder);
 
         // For concave corners the triangle fan hub moves to the rect corner, because the curve
         // bends the other way around the pivot.
@@ -425,11 +425,11 @@ namespace Valvalix.Unity.UI.BoxModel
         }
 
         // Fill between arcs with triangles from center of arcs
-        after = Point(pivot, ref a);
+        after = Point(pivot, ref builder);
 
         for (var n = 1; n < vertexCount + 2; n++)
         {
-          Triangle(first + n, first + n - 1, after, ref a);
+          Triangle(first + n, first + n - 1, after, ref builder);
         }
 
         return (after, first, last);
@@ -437,8 +437,8 @@ namespace Valvalix.Unity.UI.BoxModel
 
       // With zero radius the corner is two points: the pivot, used as the centre, and the rect
       // corner, used as both first and last.
-      var before = Point(pivot, ref a);
-      after = Point(outer, ref a);
+      var before = Point(pivot, ref builder);
+      after = Point(outer, ref builder);
 
       return (before, after, after);
     }

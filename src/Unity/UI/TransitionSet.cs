@@ -101,7 +101,7 @@ namespace Valvalix.Unity.UI
 			// Custom triggers are applied first so the reset fires this item's own normal trigger.
 			Override(ref animationTriggers);
 			TransitionUtility.Clear(
-				transition: all ? null : (UnityEngine.UI.Selectable.Transition?)transition,
+				transition: all ? null : transition,
 				graphic: targetGraphic,
 				animator: targetAnimator,
 				animationTriggers: animationTriggers
