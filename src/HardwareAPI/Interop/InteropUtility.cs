@@ -90,7 +90,7 @@ namespace Valvalix.HardwareAPI.Interop
       // collide.
       return (extendedId == default ? string.Format("{0}-{1:X4}", modelNumber, id) : extendedId.ToString()).ToLowerInvariant();
     }
-    public static string GetCacheKeyForDevice(DeviceInfo deviceInfo, ExtendedDeviceInfo extendedDeviceInfo = default) => GetCacheKeyForDevice((int)deviceInfo.modelNumber, (int)deviceInfo.id, extendedDeviceInfo.deviceId);
+    public static string GetCacheKeyForDevice(DeviceInfo deviceInfo, ExtendedDeviceInfo extendedDeviceInfo = default) => GetCacheKeyForDevice(deviceInfo.modelNumber, deviceInfo.id, extendedDeviceInfo.deviceId);
     /// <summary>
     /// Throws if either nullable info is empty, since Value is read directly.
     /// </summary>
