@@ -189,8 +189,7 @@ namespace Valvalix.HardwareAPI.Interop
       {
         string text = reader.ReadToEnd();
         // Malformed JSON throws a JsonException, which TryReadJson does not catch.
-        T value = JsonConvert.DeserializeObject<T>(text);
-        return value;
+        return JsonConvert.DeserializeObject<T>(text);
       }
     }
 
