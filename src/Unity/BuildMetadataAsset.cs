@@ -5,7 +5,7 @@ namespace Valvalix.Unity
     /// <summary>
     /// Holds source revision metadata for display in builds.
     /// </summary>
-    [CreateAssetMenu (fileName = "new BuildMetadata.asset", menuName = "Valvalix/Build Metadata", order = 200)]
+    [CreateAssetMenu (fileName = "new BuildMetadata.asset", menuName = "Valvalix/Build Metadata", order = Defines.CREATE_ASSET_ORDER)]
     public class BuildMetadataAsset : ScriptableObject
     {
         /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine.Assertions;
 
 namespace Valvalix.Unity
 {
-    [CreateAssetMenu(fileName = "new RenderLayer.asset", menuName = "Valvalix/Render Layer", order = 200)]
+    [CreateAssetMenu(fileName = "new RenderLayer.asset", menuName = "Valvalix/Render Layer", order = Defines.CREATE_ASSET_ORDER)]
     public class RenderLayer : ScriptableObject, ISerializationCallbackReceiver
     {
         [SerializeField] bool m_Visible;

@@ -1,6 +1,7 @@
 using Valvalix.Models;
 using System;
 using UnityEngine;
+using Valvalix.Unity;
 
 namespace Valvalix.DeviceDashboard.UI
 {
@@ -16,7 +17,7 @@ namespace Valvalix.DeviceDashboard.UI
     /// <summary>
     /// Per device type assets keyed by string, created from the asset menu.
     /// </summary>
-    [CreateAssetMenu (menuName = "Valvalix/DeviceTypeAssetLibrary", fileName = "new DeviceTypeAssetLibrary.asset", order = 200)]
+    [CreateAssetMenu (menuName = "Valvalix/DeviceTypeAssetLibrary", fileName = "new DeviceTypeAssetLibrary.asset", order = Defines.CREATE_ASSET_ORDER)]
     public class DeviceTypeAssetLibrary : AssetLibrary<string, DeviceTypeAssets>
     { }
 }
