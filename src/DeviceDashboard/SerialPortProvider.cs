@@ -161,10 +161,6 @@ namespace Valvalix.DeviceDashboard
             m_Accepted.Remove(portName);
             m_Rejected.Remove(portName);
 
-            var appCookie0 = Guid.NewGuid().ToString().Substring(0, 4);
-            var appCookie1 = Guid.NewGuid().ToString().Substring(0, 4);
-            var appCookie2 = Guid.NewGuid().ToString().Substring(0, 4);
-
             Task task = null;
 
             // Throws on the caller's thread if the component is being destroyed, so no new probe
@@ -367,7 +363,6 @@ namespace Valvalix.DeviceDashboard
                         m_Excepted.Add(portName);
 
                         m_CancellationToken.ThrowIfCancellationRequested();
-                        var nextAppCookie = Guid.NewGuid().ToString().Substring(0, 4);
                 
                         // Made before it starts, so it finds itself for m_ActiveTasks.
                         Task waitTask = null;
