@@ -8,10 +8,10 @@ namespace Valvalix.Unity.UI {
 	/// afterwards.
 	/// </summary>
 	internal static class ListPool<T> {
-		private static readonly ObjectPool<List<T>> m_ListPool = new ObjectPool<List<T>>(null, l => Clear(l));
+		private static readonly ObjectPool<List<T>> s_ListPool = new ObjectPool<List<T>>(null, l => Clear(l));
 		private static void Clear(List<T> l) { l.Clear(); }
-		public static List<T> Get() { return m_ListPool.Get(); }
-		public static void Release(List<T> toRelease) { m_ListPool.Release(toRelease); }
+		public static List<T> Get() { return s_ListPool.Get(); }
+		public static void Release(List<T> toRelease) { s_ListPool.Release(toRelease); }
 	}
 
 }
